@@ -1,0 +1,228 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public class Cheese_Spawner : MonoBehaviour
+{
+    private const float DISTANCE_BETWEEN_CHEESES = 3.45f;
+    private const int INITIAL_CHEESES = 6;
+    private const int SPAWN_ENEMIES_AT = 7;
+    private const float ANGLE_MODIFIER = 0.6f;
+
+    [SerializeField] private Cheese_Behavior firstFloor;
+    [SerializeField] public Cheese_Behavior lastFloor;
+    [SerializeField] private GameObject ticketPrefab;
+
+    public List<Cheese_Behavior> cheesePool, enemyPool, activePool;
+
+    private Vector3 pressedPos, actualPos;
+    private int currentSpawnIndex;
+    private float currentSpawnPos;
+
+    [SerializeField] public GameObject cylinder;
+    private Vector3 cylinderLocalStartPos;
+
+    public int CurrentSpawnIndex { get { return currentSpawnIndex; } }
+
+    private Vector3 intialPos;
+
+    public Cheese_Behavior CurrentFloor
+    {
+        get { return activePool.Where(c => !c.DidExplode).OrderByDescending(c => c.transform.position.y).First(); }
+    }
+
+    private void Start()
+    {
+        intialPos = transform.position;
+        cylinderLocalStartPos = cylinder.transform.localPosition;
+        cheesePool = new List<Cheese_Behavior>();
+        enemyPool = new List<Cheese_Behavior>();
+        activePool = new List<Cheese_Behavior>();
+
+        pressedPos = actualPos = Vector3.zero;
+
+        for (int i = 0; i <= 7; i++)
+        {
+            GameObject cheese = Instantiate(Resources.Load("Cheese/Cheese" + i), transform) as GameObject;
+        }
+
+        for (int i = 0; i <= 20; i++)
+        {
+            GameObject cheese = Instantiate(Resources.Load("Enemy/Enemy1." + i), transform) as GameObject;
+        }
+        for (int i = 0; i <= 20; i++)
+        {
+            GameObject cheese = Instantiate(Resources.Load("Enemy/Enemy2." + i), transform) as GameObject;
+        }
+        for (int i = 0; i <= 20; i++)
+        {
+            GameObject cheese = Instantiate(Resources.Load("Enemy/Enemy3." + i), transform) as GameObject;
+        }
+
+        List<Cheese_Behavior> allFloors = GetComponentsInChildren<Cheese_Behavior>(true).ToList();
+        allFloors.ForEach(c => c.Free());
+    }
+
+    private void Update()
+    {
+        if (currentSpawnIndex == Singleton<DDGameManager>.Instance.LevelScore + 1)
+        {
+            cylinder.transform.position = lastFloor.transform.position + new Vector3(0, 12, 0);
+        }
+        if (Singleton<DDGameManager>.Instance.TutorialPause || Singleton<DDGameManager>.Instance.cameraBehaviour.IsTransitioning)
+        {
+            pressedPos = Input.mousePosition;
+            actualPos = Input.mousePosition;
+        }
+
+        if (Singleton<DDGameManager>.Instance.GameState != DDGameManager.GameStates.Playing
+         && Singleton<DDGameManager>.Instance.GameState != DDGameManager.GameStates.Prepare
+         || Singleton<DDGameManager>.Instance.TutorialPause
+         || Singleton<DDGameManager>.Instance.playerController.Dead)
+        {
+            return;
+        }
+
+        int activeCheeseCount = activePool.Where(c => !c.DidExplode).ToList().Count();
+        if (activeCheeseCount < INITIAL_CHEESES && (currentSpawnIndex <= Singleton<DDGameManager>.Instance.LevelScore))
+        {
+            SpawnCheese();
+        }
+
+        if (!Singleton<DDGameManager>.Instance.Paused && Singleton<DDGameManager>.Instance.GameState == DDGameManager.GameStates.Playing && !Singleton<DDGameManager>.Instance.cameraBehaviour.IsTransitioning)
+        {
+            ControlRotation();
+        }
+    }
+
+    public void ResetCheeses()
+    {
+        currentSpawnIndex = 1;
+        transform.localEulerAngles = Vector3.zero;
+        currentSpawnPos = transform.position.y;
+
+        List<Cheese_Behavior> activeList = new List<Cheese_Behavior>(activePool);
+        foreach (Cheese_Behavior c in activeList)
+        {
+            c.Free();
+        }
+        UpdateColours();
+    }
+
+    public void UpdateColours()
+    {
+        List<Cheese_Behavior> allFloors = GetComponentsInChildren<Cheese_Behavior>(true).ToList();
+        foreach (Cheese_Behavior c in allFloors)
+        {
+            c.UpdateColors();
+        }
+
+        cylinder.GetComponent<MeshRenderer>().material.color = Singleton<DDGameManager>.Instance.cylinderColors[(Singleton<DDGameManager>.Instance.Level.GetDecryptedInt - 1) % Singleton<DDGameManager>.Instance.cylinderColors.Count];
+        cylinder.transform.localPosition = cylinderLocalStartPos;
+    }
+
+    private void ControlRotation()
+    {
+        if (Input.GetMouseButtonDown(0))
+        {
+            pressedPos = Input.mousePosition;
+            actualPos = pressedPos;
+        }
+        else if (Input.GetMouseButton(0))
+        {
+            actualPos = Input.mousePosition;
+            float X = actualPos.x - pressedPos.x;
+            X *= ANGLE_MODIFIER;
+            transform.Rotate(new Vector3(0, -X, 0));
+            pressedPos = actualPos;
+        }
+        else if (Input.GetMouseButtonUp(0))
+        {
+            pressedPos = actualPos;
+        }
+    }
+
+    private void SpawnCheese()
+    {
+        float rndAngle = Random.Range(0f, 360f);
+        Cheese_Behavior go;
+        if (currentSpawnIndex <= SPAWN_ENEMIES_AT && cheesePool.Count > 0)
+        {
+            if (currentSpawnIndex == 1)
+            {
+                go = firstFloor;
+                go.transform.position = new Vector3(0, currentSpawnPos, 0);
+                go.transform.localEulerAngles = new Vector3(0, 30, 0);
+            }
+            else
+            {
+                List<Cheese_Behavior> pool = cheesePool.OrderBy(c => c.Tier).ToList();
+                float percentToLevel = (float)Singleton<DDGameManager>.Instance.playerController.CurrentFloor / Singleton<DDGameManager>.Instance.LevelScore;
+                int cheeseIndex = (int)(pool.Count * percentToLevel);
+                go = pool[cheeseIndex];
+                go.transform.position = new Vector3(0, currentSpawnPos, 0);
+                go.transform.localEulerAngles = new Vector3(0, rndAngle, 0);
+            }
+            cheesePool.Remove(go);
+        }
+        else if (currentSpawnIndex == Singleton<DDGameManager>.Instance.LevelScore)
+        {
+            go = lastFloor;
+            go.transform.position = new Vector3(0, currentSpawnPos, 0);
+        }
+        else
+        {
+            int currentLevel = Singleton<DDGameManager>.Instance.Level.GetDecryptedInt;
+            float percentToLevel = (float)Singleton<DDGameManager>.Instance.playerController.CurrentFloor / Singleton<DDGameManager>.Instance.LevelScore;
+            float tier1 = 0, tier2 = 0, tier3 = 0;
+
+            if (currentLevel < 5)
+            {
+                tier1 = Mathf.Lerp(0.7f - currentLevel * 0.1f, 0.4f, percentToLevel);
+                tier2 = 1;
+                tier3 = 1;
+            }
+            else
+            {
+                tier1 = Mathf.Lerp(0.3f, 0.1f, percentToLevel);
+                tier2 = Mathf.Lerp(0.8f - currentLevel * 0.01f, Mathf.Max(0.2f, 0.5f - currentLevel * 0.01f), percentToLevel);
+                tier3 = 1;
+            }
+
+            float rnd = Random.value;
+            List<Cheese_Behavior> pool;
+            if (rnd < tier1)
+            {
+                pool = enemyPool.Where(c => c.Tier == 1).ToList();
+            }
+            else if (rnd < tier2)
+            {
+                pool = enemyPool.Where(c => c.Tier == 2).ToList();
+            }
+            else
+            {
+                pool = enemyPool.Where(c => c.Tier == 3).ToList();
+            }
+
+            int rndEnemy = Random.Range(0, pool.Count);
+            go = pool[rndEnemy];
+            go.transform.position = new Vector3(0, currentSpawnPos, 0);
+            go.transform.localEulerAngles = new Vector3(0, rndAngle, 0);
+            enemyPool.Remove(go);
+
+            if (go.Ticket != null && Random.value < 0.15f)
+            {
+                Vector3 offset = (go.transform.position + (new Vector3(go.Ticket.transform.position.x, 0, go.Ticket.transform.position.z) - new Vector3(go.transform.position.x, 0, go.transform.position.z)).normalized * 1.75f) - go.transform.position;
+                go.Ticket.transform.position = go.transform.position + offset;
+                go.Ticket.transform.localPosition += new Vector3(0, 0.75f, 0);
+                go.Ticket.gameObject.SetActive(true);
+            }
+        }
+
+        activePool.Add(go);
+        go.gameObject.SetActive(true);
+
+        currentSpawnPos -= DISTANCE_BETWEEN_CHEESES;
+        currentSpawnIndex++;
+    }
+}

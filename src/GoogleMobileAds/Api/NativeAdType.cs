@@ -1,0 +1,7 @@
+namespace GoogleMobileAds.Api
+{
+    public enum NativeAdType
+    {
+        CustomTemplate = 0
+    }
+}

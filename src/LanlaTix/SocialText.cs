@@ -1,0 +1,144 @@
+namespace LanlaTix
+{
+	using System;
+	using TALNETRO;
+	using Newtonsoft.Json;
+
+	public class SocialText : NetworkRequest
+	{
+		private const string FACEBOOK = "facebook";
+		private const string TWITTER = "twitter";
+
+		public SocialText(REST restType, string url, bool needToken = true) : base(restType, url, needToken)
+		{
+		}
+
+		protected override void Initialize()
+		{
+			if (!String.IsNullOrEmpty(NetworkID.UserID))
+			{
+				AddField("userId", NetworkID.UserID);
+			}
+			else
+			{
+				NetworkID.RecordAnyIncorrectEmptyKey();
+			}
+		}
+
+		protected override void ResponseStatus200()
+		{
+			if (_responseCode == 0)
+			{
+				try
+				{
+					TextInfo texts = JsonConvert.DeserializeObject<TextInfo>(_responseData);
+
+					SetSocialText(texts.dtext);
+
+					if (texts.umessages.Length > 0)
+					{
+						int count = 0;
+						CheckPopup(texts.umessages, count);
+					}
+				}
+				catch (Exception)
+				{
+					SocialTextInfo[] texts = JsonConvert.DeserializeObject<SocialTextInfo[]>(_responseData);
+
+					SetSocialText(texts);
+				}
+
+				if (OnCallSucceed != null)
+				{
+					OnCallSucceed.Invoke(_restType, _responseData);
+				}
+			}
+			else
+			{
+				if (OnCallFailed != null)
+				{
+					OnCallFailed.Invoke(_restType, false);
+				}
+			}
+		}
+
+		private void CheckPopup(MessageTextInfo[] msgInfos, int count)
+		{
+			if (msgInfos[count].popup == true)
+			{
+				long tickets = msgInfos[count].reward;
+
+				if (tickets > 0)
+				{
+					ForegroundManager.Instance.OpenPopupSpecial(POPUP.TICKET_EARNED, Constants.GetSpecialInfo("watched_video"), new long[] { tickets }, new string[] { Conversion.AddCommas(tickets) }, (type) =>
+					{
+						ScoreManager.Instance.AddCredit("Rewards", "rewards", (int)tickets, 0);
+
+						count++;
+
+						if (count < msgInfos.Length)
+						{
+							CheckPopup(msgInfos, count);
+						}
+					}, null, UnityEngine.TextAnchor.UpperCenter, BUTTON_NUM.ONE);
+				}
+				else
+				{
+					UnityEngine.Debug.Log("msgInfos[count].buttonText = " + msgInfos[count].buttonText);
+					ForegroundManager.Instance.OpenPopup1Btn(POPUP.SIMPLE_DIALOG, msgInfos[count].message, msgInfos[count].subject, msgInfos[count].buttonText, (obj) =>
+					{
+						if (!String.IsNullOrEmpty(msgInfos[count].buttonLink))
+						{
+							UnityEngine.Application.OpenURL(msgInfos[count].buttonLink);
+						}
+						count++;
+
+						if (count < msgInfos.Length)
+						{
+							CheckPopup(msgInfos, count);
+						}
+					}, UnityEngine.TextAnchor.UpperCenter);
+				}
+			}
+		}
+
+		private void SetSocialText(SocialTextInfo[] sText)
+		{
+			for(int i = 0; i < sText.Length; i++)
+			{
+				if(sText[i].name.ToLower() == FACEBOOK)
+				{
+					Constants.FACEBOOK_TEXT = sText[i].text;
+				}
+				else if (sText[i].name.ToLower() == TWITTER)
+				{
+					Constants.TWITTER_TEXT = sText[i].text;
+				}
+			}
+		}
+
+		protected override void ResponseStatus412()
+		{
+			if (OnCallFailed != null)
+			{
+				OnCallFailed.Invoke(_restType, false);
+			}
+		}
+
+		protected override void ResponseStatusFailed()
+		{
+			if (OnCallFailed != null)
+			{
+				OnCallFailed.Invoke(_restType, false);
+			}
+		}
+
+		protected override void ResponseStatusNoInternet()
+		{
+			if (OnCallFailed != null)
+			{
+				OnCallFailed.Invoke(_restType, false);
+			}
+		}
+	}
+}

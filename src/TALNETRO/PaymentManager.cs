@@ -1,0 +1,9 @@
+using UnityEngine;
+using TALNETRO;
+
+namespace TALNETRO
+{
+    public class PaymentManager : MonoBehaviour
+    {
+    }
+}

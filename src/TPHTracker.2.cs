@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class tphTracker : MonoBehaviour
+{
+    public TextMesh display;
+    private float totalTimePassed = 0;
+    private long totalTicketsTracked = 0;
+    private float currentTimePassed = 0;
+    public void AddTicketsToTracker(long amount)
+    {
+        totalTicketsTracked += amount;
+        float current = (60f * 60f) * (float)totalTicketsTracked / totalTimePassed;
+        if (display != null)
+        {
+            display.text = "TPH: " + current;
+        }
+        currentTimePassed = 0;
+    }
+
+    void Update()
+    {
+        currentTimePassed += Time.deltaTime / 1f;
+        totalTimePassed += Time.deltaTime / 1f;
+    }
+}
