@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 [Serializable]
-public class ExclusiveTicketEvent
+public class TicketEvent
 {
     private static Dictionary<string, long> eventList = new Dictionary<string, long>
     {
@@ -29,5 +29,6 @@ public class ExclusiveTicketEvent
 
             return eventList;
         }
+        set { eventList = value; }
     }
 }

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Shapes;
-using DigitalRuby.Samples;
 using System.Linq;
 using UnityEngine.SceneManagement;
 
@@ -217,7 +215,7 @@ public class Paint_Management : MonoBehaviour
                 if (Random.value > 0.5f)
                 {
                     AudioManager.Play("SFX/Ball_Bounce", SoundType.SFX,
-                    Random.Range(0.7f, 0.9f), null, false, false, false, startTime: 2f, endTime: 2f, pitch: Random.Range(0.9f, 1.1f));
+                    Random.Range(0.7f, 0.9f), null, false, false, false, fadeInTime: 2f, fadeOutTime: 2f, pitch: Random.Range(0.9f, 1.1f));
                 }        
             }
         }
@@ -308,7 +306,7 @@ public class Paint_Management : MonoBehaviour
                 if (Random.value > 0.5f)
                 {
                     AudioManager.Play("SFX/Ball_Bounce", SoundType.SFX,
-                   Random.Range(0.7f, 0.9f), null, false, false, false, startTime: 2f, endTime: 2f, pitch: Random.Range(0.9f, 1.1f));
+                   Random.Range(0.7f, 0.9f), null, false, false, false, fadeInTime: 2f, fadeOutTime: 2f, pitch: Random.Range(0.9f, 1.1f));
                 }
             }
         }
@@ -373,7 +371,7 @@ public class Paint_Management : MonoBehaviour
                 if (Random.value > 0.5f)
                 {
                     AudioManager.Play("SFX/Ball_Bounce", SoundType.SFX,
-                   Random.Range(0.7f, 0.9f), null, false, false, false, startTime: 2f, endTime: 2f, pitch: Random.Range(0.9f, 1.1f));
+                   Random.Range(0.7f, 0.9f), null, false, false, false, fadeInTime: 2f, fadeOutTime: 2f, pitch: Random.Range(0.9f, 1.1f));
                 }
             }
         }

@@ -62,8 +62,8 @@ namespace LanlaTix
 					this.OnCallSucceed(this._restType, this._responseData);
 			} else {
 				// error
-				NetworkID.DeleteID("BigTimeUserID");
-				NetworkID.DeleteID("BigTimeUserAccessToken");
+				NetworkID.DeleteID("SelleLinUserID");
+				NetworkID.DeleteID("SelleLinUserAccessToken");
 				if (this.OnCallFailed != null)
 					this.OnCallFailed(this._restType, false);
 			}
@@ -84,8 +84,8 @@ namespace LanlaTix
 			case 4:
 				string error = SmartLocalization.LanguageManager.Instance.GetTextValue("TALNETRO.Text.AgeLimit");
 				ForegroundManager.Instance.OpenPopup1Btn(POPUP.SIMPLE_DIALOG, error, "Info", "Ok", (string a) => {
-                    NetworkID.DeleteID("BigTimeUserID");
-                    NetworkID.DeleteID("BigTimeUserAccessToken");
+                    NetworkID.DeleteID("SelleLinUserID");
+                    NetworkID.DeleteID("SelleLinUserAccessToken");
 					PanelManager.Instance.OpenPanel(PANEL.LOGIN_CHOICE);
 					if (this.OnCallFailed != null)
 						this.OnCallFailed(this._restType, false);
@@ -93,8 +93,8 @@ namespace LanlaTix
 				break;
 			default:
 				ForegroundManager.Instance.OpenPopupSimple(POPUP.SIMPLE_DIALOG, Constants.GetSimpleInfo("err_problem"), null, null, (string a) => {
-					NetworkID.DeleteID("BigTimeUserID");
-					NetworkID.DeleteID("BigTimeUserAccessToken");
+					NetworkID.DeleteID("SelleLinUserID");
+					NetworkID.DeleteID("SelleLinUserAccessToken");
 					if (this.OnCallFailed != null)
 						this.OnCallFailed(this._restType, false);
 				}, null, TextAnchor.UpperCenter, BUTTON_NUM.NONE);
@@ -115,8 +115,8 @@ namespace LanlaTix
 		private void BirthdayFailed()
 		{
 			ForegroundManager.Instance.OpenPopupSimple(POPUP.SIMPLE_DIALOG, Constants.GetSimpleInfo("birthday_failed"), null, null, (string a) => {
-				NetworkID.DeleteID("BigTimeUserID");
-				NetworkID.DeleteID("BigTimeUserAccessToken");
+				NetworkID.DeleteID("SelleLinUserID");
+				NetworkID.DeleteID("SelleLinUserAccessToken");
 				if (this.OnCallFailed != null)
 					this.OnCallFailed(this._restType, false);
 			}, null, TextAnchor.UpperCenter, BUTTON_NUM.NONE);

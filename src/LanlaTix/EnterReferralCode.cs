@@ -133,7 +133,7 @@ namespace LanlaTix
 						});
 						break;
 					case REF_CODE_ERROR.CONNECTION_ERROR:
-						ForegroundManager.Instance.OpenPopupSpecial(POPUP.NO_INTERNET, Constants.GetSimpleInfo("no_internet"), null, null, (type) =>
+						ForegroundManager.Instance.OpenPopupSpecial(POPUP.NO_INTERNET, Constants.GetSpecialInfo("no_internet"), null, null, (type) =>
 						{
 							if (OnCallFailed != null)
 							{

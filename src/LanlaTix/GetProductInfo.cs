@@ -17,7 +17,7 @@ namespace LanlaTix
 
 		protected override void ResponseStatus200()
 		{
-			string state = Encryption.Encrypt("YOUR_ENCRYPTION_USER", "YOUR_ENCRYPTION_PASSWORD", "0");
+			string state = Encryption.Encrypt("GAME_KEY_PLACEHOLDER", "APPLICATION_KEY_PLACEHOLDER", "0");
 			PlayerPrefs.SetString("ttup", state);
 
 			if (_responseCode == 0)
@@ -53,7 +53,7 @@ namespace LanlaTix
 			if(_responseCode == 2)
 			{
 				PlatformDebugConsole.Print("ResponseStatus412 Setting to 1.0.9", false);
-				string VERSION_STATE = Encryption.Encrypt("YOUR_ENCRYPTION_USER", "YOUR_ENCRYPTION_PASSWORD", "1.0.9");
+				string VERSION_STATE = Encryption.Encrypt("GAME_KEY_PLACEHOLDER", "APPLICATION_KEY_PLACEHOLDER", "1.0.9");
 				PlayerPrefs.SetString("ttup", VERSION_STATE);
 
 				ForegroundManager.Instance.OpenPopupSpecial(POPUP.VERSION_NEED, Constants.GetSpecialInfo("version_need"), null, null, (data) =>

@@ -31,8 +31,8 @@ namespace LanlaTix
 					this.OnCallSucceed (this._restType, this._responseData);
 			} else {
 				ForegroundManager.Instance.OpenPopupSpecial(POPUP.EMAIL_FAIL, Constants.GetSpecialInfo("email_failed"), null, null, (string data) => {
-					NetworkID.DeleteID("BigTimeUserID");
-					NetworkID.DeleteID("BigTimeUserAccessToken");
+					NetworkID.DeleteID("SelleLinUserID");
+					NetworkID.DeleteID("SelleLinUserAccessToken");
 					if (this.OnCallFailed != null)
 						this.OnCallFailed(this._restType, false);
 				}, null, TextAnchor.UpperCenter, BUTTON_NUM.NONE);
@@ -47,8 +47,8 @@ namespace LanlaTix
 		override protected void ResponseStatusFailed()
 		{
 			ForegroundManager.Instance.OpenPopupSpecial(POPUP.EMAIL_FAIL, Constants.GetSpecialInfo("email_failed"), null, null, (string data) => {
-				NetworkID.DeleteID("BigTimeUserID");
-				NetworkID.DeleteID("BigTimeUserAccessToken");
+				NetworkID.DeleteID("SelleLinUserID");
+				NetworkID.DeleteID("SelleLinUserAccessToken");
 				if (this.OnCallFailed != null)
 					this.OnCallFailed(this._restType, false);
 			}, null, TextAnchor.UpperCenter, BUTTON_NUM.NONE);
@@ -56,8 +56,8 @@ namespace LanlaTix
 
 		override protected void ResponseStatusNoInternet()
 		{
-			NetworkID.DeleteID("BigTimeUserID");
-			NetworkID.DeleteID("BigTimeUserAccessToken");
+			NetworkID.DeleteID("SelleLinUserID");
+			NetworkID.DeleteID("SelleLinUserAccessToken");
 			base.ResponseStatusNoInternet ();
 		}
 	}

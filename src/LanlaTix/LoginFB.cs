@@ -49,8 +49,8 @@ namespace LanlaTix
 			{
 				if (this._responseCode == 1) {
 	            //invalid token
-	            NetworkID.DeleteID("BigTimeUserID");
-					NetworkID.DeleteID ("BigTimeUserAccessToken");
+	            NetworkID.DeleteID("SelleLinUserID");
+					NetworkID.DeleteID("SelleLinUserAccessToken");
 					FacebookManager.Instance.FBTokenExpiration (false);
 				} else {
 					FBFailed ();
@@ -64,8 +64,8 @@ namespace LanlaTix
 
     override protected void ResponseStatusNoInternet()
         {
-        NetworkID.DeleteID("BigTimeUserID");
-        NetworkID.DeleteID("BigTimeUserAccessToken");
+        NetworkID.DeleteID("SelleLinUserID");
+        NetworkID.DeleteID("SelleLinUserAccessToken");
             base.ResponseStatusNoInternet();
 			Analytics.CustomEvent("Facebook User Login Status", new Dictionary<string, object>
 			{
@@ -80,8 +80,8 @@ namespace LanlaTix
 					{ "Status", "Failed"}
 				});
 			ForegroundManager.Instance.OpenPopupSpecial(POPUP.FB_FAILED, Constants.GetSpecialInfo("facebook_failed"), null, null, (string data) => {
-				NetworkID.DeleteID("BigTimeUserID");
-				NetworkID.DeleteID("BigTimeUserAccessToken");
+				NetworkID.DeleteID("SelleLinUserID");
+				NetworkID.DeleteID("SelleLinUserAccessToken");
 				if (this.OnCallFailed != null)
 					this.OnCallFailed(this._restType, false);
 			}, null, TextAnchor.UpperCenter, BUTTON_NUM.NONE);

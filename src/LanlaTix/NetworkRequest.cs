@@ -604,7 +604,7 @@ namespace LanlaTix
         {
             if(_responseCode == 0)
             {
-                PlayerPrefs.SetInt("SelleLinBundleLoaded", 1);
+                PlayerPrefs.SetInt("BigTimeBundleLoaded", 1);
             
                 if(OnCallSucceed != null)
                 {

@@ -46,8 +46,8 @@ namespace LanlaTix
                 ForegroundManager.Instance.OpenPopupSimple(POPUP.SIMPLE_DIALOG, Constants.GetSimpleInfo("err_email_duplicate"), null, null, (type) =>
                 {
                     //Something Wrong
-                    NetworkID.DeleteID("BigTimeUserID");
-                    NetworkID.DeleteID("BigTimeUserAccessToken");
+                    NetworkID.DeleteID("SelleLinUserID");
+                    NetworkID.DeleteID("SelleLinUserAccessToken");
 
                     if (OnCallFailed != null)
                     {
@@ -60,8 +60,8 @@ namespace LanlaTix
                 ForegroundManager.Instance.OpenPopupSpecial(POPUP.EMAIL_FAIL, Constants.GetSpecialInfo("email_failed"), null, null, (data) =>
                 {
                     //Something Wrong
-                    NetworkID.DeleteID("BigTimeUserID");
-                    NetworkID.DeleteID("BigTimeUserAccessToken");
+                    NetworkID.DeleteID("SelleLinUserID");
+                    NetworkID.DeleteID("SelleLinUserAccessToken");
 
                     if (OnCallFailed != null)
                     {
@@ -81,8 +81,8 @@ namespace LanlaTix
             ForegroundManager.Instance.OpenPopupSpecial(POPUP.EMAIL_FAIL, Constants.GetSpecialInfo("email_failed"), null, null, (data) =>
             {
                 //Something Wrong
-                NetworkID.DeleteID("BigTimeUserID");
-                NetworkID.DeleteID("BigTimeUserAccessToken");
+                NetworkID.DeleteID("SelleLinUserID");
+                NetworkID.DeleteID("SelleLinUserAccessToken");
 
                 if (OnCallFailed != null)
                 {
@@ -94,8 +94,8 @@ namespace LanlaTix
         protected override void ResponseStatusNoInternet()
         {
             //Something Wrong
-            NetworkID.DeleteID("BigTimeUserID");
-            NetworkID.DeleteID("BigTimeUserAccessToken");
+            NetworkID.DeleteID("SelleLinUserID");
+            NetworkID.DeleteID("SelleLinUserAccessToken");
 
             base.ResponseStatusNoInternet();
         }

@@ -43,7 +43,7 @@ namespace TALNETRO
 		{
 			OnEnabled();
 
-			_amount = Encryption.Encrypt("<ENCRYPTION_PASSWORD>", "<ENCRYPTION_SALT>", 0);
+			_amount = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, 0);
 
 			if(_n100 == null)
 			{
@@ -84,15 +84,15 @@ namespace TALNETRO
 		{
 			if(success)
 			{
-				long ticket = Encryption.DecryptLong("<ENCRYPTION_PASSWORD>", "<ENCRYPTION_SALT>", PlayerProfile.DrawPoints);
+				long ticket = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.DrawPoints);
 				Vector3 posStart = _uiCamera.WorldToScreenPoint(ticketPosition.position);
 				ForegroundManager.Instance.PlayFlyTicketToBank(posStart, () => 
 				{
-						long amount = Encryption.DecryptLong("<ENCRYPTION_PASSWORD>", "<ENCRYPTION_SALT>", _amount);
+						long amount = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, _amount);
 						ForegroundManager.Instance.stripPanel.AddVisualTicketDisplayNoParticle(-amount, true);
 						BankContent.UpdateBankTickets(true, _amount, false);
 						long ticket2 = ticket - amount;
-						PlayerProfile.DrawPoints = Encryption.Encrypt("<ENCRYPTION_PASSWORD>", "<ENCRYPTION_SALT>", ticket2);
+						PlayerProfile.DrawPoints = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, ticket2);
 
 						// write ticket to cache
 						OfflineCache.Instance.Data.DrawPoints = PlayerProfile.DrawPoints;
@@ -111,15 +111,15 @@ namespace TALNETRO
 		{
 			if(success)
 			{
-				long ticket = Encryption.DecryptLong("<ENCRYPTION_PASSWORD>", "<ENCRYPTION_SALT>", PlayerProfile.DrawPoints);
+				long ticket = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.DrawPoints);
 				Vector3 posFly = _uiCamera.WorldToScreenPoint(ticketPosition.position);
 				ForegroundManager.Instance.PlayFlyTicketToStripBar(new Vector3[]{posFly}, () => 
 				{
-						long amount = Encryption.DecryptLong("<ENCRYPTION_PASSWORD>", "<ENCRYPTION_SALT>", _amount);
+						long amount = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, _amount);
 						ForegroundManager.Instance.stripPanel.AddVisualTicketDisplay(amount, true);
 						BankContent.UpdateBankTickets(false, _amount, true);
 						long ticket2 = ticket + amount;
-						PlayerProfile.DrawPoints = Encryption.Encrypt("<ENCRYPTION_PASSWORD>", "<ENCRYPTION_SALT>", ticket2);
+						PlayerProfile.DrawPoints = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, ticket2);
 
 						// write ticket to cache
 						OfflineCache.Instance.Data.DrawPoints = PlayerProfile.DrawPoints;
@@ -147,7 +147,7 @@ namespace TALNETRO
 		public override void OnPanelReady()
 		{
 			base.OnPanelReady();
-			BankContent.UpdateBankTickets(false, Encryption.Encrypt("<ENCRYPTION_PASSWORD>", "<ENCRYPTION_SALT>", 0), false);
+			BankContent.UpdateBankTickets(false, Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, 0), false);
 			_door.StartUpdate();
 		}
 
@@ -237,7 +237,7 @@ namespace TALNETRO
 				DeemphasizedUIManager.Instance.SlideInCurrentUIs(1.0f);
 			}
 
-			string encrypted = Encryption.Encrypt("<ENCRYPTION_PASSWORD>", "<ENCRYPTION_SALT>", (int)100);
+			string encrypted = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, (int)100);
 			ClickSendingData(encrypted);
 		}
 
@@ -248,7 +248,7 @@ namespace TALNETRO
 				DeemphasizedUIManager.Instance.SlideInCurrentUIs(1.0f);
 			}
 
-			string encrypted = Encryption.Encrypt("<ENCRYPTION_PASSWORD>", "<ENCRYPTION_SALT>", (int)1000);
+			string encrypted = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, (int)1000);
 			ClickSendingData(encrypted);
 		}
 
@@ -259,7 +259,7 @@ namespace TALNETRO
 				DeemphasizedUIManager.Instance.SlideInCurrentUIs(1.0f);
 			}
 
-			string encrypted = Encryption.Encrypt("<ENCRYPTION_PASSWORD>", "<ENCRYPTION_SALT>", (int)10000);
+			string encrypted = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, (int)10000);
 			ClickSendingData(encrypted);
 		}
 
@@ -289,7 +289,7 @@ namespace TALNETRO
 					_lastTicket = PlayerProfile.DrawPoints;
 				}
 
-				long ticket = Encryption.DecryptLong("<ENCRYPTION_PASSWORD>", "<ENCRYPTION_SALT>", _lastTicket);
+				long ticket = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, _lastTicket);
 				if(ticket == 0)
 				{
 					if(_isWithdraw)
@@ -311,12 +311,12 @@ namespace TALNETRO
 					return;
 				}
 
-				long tmpAmount = Encryption.DecryptLong("<ENCRYPTION_PASSWORD>", "<ENCRYPTION_SALT>", _amount);
+				long tmpAmount = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, _amount);
 				if(tmpAmount > ticket)
 				{
 					if(_isWithdraw)
 					{
-						_amount = Encryption.Encrypt("<ENCRYPTION_PASSWORD>", "<ENCRYPTION_SALT>", ticket);
+						_amount = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, ticket);
 
 						if(NetworkListener.Instance.AbleToConnectWithNetwork(false))
 						{

@@ -49,7 +49,7 @@ public class BoosterImageUpdate : MonoBehaviour
 		_booster = null;
 
 		_booster = BoosterManager.Instance.ActiveBooster;
-		if (_booster != null && _booster.Type != BoosterType.NORMAL) {
+		if (_booster != null && _booster.Type != BoosterType.NONE) {
 			_boosterInfluence = _booster.Influence;
 		}
 

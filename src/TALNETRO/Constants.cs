@@ -13,8 +13,19 @@ namespace TALNETRO
         public const string KEY_1 = "YOUR_ENCRYPTION_KEY_1";
         public const string KEY_2 = "YOUR_ENCRYPTION_KEY_2";
         public const string OFF_LINE_ENCRYPT = "YOUR_OFFLINE_ENCRYPTION_KEY";
-        public const string CHARACTER_KEY_1 = "YOUR_CHARACTER_SALT";
-        public const string CHARACTER_KEY_2 = "YOUR_ENCRYPTION_KEY_1";
+        public const string CHARACTER_KEY_1 = "CHARACTER_SALT_PLACEHOLDER";
+        public const string CHARACTER_KEY_2 = "SECRET_KEY_PLACEHOLDER";
+        // The pair for the player's numbers (tickets, level, bank, scores, the offline cache) wherever they are read or written.
+        public const string ENCRYPTION_PASSWORD_KEY = "ENCRYPTION_PASSWORD_PLACEHOLDER";
+        public const string ENCRYPTION_SALT_VALUE = "ENCRYPTION_SALT_PLACEHOLDER";
+        public const string ENCRYPT_FILENAME = ENCRYPTION_PASSWORD_KEY;
+        public const string ENCRYPT_FILEPASS = ENCRYPTION_SALT_VALUE;
+        public const string RANDOM_KEY = ENCRYPTION_PASSWORD_KEY;
+        public const string RANDOM_KEY2 = ENCRYPTION_SALT_VALUE;
+        // The key of the Twitter follow flags, with the salts "follTwit", "foll1Twit" and "foll2Twet".
+        public const string MASTER_STRING_KEY = "YOUR_GAME_KEY";
+        // The salt of the combined credit key, the one AddCreditWithTime uses for method 4.
+        public const string SALT = NetworkCommunication.MD5_METHOD4_SALT;
 
         public const bool DEBUG = false;
         public const string BIGTIME_PLATFORM_VERSION = "3.2.3";

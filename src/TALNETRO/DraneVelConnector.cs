@@ -1,6 +1,4 @@
 using UnityEngine;
-using MENU = MainMenuManager;
-using PSCM = PlayerStatusControlManager;
 using TALNETRO.MiniGame;
 
 namespace TALNETRO {

@@ -101,7 +101,7 @@ namespace TALNETRO
         public static string Encrypt(string key1, string key2, string input)
         {
             byte[] result;
-            using (SymmetricAlgorithm algorithm = SymmetricAlgorithm.Create())
+            using (SymmetricAlgorithm algorithm = Rijndael.Create())
             {
                 algorithm.Mode = CipherMode.CBC;
                 algorithm.Key = ConvertTo128BitsString(key1);

@@ -740,7 +740,7 @@ namespace TALNETRO
 
             Debug.Log("_callbackLevelUp = " + _callbackLevelUp);
 
-            long levelPlayer = Encryption.DecryptLong("<encryption-key>", "<encryption-iv>", PlayerProfile.Level.Number);
+            long levelPlayer = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.Level.Number);
 
             if (ExclusiveConstants.SINGLE_GAME_PLATFORM)
             {
@@ -838,7 +838,7 @@ namespace TALNETRO
 
         void CheckUnlockedCharacter()
         {
-            long levelPlayer = Encryption.DecryptLong("<encryption-key>", "<encryption-iv>", PlayerProfile.Level.Number);
+            long levelPlayer = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.Level.Number);
             if(levelPlayer == Constants.LV_FLORA && PlayerPrefs.GetInt("BigTimePlayerUnlockedFlora", 0) == 0)
             {
                 Instance.OpenPopupSpecial(POPUP.GOT_FLORA, TALNETRO.Constants.GetSpecialInfo("got_character"), null, new string[]{ CHARACTER.Flora.ToString() }, (data) => {
@@ -907,7 +907,7 @@ namespace TALNETRO
 
         void AwardBooster()
         {
-            long levelPlayer = Encryption.DecryptLong("<encryption-key>", "<encryption-iv>", PlayerProfile.Level.Number);
+            long levelPlayer = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.Level.Number);
             var rewardType = BoosterManager.Instance.GetBoosterForNextLevel(levelPlayer);
             switch(rewardType)
             {

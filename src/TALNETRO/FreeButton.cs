@@ -115,7 +115,7 @@ namespace TALNETRO
 
         private void ShowVideo(int videoWatched)
         {
-            AdMediator.Instance.ShowVideo((float)100);
+            AdMediator.Instance.ShowVideo(100);
         }
 
         private void OnVideoWatched()

@@ -21,8 +21,8 @@ namespace TALNETRO
         private const string MOVE_OUT_BOTTOM = "MovePlanetOutBottom";
         private const string MOVE_OUT_BOTTOM2 = "MovePlanetOutBottom2";
 
-        private const string ENCRYPTION_PREFIX = "your-encryption-prefix";
-        private const string ENCRYPTION_SUFFIX = "your-encryption-suffix";
+        private const string ENCRYPTION_PREFIX = Constants.ENCRYPTION_PASSWORD_KEY;
+        private const string ENCRYPTION_SUFFIX = Constants.ENCRYPTION_SALT_VALUE;
 
         public SpriteFade GameIcons;
         public SpriteFade SlotIcons;

@@ -119,8 +119,8 @@ namespace TALNETRO
         {
             if (success)
             {
-                long currentTickets = Encryption.DecryptLong(Constants.MASTER_STRING_KEY, Constants.MASTER_KEY, PlayerProfile.DrawPoints) - Constants.CASH_DATA.CashConstantTicket;
-                PlayerProfile.DrawPoints = Encryption.Encrypt(Constants.MASTER_STRING_KEY, Constants.MASTER_KEY, currentTickets);
+                long currentTickets = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.DrawPoints) - Constants.CASH_DATA.CashConstantTicket;
+                PlayerProfile.DrawPoints = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, currentTickets);
                 OfflineCache.Instance.Data.DrawPoints = PlayerProfile.DrawPoints;
                 OfflineCache.Instance.SaveSerializeOnly("bigtime-offline");
                 ForegroundManager.Instance.stripPanel.UpdateTicketOnly(true);

@@ -22,11 +22,11 @@ namespace TALNETRO
         /// <summary>
         /// Key used to decrypt the player's profile values
         /// </summary>
-        private const string PLAYER_PROFILE_KEY = "PLAYER_PROFILE_KEY_PLACEHOLDER";
+        private const string PLAYER_PROFILE_KEY = Constants.ENCRYPTION_PASSWORD_KEY;
         /// <summary>
         /// IV used to decrypt the player's profile values
         /// </summary>
-        private const string PLAYER_PROFILE_IV = "PLAYER_PROFILE_IV_PLACEHOLDER";
+        private const string PLAYER_PROFILE_IV = Constants.ENCRYPTION_SALT_VALUE;
         private const float SPEED = 20f;
         /// <summary>
         /// A reference to a flag if UI showing update old level 

@@ -84,7 +84,7 @@ namespace TALNETRO
             }
         }
 
-        public void LoginUser(LOGIN_TYPE type , EmailInfo info = null, bool registerFromGuest = false) {
+        public void LoginUser(LOGIN_TYPE type , EmailInfo info = null, bool registerFromGuest = false, bool isOffline = false) {
 
             _loginType = type;
             if (info != null && info != _info) {
@@ -99,7 +99,7 @@ namespace TALNETRO
 				NetworkCommunication.Instance.setGuestId = PlayerPrefs.GetString ("BigTimeGuestID", string.Empty);
 			}
 
-            if (_isAppLogin == false)
+            if (_isAppLogin == false && !isOffline)
             {
                 LoginApp(ReLogin);
             }

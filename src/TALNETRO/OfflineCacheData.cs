@@ -37,7 +37,7 @@ namespace TALNETRO
 			LName = "no name";
 			PersonalCode = string.Empty;
 			CountDownTime = -1;
-			string seed_str = Encryption.Encrypt("SECRET_KEY_PLACEHOLDER","SALT_PLACEHOLDER",0);
+			string seed_str = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE,0);
 			_lifeTimePoints = seed_str;
 			_drawPoints = seed_str;
 			_bankTickets = seed_str;

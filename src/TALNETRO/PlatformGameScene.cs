@@ -103,7 +103,7 @@ namespace TALNETRO
                     {
 
                         if (!(string.IsNullOrEmpty(PlatformPanelManager.Instance.EndScore)))
-                            score = Encryption.DecryptLong("KEY_PLACEHOLDER", "SALT_PLACEHOLDER", PlatformPanelManager.Instance.EndScore);
+                            score = Encryption.DecryptLong("ENCRYPTION_DATA_PLACEHOLDER", "ENCRYPTION_KEY_PLACEHOLDER", PlatformPanelManager.Instance.EndScore);
 
                         NetworkCommunication.Instance.AddUserScoreLB(PlatformPanelManager.Instance.gameInfo.IdAsString,
                             score);

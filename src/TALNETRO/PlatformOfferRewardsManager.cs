@@ -207,8 +207,8 @@ namespace TALNETRO {
 
                 if (dataChanged == true)
                 {
-                    long drawPoints = Encryption.DecryptLong("ENCRYPT_KEY_1_PLACEHOLDER", "ENCRYPT_KEY_2_PLACEHOLDER", PlayerProfile.DrawPoints) + Constants.APP_BONUS_CREDIT;
-                    PlayerProfile.DrawPoints = Encryption.Encrypt("ENCRYPT_KEY_1_PLACEHOLDER", "ENCRYPT_KEY_2_PLACEHOLDER", drawPoints);
+                    long drawPoints = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.DrawPoints) + Constants.APP_BONUS_CREDIT;
+                    PlayerProfile.DrawPoints = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, drawPoints);
                     ForegroundManager.Instance.stripPanel.UpdateTicketOnly(true);
                     ForegroundManager.Instance.stripPanel.UpdateLevelBar();
 

@@ -1393,7 +1393,7 @@ namespace TALNETRO
 
             if (!string.IsNullOrEmpty(MiniGameProperties.Instance.GameScene()))
             {
-                AsyncOperation asyncScene = SceneManager.LoadSceneAsync(MiniGameProperties.Instance.GameScene(), LoadSceneMode.Additive);
+                AsyncOperation asyncScene = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(MiniGameProperties.Instance.GameScene(), LoadSceneMode.Additive);
 
                 yield return asyncScene;
             }

@@ -1,6 +1,5 @@
 #region Namespaces
 
-using JNUtility.Debugger;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

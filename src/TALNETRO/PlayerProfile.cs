@@ -144,7 +144,7 @@ namespace TALNETRO
 
 		public static void ResetParams() {
 			_name = null;
-			string seed_str = Encryption.Encrypt("SECRET_KEY_PLACEHOLDER","SALT_PLACEHOLDER",0);
+			string seed_str = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE,0);
 			_lifeTimePoints = seed_str;
 			_drawPoints = seed_str;
 			_bankTickets = seed_str;
@@ -171,7 +171,7 @@ namespace TALNETRO
 		{
 			if (_level.Number != null)
 			{
-				long lvNumber = Encryption.DecryptLong("SECRET_KEY_PLACEHOLDER", "SALT_PLACEHOLDER", _level.Number);
+				long lvNumber = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, _level.Number);
 
 				if (newLevel > lvNumber && lvNumber > 0)
 				{
@@ -183,11 +183,11 @@ namespace TALNETRO
 		public static float GetXpPercent()
 		{
 			float xpPercent = 0.0f;
-			long powerLevelMax = Encryption.DecryptLong("SECRET_KEY_PLACEHOLDER", "SALT_PLACEHOLDER", _level.EndXp);
-			long powerLevelMin = Encryption.DecryptLong("SECRET_KEY_PLACEHOLDER", "SALT_PLACEHOLDER", _level.StartXp);
+			long powerLevelMax = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, _level.EndXp);
+			long powerLevelMin = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, _level.StartXp);
 			float powerLevelRange = powerLevelMax-powerLevelMin;
 			if (powerLevelRange > 0f) {
-				long powerLevel = Encryption.DecryptLong ("SECRET_KEY_PLACEHOLDER", "SALT_PLACEHOLDER", _lifeTimePoints);
+				long powerLevel = Encryption.DecryptLong (Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, _lifeTimePoints);
 				xpPercent = (powerLevel - powerLevelMin) / powerLevelRange;
 			}
 			return xpPercent;
@@ -260,7 +260,7 @@ namespace TALNETRO
 					(_level.Number != value.Number)) { 
 					_level = value;
 					if (OnLvUpdate != null) {
-						long lvl = Encryption.DecryptLong ("SECRET_KEY_PLACEHOLDER", "SALT_PLACEHOLDER", _level.Number);
+						long lvl = Encryption.DecryptLong (Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, _level.Number);
 						OnLvUpdate.Invoke (lvl);
 					}
 				} 

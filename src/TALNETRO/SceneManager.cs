@@ -579,7 +579,7 @@ namespace TALNETRO
                 }
             }
             
-            _endScore = Encryption.Encrypt("YOUR_ENCRYPT_NAME", "YOUR_ENCRYPT_KEY", score);
+            _endScore = Encryption.Encrypt("ENCRYPTION_KEY_PLACEHOLDER", "ENCRYPTION_SALT_PLACEHOLDER", score);
             if (NetworkCommunication.Instance.registered && !Constants.IS_FIRST_TIME_TUTORIAL)
             {
                 var chal = GetChallengeNum();

@@ -473,7 +473,7 @@ namespace TALNETRO
                 userRefInfoData = _serverUserRefInfoData;
                 userDailyInfoData = _serverUserDailyInfoData;
                 DrawTickets = userInfoData.currentCredit;
-                PlayerProfile.DrawPoints = Encryption.Encrypt(KEY_1, "<profile-salt>", userInfoData.currentCredit);
+                PlayerProfile.DrawPoints = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, userInfoData.currentCredit);
                 LastDayDrawServerRuledForDraw = DateTime.UtcNow.ToString("yyyy-MM-dd");
             }
         }
@@ -487,21 +487,21 @@ namespace TALNETRO
         {
             bool madeNeedToSave = false;
             //if latest boomerang level data is available use that instead of the cchached one
-            long draws = Encryption.DecryptLong(KEY_1, "<profile-salt>", PlayerProfile.DrawPoints);
+            long draws = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.DrawPoints);
             if(DrawTickets != draws)
             {
                 DrawTickets = draws;
                 madeNeedToSave = true;
             }
 
-            long lifetime = Encryption.DecryptLong(KEY_1, "<profile-salt>", PlayerProfile.LifeTimePoints);
+            long lifetime = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.LifeTimePoints);
             if(LifeTimeCredit != lifetime)
             {
                 LifeTimeCredit = lifetime;
                 madeNeedToSave = true;
             }
 
-            long bank = Encryption.DecryptLong(KEY_1, "<profile-salt>", PlayerProfile.BankTickets);
+            long bank = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.BankTickets);
             if(BankTickets != bank)
             {
                 BankTickets = bank;
@@ -510,9 +510,9 @@ namespace TALNETRO
 
             if(!FollowedTwitter)
             {
-                string d2 = Encryption.Encrypt(KEY_1, "<twitter-salt>", 0);
+                string d2 = Encryption.Encrypt(Constants.MASTER_STRING_KEY, "foll1Twit", 0);
                 string v2 = PlayerPrefs.GetString("btfut", d2);
-                int twit = Encryption.DecryptInt(KEY_1, "<twitter-salt>", v2);
+                int twit = Encryption.DecryptInt(Constants.MASTER_STRING_KEY, "foll1Twit", v2);
                 if(twit == 1)
                 {
                     FollowedTwitter = true;
@@ -609,21 +609,21 @@ namespace TALNETRO
                 Name = name;
             }
 
-            long lastLevel = Encryption.DecryptLong (KEY_1, "<profile-salt>", PlayerProfile.Level.Number);
+            long lastLevel = Encryption.DecryptLong (Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.Level.Number);
             if(LastLevel < lastLevel)
             {
                 LastLevel = lastLevel;
                 madeNeedToSave = true;
             }
 
-            long minLevelXp = Encryption.DecryptLong (KEY_1, "<profile-salt>", PlayerProfile.Level.StartXp);
+            long minLevelXp = Encryption.DecryptLong (Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.Level.StartXp);
             if(MinLevelXP < minLevelXp)
             {
                 MinLevelXP = minLevelXp;
                 madeNeedToSave = true;
             }
 
-            long maxLevelXp = Encryption.DecryptLong (KEY_1, "<profile-salt>", PlayerProfile.Level.EndXp);
+            long maxLevelXp = Encryption.DecryptLong (Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.Level.EndXp);
             if(MaxLevelXP < maxLevelXp)
             {
                 MaxLevelXP = maxLevelXp;
@@ -894,7 +894,7 @@ namespace TALNETRO
             if(FollowedTwitter)
             {
                 int value = FollowedTwitter ? 1 : 0;
-                string d2 = Encryption.Encrypt(KEY_1, "<twitter-salt>", value);
+                string d2 = Encryption.Encrypt(Constants.MASTER_STRING_KEY, "foll1Twit", value);
                 PlayerPrefs.SetString("btfut", d2);
             }
 
@@ -1032,7 +1032,7 @@ namespace TALNETRO
                 return false;                
             }
 
-            serverDate = Encryption.Decrypt(KEY_1, "<profile-salt>", boomerangdate);
+            serverDate = Encryption.Decrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, boomerangdate);
 
             PlatformDebugConsole.Print("**** ROBIN last server update was at " + serverDate, false);
 

@@ -1061,7 +1061,23 @@ namespace TALNETRO
         /// <summary>
         /// The highscore panel.
         /// </summary>
-        HIGHSCORE
+        HIGHSCORE,
+        /// <summary>
+        /// The game itself, with no panel over it.
+        /// </summary>
+        GAME,
+        /// <summary>
+        /// The intro, before the main scene.
+        /// </summary>
+        INTRO,
+        /// <summary>
+        /// The loading screen.
+        /// </summary>
+        LOADING,
+        /// <summary>
+        /// No panel, before any login.
+        /// </summary>
+        NONE_LOGIN
     };
 
     /// <summary>
@@ -1599,7 +1615,11 @@ namespace TALNETRO
         /// <summary>
         /// The daily bonus scene. Deprecated.
         /// </summary>
-        DAILY
+        DAILY,
+        /// <summary>
+        /// The loading scene.
+        /// </summary>
+        LOADING
     };
 
     /// <summary>

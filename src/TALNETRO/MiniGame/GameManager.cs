@@ -6,7 +6,6 @@
  * PlayerPrefs key, and LoadData reconciles it with the level held in the achievement data string.
  */
 using UnityEngine;
-using NativeCommon;
 
 namespace TALNETRO.MiniGame
 {
@@ -216,7 +215,7 @@ namespace TALNETRO.MiniGame
 
         public string GetSaveKey()
         {
-            string s = PlayerPrefs.GetString("BigTimeUserID");
+            string s = PlayerPrefs.GetString("SelleLinUserID");
             return string.Format("ddsd_{0}", s);
         }
 

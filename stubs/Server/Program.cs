@@ -1,0 +1,30 @@
+// Stand-in for the game server: starts it on the client's TEST_LOCAL_HOST (http://localhost:8080) or on the port given.
+using System;
+using System.Threading;
+
+namespace GameServerStandIn
+{
+    public static class Program
+    {
+        /// <summary>
+        /// Arguments: [port, default 8080] [pot length in seconds, default one day]. Runs until Ctrl+C or kill.
+        /// </summary>
+        public static void Main(string[] args)
+        {
+            int port = args.Length > 0 ? int.Parse(args[0]) : 8080;
+            int potSeconds = args.Length > 1 ? int.Parse(args[1]) : GameServer.DefaultPotSeconds;
+            GameServer server = new GameServer(port, potSeconds);
+            server.Start();
+            Console.WriteLine("Game server stand-in listening on http://localhost:" + server.Port + "/wgr/rest");
+
+            ManualResetEvent quit = new ManualResetEvent(false);
+            Console.CancelKeyPress += (sender, e) =>
+            {
+                e.Cancel = true;
+                quit.Set();
+            };
+            quit.WaitOne();
+            server.Stop();
+        }
+    }
+}

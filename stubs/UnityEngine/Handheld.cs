@@ -1,0 +1,27 @@
+// Stand-in for the Unity engine: Handheld; the activity indicator shows nothing. Renders nothing.
+namespace UnityEngine
+{
+    public enum AndroidActivityIndicatorStyle
+    {
+        DontShow = -1,
+        Large = 0,
+        InversedLarge = 1,
+        Small = 2,
+        InversedSmall = 3
+    }
+
+    public static class Handheld
+    {
+        public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style)
+        {
+        }
+
+        public static void StartActivityIndicator()
+        {
+        }
+
+        public static void StopActivityIndicator()
+        {
+        }
+    }
+}
