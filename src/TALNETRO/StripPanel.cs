@@ -257,7 +257,8 @@ namespace TALNETRO
         {
             if (userRefInfo.howManyTickets > 0)
             {
-                ForegroundManager.Instance.OpenPopupSpecial(POPUP.REF_BONUS, null, new long[] { userRefInfo.howManyTickets },
+                // DialogInfo takes a line's number by its line index: the tickets line is the second.
+                ForegroundManager.Instance.OpenPopupSpecial(POPUP.REF_BONUS, null, new long[] { userRefInfo.howManyPeople, userRefInfo.howManyTickets },
                     new string[] { Conversion.AddCommas(userRefInfo.howManyTickets), Conversion.AddCommas(userRefInfo.howManyPeople) });
             }
         }
