@@ -258,6 +258,7 @@ public class DDGameManager : Singleton<DDGameManager>
             yield return null;
         }
         CurrentTutorialStep++;
+        TALNETRO.DraneVelConnector.Instance.FinishedStepTutorial();
 
         TutorialPause = true;
         playerController.GetComponent<Rigidbody>().isKinematic = true;
@@ -279,5 +280,6 @@ public class DDGameManager : Singleton<DDGameManager>
         TutorialPause = false;
 
         CurrentTutorialStep++;
+        TALNETRO.DraneVelConnector.Instance.FinishedStepTutorial();
     }
 }

@@ -60,6 +60,7 @@ namespace Start
             if (enemies > 0)
             {
                 GameObject ticket = Make.Off(Make.Node("Ticket", floor.transform, false, typeof(SphereCollider), typeof(Ticket)));
+                Mesh("TicketMesh", ticket.transform);
                 ticket.tag = "Ticket";
                 ticket.GetComponent<SphereCollider>().isTrigger = true;
                 ticket.transform.localPosition = new Vector3(0f, 0f, -Radius);
@@ -97,7 +98,8 @@ namespace Start
             game.playerController = ball;
             ball.transform.position = new Vector3(0f, 2f, -Radius);
             ball.transform.localScale = Vector3.one * 0.5f;
-            ball.GetComponent<SphereCollider>().radius = 0.4f;
+            // Small enough that a bounce, which waits until the centre is within 0.45 of the squashed height, reaches the surface.
+            ball.GetComponent<SphereCollider>().radius = 0.3f;
             Make.Set(ball, "thisRigidbody", ball.GetComponent<Rigidbody>());
             Make.Set(ball, "mesh", Mesh("Mesh", ball.transform));
             ball.PrimaryColors = Enumerable.Repeat(Color.white, Characters).ToList();

@@ -104,6 +104,13 @@ namespace Start
             else if (type == typeof(Gameover))
             {
                 Gameover gameover = panel.GetComponent<Gameover>();
+                gameover.scoreBoard = Make.Ui("scoreBoard", t, typeof(ScoreBoard), typeof(ScoreBoardClips)).GetComponent<ScoreBoard>();
+                gameover.scoreBoard.myAnimator = gameover.scoreBoard.GetComponent<Animator>();
+                // The level bar's burst plays once; when it has died out the bar tells whether the level went up.
+                gameover.scoreBoard.levelSlider = Make.Ui<LevelSlider>("levelSlider", gameover.scoreBoard.transform);
+                ParticleSystem.MainModule burst = (gameover.scoreBoard.levelSlider.particle = Make.Node("particle", gameover.scoreBoard.levelSlider.transform, false, typeof(ParticleSystem)).GetComponent<ParticleSystem>()).main;
+                burst.loop = false;
+                burst.duration = burst.startLifetime = 0.5f;
                 gameover.leaderContent = Make.Ui<LeaderboardContent>("Leaders", Make.Ui("Leaderboard", t, typeof(Image)).transform);
                 gameover.leaderContent.itemPrefab = Make.Asset("LeaderboardItem", () =>
                 {
@@ -114,6 +121,8 @@ namespace Start
                     }
                     return item;
                 });
+                gameover.proTip = Make.Off(Make.Ui("proTip", t, typeof(ProTip)));
+                Make.Ui("TipText", gameover.proTip.transform, typeof(Text));
                 gameover.challenge = EndGamePopup("challenge", t);
                 gameover.levelup = EndGamePopup("levelup", t);
             }
@@ -129,6 +138,9 @@ namespace Start
                 AnimatedImageUI door = Make.Ui("Door", t, typeof(Image), typeof(AnimatedImageUI)).GetComponent<AnimatedImageUI>();
                 door.Frames = Enumerable.Range(0, 8).Select(i => Resources.Load<Sprite>("Door" + i)).ToArray();
                 Make.Set(panel.GetComponent<Bank>(), "_door", door);
+                // Where the tickets fly from and to: the bank's slot, in front of the midground camera.
+                panel.GetComponent<Bank>().ticketPosition = Make.Ui("ticketPosition", t).transform;
+                panel.GetComponent<Bank>().ticketPosition.localPosition = new Vector3(0f, 0f, 10f);
             }
             else if (type == typeof(CharityPick))
             {
@@ -137,19 +149,44 @@ namespace Start
                     Make.Ui("Charity" + i, t, typeof(CharityObject));
                 }
             }
+            else if (type == typeof(Agreement))
+            {
+                Agreement agreement = panel.GetComponent<Agreement>();
+                agreement.monthScroller = Birthday("monthScroller", BIRTHDAY.MONTH, t);
+                agreement.dayScroller = Birthday("dayScroller", BIRTHDAY.DAY, t);
+                agreement.yearScroller = Birthday("yearScroller", BIRTHDAY.YEAR, t);
+            }
             else if (type == typeof(InviteButtons))
             {
                 panel.GetComponent<InviteButtons>().layoutGroup = Make.Ui("layoutGroup", t, typeof(VerticalLayoutGroup)).GetComponent<RectTransform>();
             }
             else if (type == typeof(WinnersPanel))
             {
-                panel.GetComponent<WinnersPanel>().talnetroPrefab = Make.Asset("TalnetroObject", () =>
+                // The list shows rows of three winners: it holds three rows and adds rows from the prefab as more come in.
+                WinnersPanel winners = panel.GetComponent<WinnersPanel>();
+                winners.talnetroPrefab = Make.Asset("WinnersRow", () =>
                 {
-                    TalnetroObject winner = Make.UiButton("TalnetroObject", null, typeof(TalnetroObject)).GetComponent<TalnetroObject>();
-                    winner.background = Make.Ui<Image>("background", Make.Ui("Frame", winner.transform).transform);
-                    winner.prizeText = Make.Ui<Text>("prizeText", Make.Ui("Prize", winner.transform).transform);
-                    return Make.Fill(winner.gameObject);
+                    GameObject row = Make.Ui("WinnersRow", null);
+                    for (int i = 0; i < 3; i++)
+                    {
+                        TalnetroObject winner = Make.UiButton("TalnetroObject", row.transform, typeof(TalnetroObject)).GetComponent<TalnetroObject>();
+                        winner.background = Make.Ui<Image>("background", Make.Ui("Frame", winner.transform).transform);
+                        winner.prizeText = Make.Ui<Text>("prizeText", Make.Ui("Prize", winner.transform).transform);
+                    }
+                    return Make.Fill(row);
                 });
+                winners.scorllRect = Make.Scroll("scorllRect", t);
+                for (int i = 0; i < 3; i++)
+                {
+                    UnityEngine.Object.Instantiate(winners.talnetroPrefab, winners.scorllRect.content);
+                }
+            }
+            else if (type == typeof(WinnerPanel))
+            {
+                WinnerPanel winner = panel.GetComponent<WinnerPanel>();
+                winner.like = Localized("like", t, "TALNETRO.Main.WINNER.Likes");
+                winner.ticketEntered = Localized("ticketEntered", t, "TALNETRO.Main.WINNER.Tickets");
+                winner.time = Localized("time", t, string.Empty);
             }
             else if (type == typeof(TalnetroVortex))
             {
@@ -180,6 +217,14 @@ namespace Start
             return Make.Fill(panel);
         }
 
+        /// <summary>A text that shows the localized line of its key.</summary>
+        private static Text Localized(string name, Transform parent, string key)
+        {
+            Text text = Make.Ui(name, parent, typeof(Text), typeof(LocalizedTextUI)).GetComponent<Text>();
+            text.GetComponent<LocalizedTextUI>().Key = key;
+            return text;
+        }
+
         /// <summary>The spinning game icons of the lobby, with the mini-game's play button (wired in the Inspector).</summary>
         private static SpriteFade GameIcons(Transform panel)
         {
@@ -188,10 +233,11 @@ namespace Start
             return icons;
         }
 
-        /// <summary>One offer of the free stuff list, named after its type, with its ticket bars.</summary>
+        /// <summary>One offer of the free stuff list (a cross-promotion has its own button), named after its type, with its ticket bars.</summary>
         private static FreeButton Offer(OFFER_TYPE offer, Transform content)
         {
-            FreeButton button = Make.UiButton(offer.ToString(), content, typeof(FreeButton)).GetComponent<FreeButton>();
+            Type kind = offer == OFFER_TYPE.GAME_REWARD ? typeof(NewGameRewardButton) : typeof(FreeButton);
+            FreeButton button = Make.UiButton(offer.ToString(), content, kind).GetComponent<FreeButton>();
             button.ButtonType = offer;
             Transform tickets = Make.Ui("BackgroundTickets", Make.Ui("Bar", button.transform).transform).transform;
             Make.Ui("TextInfo", tickets, typeof(Text));
@@ -203,7 +249,7 @@ namespace Start
         /// <summary>An end-of-game notice (challenge, level up) that shows its board prefab.</summary>
         private static ShowEndGamePopup EndGamePopup(string name, Transform panel)
         {
-            ShowEndGamePopup popup = Make.Ui(name, panel, typeof(Animator), typeof(ShowEndGamePopup)).GetComponent<ShowEndGamePopup>();
+            ShowEndGamePopup popup = Make.Ui(name, panel, typeof(Animator), typeof(ShowEndGamePopup), typeof(EndGamePopupClips)).GetComponent<ShowEndGamePopup>();
             popup.prefab = Make.Asset("ClickableObject", () =>
             {
                 ClickableObject board = Make.Node("ClickableObject", null, false, typeof(BoxCollider), typeof(ClickableObject)).GetComponent<ClickableObject>();
@@ -234,7 +280,10 @@ namespace Start
             return toggle;
         }
 
-        /// <summary>The big winner reveal of the draw, with its animated parts found by name.</summary>
+        /// <summary>
+        /// The big winner reveal of the draw, with its animated parts found by name; the ticket's animations call
+        /// WinnerTicketStart and, at their end, AnimationEvent.
+        /// </summary>
         private static GameObject BigWinner()
         {
             Transform root = Make.Node("BigWinner", null, false, typeof(BigTalnetroVortex)).transform;
@@ -243,10 +292,28 @@ namespace Start
             Make.Node("Camera", root, false, typeof(Camera));
             Make.Node("Winrs_With_Stars", root, false, typeof(Animator));
             Make.Node("Prize", Make.Node("NextPrize", root, false, typeof(Animator)).transform, false, typeof(TextMesh));
-            Transform ticket = Make.Node("Big_Talnetro_Ticket", root, false, typeof(Animator)).transform;
+            Transform ticket = Make.Node("Big_Talnetro_Ticket", root, false, typeof(Animator), typeof(WinnerTicketStart), typeof(AnimationEvent)).transform;
             Make.Node("BigWinnerName", ticket, false, typeof(TextMesh));
             Make.Node("BigWinnerQuote", ticket, false, typeof(TextMesh));
+            TalnetroBarFade bar = Make.Node("TalnetroBar", root, false, typeof(Animator), typeof(TalnetroBarFade)).GetComponent<TalnetroBarFade>();
+            bar.line1 = Make.Node("line1", bar.transform, false, typeof(TextMesh), typeof(LocalizedTextMesh)).GetComponent<LocalizedTextMesh>();
+            bar.animator = bar.GetComponent<Animator>();
             return Make.Fill(root.gameObject);
+        }
+
+        /// <summary>A birth-date picker (shown on a tap): a list of buttons, made from its item prefab, one per month, day or year.</summary>
+        private static ScrollBtnSelection Birthday(string name, BIRTHDAY type, Transform panel)
+        {
+            ScrollBtnSelection picker = Make.Off(Make.Ui(name, panel, typeof(ScrollRect), typeof(ScrollBtnSelection))).GetComponent<ScrollBtnSelection>();
+            Make.Ui("Content", picker.transform, typeof(VerticalLayoutGroup));
+            picker.type = type;
+            picker.buttonPrefab = Make.Asset("BirthdayItem", () =>
+            {
+                Button item = Make.UiButton("BirthdayItem", null);
+                item.GetComponentInChildren<Text>().gameObject.AddComponent<LocalizedTextUI>();
+                return item.gameObject;
+            });
+            return picker;
         }
 
         /// <summary>A popup shown over the foreground canvas.</summary>
@@ -257,7 +324,7 @@ namespace Start
 
         /// <summary>
         /// The foreground UI: its canvas with the in-game bar, the top strip (online and offline), the loader, the
-        /// in-house ad and the popup with its kinds.
+        /// in-house ad and the popup with its kinds (the special kind scrolls its text) and its buttons.
         /// </summary>
         public static GameObject Foreground()
         {
@@ -282,7 +349,11 @@ namespace Start
 
             Make.Ui("Loading", canvas, typeof(Image), typeof(Loading));
             Make.Off(Make.Ui("TalnetroAdForeground", canvas, typeof(TalnetroAdForeground)));
-            Make.Off(Make.Ui("Popup", canvas, typeof(Popup)));
+            Popup popup = Make.Off(Make.Ui("Popup", canvas, typeof(Popup))).GetComponent<Popup>();
+            popup.special = Make.Ui<SpecialPopup>("special", popup.transform);
+            popup.button1Obj = (popup.button1 = Make.UiButton("button1", popup.transform)).GetComponent<RectTransform>();
+            popup.button2Obj = (popup.button2 = Make.UiButton("button2", popup.transform)).GetComponent<RectTransform>();
+            Make.Ui<Text>("info", Make.Scroll("scroll", popup.special.transform).content);
             return Make.Fill(root);
         }
 

@@ -210,6 +210,7 @@ namespace TALNETRO
 					NetworkCommunication.Instance.GetUserStart();
 				}
 			}
+			UpdateGameover(isSendingData);
 		}
 
 		private static bool _isFirstTimeTutorial = false;

@@ -186,7 +186,7 @@ namespace TALNETRO
                 if (!(PlatformPanelManager.Instance.CheckTutorial()))
                 {
                     ForegroundManager.Instance.PlayTouchEffectForwardSound();
-                    if (PlatformPanelManager.Instance.currentScene == SCENE.GAME && PanelManager.Instance.type == PANEL.GAME &&
+                    if (PlatformPanelManager.Instance.currentScene == SCENE.GAME && PanelManager.Instance.type == PANEL.NONE &&
                         !(PlatformPanelManager.Instance.GameIsAlreadyOver))
                     {
                         PlatformPanelManager.Instance.Pause(true);
@@ -198,7 +198,7 @@ namespace TALNETRO
                 if (!(SceneManager.Instance.CheckTutorial()))
                 {
                     ForegroundManager.Instance.PlayTouchEffectForwardSound();
-                    if (SceneManager.Instance.currentScene == SCENE.GAME && PanelManager.Instance.type == PANEL.GAME)
+                    if (SceneManager.Instance.currentScene == SCENE.GAME && PanelManager.Instance.type == PANEL.NONE)
                     {
                         Debug.Log(" SceneManager.Instance.GameIsAlreadyOver " + SceneManager.Instance.GameIsAlreadyOver);
                         if (!(SceneManager.Instance.GameIsAlreadyOver))

@@ -916,20 +916,6 @@ namespace TALNETRO
 
             if (isAppBonus == true)
             {
-                var ownerDrawPoints = Encryption.DecryptLong(Constants.ENCRYPT_FILENAME, Constants.ENCRYPT_FILEPASS, PlayerProfile.DrawPoints);
-                long drawPoints;
-                if (ForegroundManager.Instance.stripPanel.CheckTicketSync(ownerDrawPoints, -1))
-                {
-                    drawPoints = ownerDrawPoints;
-                }
-                else
-                {
-                    drawPoints = Encryption.DecryptLong(Constants.ENCRYPT_FILENAME, Constants.ENCRYPT_FILEPASS, OfflineCache.Instance.Data.DrawPoints);
-                }
-
-                PlayerProfile.DrawPoints = Encryption.Encrypt(Constants.ENCRYPT_FILENAME, Constants.ENCRYPT_FILEPASS, drawPoints + Constants.INVITE_TICKET_AMOUNT);
-                OfflineCache.Instance.Save("bigtime-offline");
-                ForegroundManager.Instance.stripPanel.UpdateTicketOnly(true);
                 AddCredit("Bonus", "user_bonus");
             }
             else

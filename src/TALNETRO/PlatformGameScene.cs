@@ -167,6 +167,8 @@ namespace TALNETRO
 
         void OnDisable()
         {
+            NetworkCommunication.OnConnection -= CheckConnection;
+            NetworkCommunication.OnLoginGameFinished -= OnLoginGameFinished;
             ShowForegroundFade(_foregroundDefaultAlpha);
         }
 

@@ -1063,10 +1063,6 @@ namespace TALNETRO
         /// </summary>
         HIGHSCORE,
         /// <summary>
-        /// The game itself, with no panel over it.
-        /// </summary>
-        GAME,
-        /// <summary>
         /// The intro, before the main scene.
         /// </summary>
         INTRO,

@@ -19,6 +19,9 @@ namespace GameServerStandIn
 
         public int Port { get; private set; }
 
+        /// <summary>What the server holds; a test reads it, or sets it up as another device or the draw schedule would.</summary>
+        public readonly ServerState State;
+
         /// <summary>
         /// Port 0 picks a free loopback port. potSeconds is the length of a pot, from one draw to the next.
         /// </summary>
@@ -32,7 +35,8 @@ namespace GameServerStandIn
                 Port = ((IPEndPoint)probe.LocalEndpoint).Port;
                 probe.Stop();
             }
-            _handlers = new Handlers(new ServerState(potSeconds));
+            State = new ServerState(potSeconds);
+            _handlers = new Handlers(State);
         }
 
         public void Start()

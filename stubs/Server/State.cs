@@ -248,7 +248,7 @@ namespace GameServerStandIn
         #region Credits
         /// <summary>
         /// Adds the ticket value of each entry's event times its num, all or nothing. Returns 0, or the client's code for the first bad entry:
-        /// 7 an unknown bonus code, 8 a bonus code already used, -1 an unknown event or count.
+        /// 7 an unknown bonus code, 8 a bonus code already used, -1 an unknown event or count. A code the user typed ends in "!".
         /// </summary>
         public int AddCredits(Player player, List<Dictionary<string, string>> entries)
         {
@@ -263,7 +263,7 @@ namespace GameServerStandIn
                     return -1;
                 }
                 string code = Get(entry, "code");
-                code = code == "NO_BONUS" ? string.Empty : code;
+                code = code == "NO_BONUS" ? string.Empty : code.TrimEnd('!');
                 if (code != string.Empty && !Events.Any(e => e.Name == "user_bonus_" + code))
                 {
                     return 7;

@@ -21,6 +21,7 @@ namespace UnityEngine
         public bool GetBool(string name) => GetBool(StringToHash(name));
         public bool GetBool(int id) => _parameters.TryGetValue(id, out object v) && (bool)v;
         public void SetInteger(string name, int value) => _parameters[StringToHash(name)] = value;
+        public int GetInteger(string name) => _parameters.TryGetValue(StringToHash(name), out object v) ? (int)v : 0;
         public void SetTrigger(string name) => _parameters[StringToHash(name)] = true;
 
         public void Play(string stateName)

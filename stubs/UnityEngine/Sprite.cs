@@ -3,7 +3,8 @@ namespace UnityEngine
 {
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
+        /// <summary>A placeholder sprite (a blank asset) has a blank texture.</summary>
+        public Texture2D texture { get; private set; } = new Texture2D(8, 8);
         public Rect rect { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
 

@@ -17,9 +17,10 @@ namespace Game.Tests
 		public readonly GameServer Server;
 		public readonly Device Device = new Device(TextWriter.Null);
 
-		public Flows()
+		/// <summary>potSeconds: the server's time from one draw to the next.</summary>
+		public Flows(int potSeconds = GameServer.DefaultPotSeconds)
 		{
-			Server = new GameServer(0);
+			Server = new GameServer(0, potSeconds);
 			Server.Start();
 			World.Fresh();
 			Hosts.Map = "*=http://127.0.0.1:" + Server.Port;
@@ -46,6 +47,71 @@ namespace Game.Tests
 		public static bool Shown(PANEL panel)
 		{
 			return PanelManager.Instance.type == panel && PanelManager.Instance.currentPanel.isOpen && !PanelManager.Instance.OpeningNewPanel;
+		}
+
+		/// <summary>A finger taps the screen at (x, y): press, a frame, release, a frame.</summary>
+		public void Tap(float x, float y)
+		{
+			Device.Execute("press " + x + " " + y);
+			EngineLoop.Step();
+			Device.Execute("release");
+			EngineLoop.Step();
+		}
+
+		/// <summary>
+		/// The lobby asks for the day's bonus at once and shows the daily machine: taps its top, then pod N, then anywhere
+		/// for the prize, and waits for the lobby.
+		/// </summary>
+		public void TakeDailyBonus(int pod = 1)
+		{
+			Do(null, () => UnityEngine.Object.FindObjectOfType<dailyBonusControl>() != null);
+			Tap(540, 1293);
+			EngineLoop.Run(2f);
+			Tap(125 + 166 * (pod - 1), 627);
+			EngineLoop.Run(3f);
+			Tap(540, 960);
+			Do(null, () => Shown(PANEL.GAME_SELECTION));
+		}
+
+		/// <summary>Plays the running mini-game as a user does, dragging the tower round and round, until the run ends on the game over panel.</summary>
+		public void PlayUntilGameOver()
+		{
+			for (int i = 0; !Shown(PANEL.GAMEOVER); i++)
+			{
+				Assert.True(i < 1000, Device.Screen());
+				Device.Execute("press 100 960");
+				Device.Execute("move 230 960");
+				Device.Execute("release");
+				EngineLoop.Run(0.5f);
+			}
+		}
+
+		/// <summary>An email account (password "secret", terms accepted) that another device made on the server.</summary>
+		public Player EmailAccount(string email = "ann@example.com")
+		{
+			Player player = Server.State.AddPlayer("Player");
+			player.Email = email;
+			player.PassHash = MD5Core.GetHashString("secret");
+			player.PolicyAccepted = true;
+			return player;
+		}
+
+		/// <summary>
+		/// An email account that another device made (terms accepted, holding the tickets given) logs in from the
+		/// email-login panel, up to the lobby. Call it before any frame runs. lifetime: the tickets it earned so far (its level).
+		/// </summary>
+		public Player LoginByEmail(long tickets = 0, long lifetime = 0)
+		{
+			Player player = EmailAccount();
+			player.Credit = tickets;
+			player.Lifetime = lifetime;
+			Do(null, () => Shown(PANEL.LOGIN_CHOICE), 60f);
+			PlayerPrefs.SetInt("BigTimeShowedTutorials", 1);
+			Do("tap loginEmailButton", () => Shown(PANEL.LOGIN_EMAIL));
+			Do("type email " + player.Email);
+			Do("type password secret");
+			Do("tap loginButton", () => Shown(PANEL.GAME_SELECTION) && ForegroundManager.Instance.stripPanel.isReady, 60f);
+			return player;
 		}
 
 		/// <summary>First launch, then the guest login. A device that showed the tutorials before skips the first-time tutorial.</summary>

@@ -1,43 +1,58 @@
-// The start's first scene, run against the server stand-in: a first launch, the guest login and the first-time lobby.
+// The start's first scene, run against the server stand-in by the device's input lines (the README's example): a new guest's first
+// launch, guest login, first game from the first-time lobby to its end, and the way home to the lobby with the tickets won.
 using Game.Tests;
-using GameServerStandIn;
-using Start;
-using System.IO;
 using TALNETRO;
 using UnityEngine;
 using Xunit;
 
 public class StartTests
 {
-    [Fact]
-    public void FirstLaunchOffersTheLoginChoiceAndTheGuestLoginOpensTheFirstTimeLobby()
+    /// <summary>Runs input lines as the device does: "wait N" lets N seconds of frames pass.</summary>
+    private static void Lines(Flows f, params string[] lines)
     {
-        GameServer server = new GameServer(0);
-        server.Start();
-        try
+        foreach (string line in lines)
         {
-            World.Fresh();
-            Hosts.Map = "*=http://127.0.0.1:" + server.Port;
-            FirstScene.Launch();
-            Device device = new Device(TextWriter.Null);
-
-            Assert.True(EngineLoop.RunUntil(() => Shown(PANEL.LOGIN_CHOICE), 60), device.Screen());
-            device.Execute("tap loginGuestButton");
-            Assert.True(EngineLoop.RunUntil(() => Shown(PANEL.LOGIN_GUEST), 10), device.Screen());
-            device.Execute("tap loginButton");
-            Assert.True(EngineLoop.RunUntil(() => Shown(PANEL.FIRST_TUTORIAL) && ForegroundManager.Instance.stripPanel.isReady, 60), device.Screen());
-            Assert.True(ForegroundManager.Instance.stripPanel.CheckTicketSync(0, -1));
-        }
-        finally
-        {
-            server.Stop();
-            EngineLoop.Reset(true);
+            if (line.StartsWith("wait "))
+            {
+                EngineLoop.Run(float.Parse(line.Substring(5), System.Globalization.CultureInfo.InvariantCulture));
+            }
+            else
+            {
+                f.Device.Execute(line);
+            }
         }
     }
 
-    /// <summary>The panel is open and takes taps (its listeners are on).</summary>
-    private static bool Shown(PANEL panel)
+    [Fact]
+    public void NewGuestLogsInPlaysTheFirstGameAndGoesHomeToTheLobbyWithItsTickets()
     {
-        return PanelManager.Instance.type == panel && !PanelManager.Instance.OpeningNewPanel;
+        using (var f = new Flows())
+        {
+            Lines(f, "wait 3");
+            Assert.True(Flows.Shown(PANEL.LOGIN_CHOICE), f.Device.Screen());
+            Lines(f, "tap loginGuestButton", "wait 1", "tap loginButton", "wait 3");
+            Assert.True(Flows.Shown(PANEL.FIRST_TUTORIAL) && ForegroundManager.Instance.isPopupShow, f.Device.Screen());
+            Assert.True(ForegroundManager.Instance.stripPanel.CheckTicketSync(0, -1));
+
+            // A tap closes the how-to-play note; the play button starts the first game, in its tutorial: a tap, then a drag.
+            Lines(f, "press 540 960", "release", "wait 1", "send PlayGameButton ClickButton", "wait 2");
+            DDGameManager game = Object.FindObjectOfType<DDGameManager>();
+            Assert.True(PlatformPanelManager.Instance.currentScene == SCENE.GAME && game.TutorialPause, f.Device.Screen());
+            Lines(f, "press 540 960", "release", "wait 1", "press 800 960", "move 575 960", "release", "wait 4");
+            Assert.True(PlatformPanelManager.Instance.IsTutorialComplete());
+            f.PlayUntilGameOver();
+
+            // The game over shows the tickets and the prize pot, counts the tickets won, and lets the player go home.
+            Lines(f, "wait 2", "tap nextButton", "wait 1", "tap nextButton", "wait 6");
+            Gameover gameover = (Gameover)PanelManager.Instance.currentPanel;
+            Assert.True(gameover.homeButton.gameObject.activeInHierarchy, f.Device.Screen());
+            long tickets = gameover.scoreBoard.totalTickets;
+            Assert.True(tickets > 0 && f.Server.State.Players[NetworkID.UserID].Credit >= tickets);
+
+            // Home: the lobby shows the bank and the draw, then itself, with the tickets on the strip.
+            Lines(f, "tap homeButton", "wait 3", "tap nextButton", "wait 1", "tap nextButton", "wait 1");
+            Assert.True(Flows.Shown(PANEL.GAME_SELECTION) && !ForegroundManager.Instance.isPopupShow, f.Device.Screen());
+            Assert.Contains("strip tickets " + Conversion.AddCommas(tickets), f.Device.Screen());
+        }
     }
 }

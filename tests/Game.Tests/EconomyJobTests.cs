@@ -1,0 +1,305 @@
+// Jobs 21-29 run through the panels as the user does: the daily bonus, the bank, the wallet, referral and bonus codes,
+// invites, the winners and their likes, the draw; the strip's tickets and its tutorial masks as the game drives them.
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using GameServerStandIn;
+using TALNETRO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class EconomyJobTests
+	{
+		/// <summary>The server's record of the signed-in user.</summary>
+		private static Player Me(Flows f)
+		{
+			return f.Server.State.Players[NetworkID.UserID];
+		}
+
+		private static string Strip(Flows f)
+		{
+			return ForegroundManager.Instance.stripPanel.Online.ticketSize.text;
+		}
+
+		/// <summary>Waits for the popup that shows the text, then taps its button.</summary>
+		private static void Popup(Flows f, string text, string button = "button1")
+		{
+			f.Do(null, () => f.Device.Screen().Contains(text));
+			f.Do("tap " + button, () => !ForegroundManager.Instance.isPopupShow);
+		}
+
+		/// <summary>Takes the day's bonus the lobby offers at once, and declines the storage permission the lobby asks for next.</summary>
+		private static void TakeDailyBonus(Flows f, int pod = 1)
+		{
+			f.TakeDailyBonus(pod);
+			Popup(f, "save to your media file", "button2");
+		}
+
+		/// <summary>A draw the server made two hours ago, won by a new player holding the tickets.</summary>
+		private static void PastDraw(Flows f, string winner, long tickets)
+		{
+			f.Server.State.AddPlayer(winner).Credit = tickets;
+			f.Server.State.Target = DateTime.UtcNow.AddHours(-2);
+			f.Server.State.Tick();
+		}
+
+		/// <summary>Frames at the device's pace (the draw runs on the server's clock) until the condition holds.</summary>
+		private static bool RealTime(Func<bool> until, double seconds)
+		{
+			Stopwatch clock = Stopwatch.StartNew();
+			while (!until())
+			{
+				if (clock.Elapsed.TotalSeconds > seconds)
+				{
+					return false;
+				}
+				EngineLoop.Step();
+				Thread.Sleep(TimeSpan.FromSeconds(EngineLoop.FrameTime));
+			}
+			return true;
+		}
+
+		[Fact]
+		public void Job21_TheDailyMachineCreditsTheDaysTicketsAndTheButtonThenCountsDown()
+		{
+			using (var f = new Flows())
+			{
+				// The lobby asks for the day's bonus by itself; pod 4 turns before it opens.
+				f.LoginAsGuest();
+				TakeDailyBonus(f, 4);
+				Assert.Equal((50L, "50"), (Me(f).Credit, Strip(f)));
+				Assert.Equal(1, PlayerPrefs.GetInt("BigTimeDailyBonusMultiply"));
+				// Job 29: the charity is off here, so the lobby shows no charity button.
+				Assert.DoesNotContain("charityButton", f.Device.Screen());
+
+				// The daily button, tapped when the day's bonus is taken, counts down to the next one.
+				f.Tap(540, 960);
+				f.Do(null, () => f.Device.Screen().Contains("countDownText"));
+				TimeSpan left = TimeSpan.Parse(UnityEngine.Object.FindObjectOfType<PopupDaily>().countDownText.text);
+				Assert.InRange((DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow - left).TotalSeconds, -5, 5);
+				f.Do("tap closeButton", () => UnityEngine.Object.FindObjectOfType<PopupDaily>() == null);
+				Assert.Equal(50, Me(f).Credit);
+			}
+		}
+
+		[Fact]
+		public void Job22_TheBankTakesAndGivesBackTicketsWithItsAmountButtons()
+		{
+			using (var f = new Flows())
+			{
+				// The bank closes for 15 minutes before a draw: the next draw is a day away.
+				f.Server.State.Target = DateTime.UtcNow.AddDays(1);
+				Player me = f.LoginByEmail(1000);
+				TakeDailyBonus(f);
+				f.Do("tap bankButton", () => Flows.Shown(PANEL.BANK));
+				Bank bank = UnityEngine.Object.FindObjectOfType<Bank>();
+
+				f.Do("tap Deposit");
+				f.Do("tap N1K", () => bank.N1K.interactable && Strip(f) == "50");
+				Assert.Equal((50L, 1000L), (me.Credit, me.Bank));
+				Assert.Equal("1,000", bank.BankContent.ticketText.text);
+				f.Do("tap N100");
+				Popup(f, "You do not have enough tickets in the bank.");
+
+				// A withdrawal of more than the bank holds takes it all.
+				f.Do("tap Withdraw");
+				f.Do("tap N10K", () => bank.N10K.interactable && Strip(f) == "1,050");
+				Assert.Equal((1050L, 0L), (me.Credit, me.Bank));
+				f.Do("tap N100");
+				Popup(f, "Your bank has no tickets.");
+			}
+		}
+
+		[Fact]
+		public void Job23_TheWalletConvertsTicketsToCashAndCashesItOut()
+		{
+			using (var f = new Flows())
+			{
+				// The wallet closes for 15 minutes before a draw: the next draw is a day away.
+				f.Server.State.Target = DateTime.UtcNow.AddDays(1);
+				Player me = f.LoginByEmail(10000);
+				me.CashBalance = 10;
+				TakeDailyBonus(f);
+				f.Do("tap walletButton", () => Flows.Shown(PANEL.INVITE_STATUS) && !ForegroundManager.Instance.isLoading);
+				InviteStatusToggle earned = UnityEngine.Object.FindObjectOfType<InviteStatusToggle>();
+				Assert.Equal("$ 10.00", earned.balance.text);
+
+				f.Do("tap transferButton");
+				Popup(f, "Convert <color=#ffcc00>10,000</color> tickets");
+				f.Do(null, () => !ForegroundManager.Instance.isLoading && Strip(f) == "50");
+				Assert.Equal((50L, 10.1), (me.Credit, me.CashBalance));
+				Assert.Equal("$ 10.10", earned.balance.text);
+				Assert.Contains("userName: Ticket Conversion", f.Device.Screen());
+
+				f.Do("tap paypalButton", () => f.Device.Screen().Contains("Cashed Out"));
+				f.Do("type emailInput ann@paypal.example");
+				f.Do("tap button1", () => !ForegroundManager.Instance.isLoading && earned.processing.text == "$ 10.10");
+				Assert.Equal((0.0, 10.1, "ann@paypal.example"), (me.CashBalance, me.PendingCash, me.CashEmail));
+				Assert.Equal("$ 0.00", earned.balance.text);
+			}
+		}
+
+		[Fact]
+		public void Job24_TheAccountPanelTakesAFriendsReferralCodeButNotTheUsersOwn()
+		{
+			using (var f = new Flows())
+			{
+				Player friend = f.Server.State.AddPlayer("Friend");
+				Player me = f.LoginByEmail();
+				TakeDailyBonus(f);
+				f.Do("tap settingsButton", () => Flows.Shown(PANEL.ACCOUNT));
+
+				f.Do("tap enterButton", () => ForegroundManager.Instance.isPopupShow);
+				f.Do("send specialWelcome ValueChange " + me.RefCode);
+				f.Do("tap button1");
+				Popup(f, "You cannot use your own referral code.");
+				Assert.Equal(string.Empty, me.RefUsed);
+
+				f.Do("tap enterButton", () => ForegroundManager.Instance.isPopupShow);
+				f.Do("send specialWelcome ValueChange " + friend.RefCode.ToUpper());
+				f.Do("tap button1", () => me.RefUsed == friend.RefCode && Strip(f) == "2,550");
+				Assert.Equal((2550L, 2500L), (me.Credit, friend.Credit));
+				Assert.DoesNotContain("enterButton", f.Device.Screen());
+			}
+		}
+
+		[Fact]
+		public void Job24_ABonusCodeEndingInAnExclamationMarkAddsItsTicketsOnce()
+		{
+			using (var f = new Flows())
+			{
+				Player me = f.LoginByEmail();
+				TakeDailyBonus(f);
+				f.Do("tap settingsButton", () => Flows.Shown(PANEL.ACCOUNT));
+				f.Do("tap enterButton", () => ForegroundManager.Instance.isPopupShow);
+				f.Do("send specialWelcome ValueChange SP26!");
+				f.Do("tap button1", () => me.Credit == 2550 && PlayerProfile.refUsed);
+				Assert.Equal("2,550", Strip(f));
+				Assert.DoesNotContain("enterButton", f.Device.Screen());
+			}
+		}
+
+		[Fact]
+		public void Job25_InviteFriendsSharesTheCodeAndTextsTheContactsTheDeviceHandsOver()
+		{
+			using (var f = new Flows())
+			{
+				f.LoginAsGuest();
+				TakeDailyBonus(f);
+				f.Do("tap settingsButton", () => Flows.Shown(PANEL.ACCOUNT));
+				f.Do("tap inviteButton", () => Flows.Shown(PANEL.INVITE_FRIENDS));
+				string code = Me(f).RefCode.ToUpper();
+				Assert.Contains("codeText: " + code, f.Device.Screen());
+
+				int calls = AndroidJavaObject.Calls.Count;
+				f.Do("tap shareCode");
+				Assert.Contains(AndroidJavaObject.Calls.Skip(calls), c => c.Contains(".SendEmailMessage(") && c.Contains(code));
+
+				// The device has not given access to its contacts: the app says so and asks for it.
+				f.Do("tap inviteFriends", () => Flows.Shown(PANEL.INVITE_BUTTONS));
+				f.Do("tap smsButton");
+				Popup(f, "Access to your contacts is not enabled.");
+				Assert.Contains(AndroidJavaObject.Calls.Skip(calls), c => c.Contains(".AskForDeviceContactsPermission("));
+
+				// Once it has, the device hands over the contacts the user picked; the chosen one gets a text, and on its
+				// sending the server holds the invite.
+				f.Do("send NativeManager contactListSMS [{\"fName\":\"Bea\",\"lName\":\"Cruz\",\"phones\":[\"555-010-0001\"]}]", () => Flows.Shown(PANEL.CONTACT_LIST));
+				f.Do("tap FriendList(Clone)");
+				f.Do("tap sendButton");
+				Assert.Contains(AndroidJavaObject.Calls.Skip(calls), c => c.Contains(".SendSMSMessage(") && c.Contains(code) && c.EndsWith("555-010-0001)"));
+				f.Do("send NativeManager smsFinishedWithResult Sent", () => Me(f).Invites.Count == 1);
+				Assert.Contains("Bea", Newtonsoft.Json.JsonConvert.SerializeObject(Me(f).Invites));
+			}
+		}
+
+		[Fact]
+		public void Job26_27_TheWinnersListOpensAWinnerWhomTheUserCanLikeOnce()
+		{
+			using (var f = new Flows())
+			{
+				PastDraw(f, "Ann", 500);
+				PastDraw(f, "Bob", 700);
+				f.LoginAsGuest();
+				TakeDailyBonus(f);
+				f.Do("tap talnetroButton", () => Flows.Shown(PANEL.WINNERS) && f.Device.Screen().Contains("controls: TalnetroObject TalnetroObject backButton"));
+				Assert.Equal(2, f.Device.Screen().Split("prizeText: $1,000").Length - 1);
+
+				f.Do("tap TalnetroObject", () => Flows.Shown(PANEL.WINNER));
+				WinnerRecord bob = f.Server.State.Winners[0];
+				Assert.Contains("ticketEntered: 700 tickets entered", f.Device.Screen());
+				Assert.Contains("like: 0 likes", f.Device.Screen());
+
+				// A double tap on the photo likes the winner; a second one does nothing.
+				for (int i = 0; i < 2; i++)
+				{
+					f.Do("tap imageButton");
+					f.Do("tap imageButton", () => bob.likes == 1);
+					EngineLoop.Run(1f);
+				}
+				Assert.Equal(1, bob.likes);
+				Assert.Contains("like: 1 like", f.Device.Screen());
+				Assert.Equal(1, PlayerPrefs.GetInt("BigTimeLikeTALNETRO" + bob.winnerId));
+			}
+		}
+
+		[Fact]
+		public void Job28_TheDrawRevealsTheWinnerThenTheLobbyComesBack()
+		{
+			// The server draws in a few seconds, then announces the result for 3 seconds (a 24th of its 72-second pot).
+			using (var f = new Flows(72))
+			{
+				f.Server.State.Target = DateTime.UtcNow.AddMinutes(1);
+				Player ann = f.Server.State.AddPlayer("Ann");
+				ann.Credit = 1000000000;
+				f.LoginAsGuest();
+				TakeDailyBonus(f);
+				f.Server.State.Target = DateTime.UtcNow.AddSeconds(2);
+				// Back from the background, the strip asks for the time to the draw and counts it down.
+				f.Do("background");
+				f.Do("foreground");
+				Assert.True(RealTime(() => Flows.Shown(PANEL.TALNETRO_VORTEX) && GameObject.Find("BigWinnerName") != null && GameObject.Find("BigWinnerName").GetComponent<TextMesh>().text != "", 20), f.Device.Screen());
+				Assert.Equal(ann.Name, GameObject.Find("BigWinnerName").GetComponent<TextMesh>().text);
+				Assert.Equal("$1,000", GameObject.Find("BigWinnerQuote").GetComponent<TextMesh>().text);
+
+				// The reveal ends on a tap once the ticket's animation has finished; the end animation's event closes it.
+				Animator ticket = GameObject.Find("Big_Talnetro_Ticket").GetComponent<Animator>();
+				ticket.Play("FinishedWinner");
+				f.Tap(540, 960);
+				Assert.True(ticket.GetCurrentAnimatorStateInfo(0).IsName("Big_Talnetro_Ticket_End"));
+				f.Do("send Big_Talnetro_Ticket SwitchScene", () => Flows.Shown(PANEL.GAME_SELECTION) && !Constants.IS_DRAWING);
+				Assert.Null(GameObject.Find("BigWinner(Clone)"));
+				Assert.False(PlayerPrefs.HasKey("BigTimeWinnerFirstName"));
+			}
+		}
+
+		[Fact]
+		public void TheStripMasksAllButEachTourStepsButtonUntilTheUserGoesOn()
+		{
+			using (var f = new Flows())
+			{
+				f.LoginAsGuest();
+				TakeDailyBonus(f);
+				StripBtnOnline strip = ForegroundManager.Instance.stripPanel.Online;
+				Transform[] buttons = { strip.homeButton, strip.talnetroButton, strip.bankButton, strip.charityButton, strip.freeButton, strip.settingButton };
+				int steps = 0;
+				// The lobby's first-time tour, as GameSelection runs it: the bank button, then the winners button.
+				foreach ((TUTORIAL_MASK mask, Transform button, string text) in new[] { (TUTORIAL_MASK.BANK_BTN, strip.bankButton, "This is the bank"), (TUTORIAL_MASK.WINRS_BTN, strip.talnetroButton, "see the draw and its winners") })
+				{
+					ForegroundManager.Instance.OpenFirstTutorial(mask, ROBOT_POS.BOTTOM_LEFT, () => steps++, new Vector3(0f, 40f, 0f));
+					f.Do(null, () => button.gameObject.activeSelf);
+					Assert.Equal(new[] { button }, buttons.Where(b => b.gameObject.activeSelf));
+					Assert.True(strip.overlay.gameObject.activeSelf);
+					Assert.Contains(text, f.Device.Screen());
+					f.Do("tap nextButton", () => !strip.overlay.gameObject.activeSelf);
+					Assert.DoesNotContain(buttons, b => b.gameObject.activeSelf);
+				}
+				Assert.Equal(2, steps);
+				Assert.False(ForegroundManager.Instance.isPopupShow);
+			}
+		}
+	}
+}

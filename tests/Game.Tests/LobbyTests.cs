@@ -1,0 +1,416 @@
+// Jobs 30-42 run from the lobby as the user does: language, settings, free stuff (video, social, offer walls, cross-promotion),
+// rating, contest rules, server messages, tutorials and the permission and push prompts.
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Facebook.Unity;
+using GameServerStandIn;
+using TALNETRO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class LobbyTests
+	{
+		private static readonly string[] _prompts = { "rnwd", "adl", "BigTimePushPermissionAsked" };
+
+		/// <summary>The device answered the permission and push prompts before.</summary>
+		private static void Answered()
+		{
+			foreach (string prompt in _prompts)
+			{
+				PlayerPrefs.SetInt(prompt, 1);
+			}
+		}
+
+		/// <summary>A guest in the lobby, back from the day's bonus (50 tickets), on a device that answered the prompts before.</summary>
+		private static void Lobby(Flows f)
+		{
+			f.LoginAsGuest();
+			Answered();
+			f.TakeDailyBonus();
+		}
+
+		/// <summary>From the lobby, the mini-game's play button (its in-game tutorial seen) starts a run, played to the game over panel.</summary>
+		private static void Play(Flows f)
+		{
+			PlayerPrefs.SetInt("BigTimeInGameTutorial" + PlatformPanelManager.Instance.gameInfo.IdAsString, 1);
+			f.Do("send PlayGameButton ClickButton", () => PlatformPanelManager.Instance.currentScene == SCENE.GAME && PanelManager.Instance.type == PANEL.NONE);
+			f.PlayUntilGameOver();
+		}
+
+		/// <summary>Waits for the step of the first-time tutorial that shows the text and taps its next button.</summary>
+		private static void Tour(Flows f, string text)
+		{
+			f.Do(null, () => Object.FindObjectOfType<PopupFirstTutorial>() != null && f.Device.Screen().Contains(text));
+			f.Do("tap nextButton", () => !f.Device.Screen().Contains(text));
+		}
+
+		private static void Open(Flows f, string button, PANEL panel)
+		{
+			f.Do("tap " + button, () => Flows.Shown(panel));
+		}
+
+		/// <summary>Waits for the popup that shows the text and taps its button (button1 or button2).</summary>
+		private static void Popup(Flows f, string text, string button = "button1")
+		{
+			f.Do(null, () => ForegroundManager.Instance.isPopupShow && f.Device.Screen().Contains(text));
+			f.Do("tap " + button, () => !f.Device.Screen().Contains(text));
+		}
+
+		private static Player Me(Flows f)
+		{
+			return f.Server.State.Players[NetworkID.UserID];
+		}
+
+		/// <summary>Waits until the server holds the tickets and the strip shows them.</summary>
+		private static void Tickets(Flows f, long tickets)
+		{
+			f.Do(null, () => Me(f).Credit == tickets && ForegroundManager.Instance.stripPanel.Online.ticketSize.text == Conversion.AddCommas(tickets));
+		}
+
+		private static FreeButton Offer(OFFER_TYPE type)
+		{
+			return Object.FindObjectOfType<FreePanelContent>().freeButtons.Single(b => b.ButtonType == type);
+		}
+
+		private static bool Bridged(string call)
+		{
+			return AndroidJavaObject.Calls.Any(c => c.EndsWith("." + call));
+		}
+
+		[Fact]
+		public void LanguagePanelSwitchesTheLanguage()
+		{
+			using (var f = new Flows())
+			{
+				Lobby(f);
+				Open(f, "settingsButton", PANEL.ACCOUNT);
+				Open(f, "languageButton", PANEL.LANGUAGE);
+				LanguagePanel languages = Object.FindObjectOfType<LanguagePanel>();
+				Assert.Equal("English", languages.CurrentLanguage.text);
+				languages.content.GetComponentsInChildren<Button>().Single(b => b.GetComponentInChildren<Text>().text == "Español").OnPointerClick(null);
+				Assert.Equal("Español", languages.CurrentLanguage.text);
+				Assert.Equal("es", PlayerPrefs.GetString("BigTimeCurrentLanguageCode"));
+			}
+		}
+
+		[Fact]
+		public void SettingsSlidersKeepTheVolumes()
+		{
+			using (var f = new Flows())
+			{
+				Lobby(f);
+				Open(f, "settingsButton", PANEL.ACCOUNT);
+				Open(f, "settingButton", PANEL.SETTINGS);
+				f.Do("slide music 0.25");
+				f.Do("slide sfx 0.5");
+				Assert.Equal(new[] { 0.25f, 0.5f }, new[] { PlayerPrefs.GetFloat("com.fenletra.daringdescentaudio_key_music"), PlayerPrefs.GetFloat("com.fenletra.daringdescentaudio_key_sfx") });
+				Open(f, "backButton", PANEL.ACCOUNT);
+				Open(f, "settingButton", PANEL.SETTINGS);
+				Settings settings = Object.FindObjectOfType<Settings>();
+				Assert.Equal(new[] { 0.25f, 0.5f }, new[] { settings.music.value, settings.sfx.value });
+			}
+		}
+
+		[Fact]
+		public void RewardedVideoCreditsTicketsAndCountsTheDay()
+		{
+			using (var f = new Flows())
+			{
+				Lobby(f);
+				Open(f, "freeButton", PANEL.FREE_STUFF);
+				f.Do("tap VIDEO");
+				Popup(f, "You earned 25 tickets!");
+				Tickets(f, 75);
+				Assert.Equal(1, PlayerPrefs.GetInt("BigTimeVideosWatchedToday"));
+			}
+		}
+
+		[Fact]
+		public void TwitterOffersCreditTicketsAndFacebookLikeHidesItsOffer()
+		{
+			using (var f = new Flows())
+			{
+				Lobby(f);
+				Open(f, "freeButton", PANEL.FREE_STUFF);
+				f.Do("tap FOLLOW_TWEET");
+				f.Do("background");
+				f.Do("foreground");
+				Tickets(f, 100);
+				Assert.False(Offer(OFFER_TYPE.FOLLOW_TWEET).gameObject.activeSelf);
+
+				f.Do("tap TWEET");
+				Tickets(f, 150);
+				Assert.False(Offer(OFFER_TYPE.TWEET).GetComponent<Button>().interactable);
+				Assert.StartsWith("03:59:5", Offer(OFFER_TYPE.TWEET).transform.Find("Bar/BackgroundTickets/TextInfo").GetComponent<Text>().text);
+
+				f.Do("tap LIKE_FB");
+				Assert.Equal(1, PlayerPrefs.GetInt("BigTimePlayerLikedUsOnFacebook"));
+				Assert.False(Offer(OFFER_TYPE.LIKE_FB).gameObject.activeSelf);
+			}
+		}
+
+		[Fact]
+		public void FacebookUserSharesTheGameAndTheOfferWaits()
+		{
+			FB.LocalUserId = "fb-ann";
+			FB.LocalAccessToken = "fb-token";
+			try
+			{
+				using (var f = new Flows())
+				{
+					Player ann = f.Server.State.AddPlayer("Ann");
+					ann.FbId = "fb-ann";
+					ann.PolicyAccepted = true;
+					f.Do(null, () => Flows.Shown(PANEL.LOGIN_CHOICE), 60f);
+					Answered();
+					PlayerPrefs.SetInt("BigTimeShowedTutorials", 1);
+					f.Do("tap FacebookButton", () => Flows.Shown(PANEL.GAME_SELECTION));
+					f.TakeDailyBonus();
+					Open(f, "freeButton", PANEL.FREE_STUFF);
+					f.Do("tap SHARE_FB", () => !Offer(OFFER_TYPE.SHARE_FB).GetComponent<Button>().interactable);
+				}
+			}
+			finally
+			{
+				FB.LocalUserId = FB.LocalAccessToken = null;
+				FB.LogOut();
+			}
+		}
+
+		[Fact]
+		public void OfferWallsCreditWhatTheyPayAndSurveysWait()
+		{
+			using (var f = new Flows())
+			{
+				Lobby(f);
+				Open(f, "freeButton", PANEL.FREE_STUFF);
+				IronSource.Agent.PendingOfferwallCredits = 40;
+				f.Do("tap SUPERSONIC_OFFERS");
+				Popup(f, "You earned 40 tickets!");
+				Tickets(f, 90);
+
+				f.Do("tap NATIVE_X");
+				Popup(f, "There are no offers right now.");
+
+				f.Do("tap TAPRESEARCH_SURVEY");
+				Assert.Equal(1, PlayerPrefs.GetInt("uvtr"));
+				EngineLoop.Run(2);
+				Assert.Equal(90, Me(f).Credit);
+			}
+		}
+
+		[Fact]
+		public void CrossPromotionPaysItsBonusOnce()
+		{
+			using (var f = new Flows())
+			{
+				Lobby(f);
+				Open(f, "freeButton", PANEL.FREE_STUFF);
+				f.Do("tap GAME_REWARD");
+				Tickets(f, 1050);
+				f.Do("tap GAME_REWARD");
+				EngineLoop.Run(2);
+				Assert.Equal(1050, Me(f).Credit);
+			}
+		}
+
+		[Fact]
+		public void EverySecondLostGameEndsWithAnInterstitial()
+		{
+			int interstitials = 0;
+			System.Action shown = () => interstitials++;
+			IronSource.onInterstitialAdOpenedEvent += shown;
+			try
+			{
+				using (var f = new Flows())
+				{
+					Lobby(f);
+					Play(f);
+					Assert.Equal((1, 0), (PlayerPrefs.GetInt("BigTimePlayerLostGameInterstitialAdCount"), interstitials));
+					Gameover gameover = (Gameover)PanelManager.Instance.currentPanel;
+					f.Do(null, () => gameover.restartButton.gameObject.activeInHierarchy);
+					f.Do("tap restartButton", () => PanelManager.Instance.type == PANEL.NONE);
+					f.PlayUntilGameOver();
+					Assert.Equal((0, 1), (PlayerPrefs.GetInt("BigTimePlayerLostGameInterstitialAdCount"), interstitials));
+				}
+			}
+			finally
+			{
+				IronSource.onInterstitialAdOpenedEvent -= shown;
+			}
+		}
+
+		[Fact]
+		public void LoveButtonAsksForAReviewAndRemembersTheAnswer()
+		{
+			using (var f = new Flows())
+			{
+				Lobby(f);
+				Open(f, "settingsButton", PANEL.ACCOUNT);
+				AndroidJavaObject.Calls.Clear();
+				f.Do("tap loveButton");
+				Assert.True(Bridged("AlertMessage(Love Daring Descent?, Give us a great review in the app store!)"));
+				f.Do("send NativeManager alertTrueFalse 1");
+				Assert.Equal(1, PlayerPrefs.GetInt("BigTimeUserReview"));
+			}
+		}
+
+		/// <summary>A web page on a free loopback port that answers every request with the html until stopped.</summary>
+		private static HttpListener Page(string html, out int port)
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			HttpListener page = new HttpListener();
+			page.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			page.Start();
+			new Thread(() =>
+			{
+				try
+				{
+					for (;;)
+					{
+						HttpListenerContext context = page.GetContext();
+						byte[] bytes = Encoding.UTF8.GetBytes(html);
+						context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+						context.Response.Close();
+					}
+				}
+				catch (HttpListenerException)
+				{
+				}
+			}) { IsBackground = true }.Start();
+			return page;
+		}
+
+		[Fact]
+		public void ContestRulesShowThePageAndKeepItForOffline()
+		{
+			int port;
+			using (HttpListener page = Page("<html><head><title>Official Rules</title></head><body><h1>Official Rules</h1>" +
+				"<p>No purchase necessary.</p><p>Open to residents &amp; visitors.</p></body></html>", out port))
+			using (var f = new Flows())
+			{
+				Lobby(f);
+				Open(f, "settingsButton", PANEL.ACCOUNT);
+				// The rules site's host points at the page; the page going down leaves the copy kept from the last visit.
+				Hosts.Map = "www.contest-site.example=http://127.0.0.1:" + port + ";*=http://127.0.0.1:" + f.Server.Port;
+				string rules = "headerText: Official Rules";
+				string body = "info: No purchase necessary. / Open to residents & visitors.";
+				f.Do("tap ruleButton", () => f.Device.Screen().Contains(rules) && f.Device.Screen().Contains(body));
+				Popup(f, rules);
+				Assert.Equal(("Official Rules", "No purchase necessary.\nOpen to residents & visitors."), (PlayerPrefs.GetString("BigTimeContestHeader"), PlayerPrefs.GetString("BigTimeContestBody")));
+
+				page.Stop();
+				f.Do("tap ruleButton", () => f.Device.Screen().Contains(rules) && f.Device.Screen().Contains(body));
+			}
+		}
+
+		[Fact]
+		public void LevelUpShowsTheNewLevelAndAwardsItsBooster()
+		{
+			using (var f = new Flows())
+			{
+				Player me = f.LoginByEmail(0, 995);
+				Answered();
+				f.TakeDailyBonus();
+				Play(f);
+				f.Do(null, () => Object.FindObjectOfType<ClickableObject>() != null);
+				Assert.Equal("2", Object.FindObjectOfType<ClickableObject>().lines[0].text);
+				f.Tap(540, 960);
+				Popup(f, "You got a Super Booster: 2x tickets for 5 minutes!");
+				f.Do(null, () => me.BoosterName == "SUPER");
+			}
+		}
+
+		[Fact]
+		public void ServerMessagesShowOnResumeAndPayTheirReward()
+		{
+			using (var f = new Flows())
+			{
+				Lobby(f);
+				Assert.Equal("Play free games and win cash prizes! Use my code " + Me(f).RefCode.ToUpperInvariant() + ".", Constants.TWITTER_TEXT);
+				Assert.Equal(Constants.TWITTER_TEXT, Constants.FACEBOOK_TEXT);
+				Me(f).Messages.Add(new { message = "Thanks for playing!", reward = 100L, popup = true, subject = "Gift", buttonText = "Ok", buttonLink = string.Empty });
+				Me(f).Messages.Add(new { message = "New levels are out.", reward = 0L, popup = true, subject = "News", buttonText = "Play", buttonLink = "https://www.studio.example/news" });
+				f.Do("background");
+				f.Do("foreground");
+				Popup(f, "You earned 100 tickets!");
+				Tickets(f, 150);
+				f.Do(null, () => f.Device.Screen().Contains("headerText: News") && f.Device.Screen().Contains("button1Text: Play"));
+				Popup(f, "New levels are out.");
+			}
+		}
+
+		[Fact]
+		public void FirstTimeTutorialShowsTheHowToAndToursTheStripAndTheLobbyAfterTheFirstGame()
+		{
+			// A new app process: the game over panel has not yet shown its part of the tour.
+			typeof(Gameover).GetField("_isFirstTimeTutorial", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+			using (var f = new Flows())
+			{
+				f.LoginAsGuest(false);
+				Answered();
+				f.Do(null, () => Object.FindObjectOfType<PopupTabulating>() != null);
+				Assert.Equal(1, PlayerPrefs.GetInt("BigTimeShowedTutorials"));
+				f.Tap(540, 960);
+				f.Do(null, () => Object.FindObjectOfType<PopupTabulating>() == null && !ForegroundManager.Instance.isPopupShow);
+
+				Play(f);
+				Tour(f, "These are your tickets. Play to earn more.");
+				Tour(f, "This is the prize pot of the next draw.");
+				f.Do(null, () => ((Gameover)PanelManager.Instance.currentPanel).homeButton.gameObject.activeInHierarchy);
+				Open(f, "homeButton", PANEL.GAME_SELECTION);
+				Tour(f, "This is the bank: keep tickets here and take them out later.");
+				Assert.Equal(0, PlayerPrefs.GetInt("BigTimeFirstTimeTutorial"));
+				Tour(f, "Tap here to see the draw and its winners.");
+				Assert.Equal(1, PlayerPrefs.GetInt("BigTimeFirstTimeTutorial"));
+				Assert.False(Constants.IS_FIRST_TIME_TUTORIAL);
+			}
+		}
+
+		[Fact]
+		public void LearnMoreShowsTheTutorialPopup()
+		{
+			using (var f = new Flows())
+			{
+				Lobby(f);
+				Open(f, "settingsButton", PANEL.ACCOUNT);
+				f.Do("tap learnMoreButton", () => Object.FindObjectOfType<PopupTabulating>() != null && ForegroundManager.Instance.isPopupShow);
+				f.Tap(540, 960);
+				f.Do(null, () => Object.FindObjectOfType<PopupTabulating>() == null && !ForegroundManager.Instance.isPopupShow);
+			}
+		}
+
+		[Fact]
+		public void LobbyAsksForStorageThenPushThenLocation()
+		{
+			using (var f = new Flows())
+			{
+				f.LoginAsGuest();
+				f.TakeDailyBonus();
+				AndroidJavaObject.Calls.Clear();
+				Popup(f, "save to your media file");
+				Assert.True(PlayerPrefs.GetInt("rnwd") == 1 && Bridged("AskForReadAndWritePermission(UnityEngine.AndroidJavaObject)"));
+
+				Open(f, "freeButton", PANEL.FREE_STUFF);
+				f.Do("tap VIDEO");
+				Popup(f, "You earned 25 tickets!");
+				Popup(f, "Would you like to hear about draws, winners and free tickets?");
+				Assert.True(PlayerPrefs.GetInt("BigTimePushPermissionAsked") == 1 && Bridged("InitNotication(PUSH_PROJECT_NUMBER_PLACEHOLDER)"));
+
+				Open(f, "backButton", PANEL.GAME_SELECTION);
+				Popup(f, "rewards based on your location", "button2");
+				Assert.True(PlayerPrefs.GetInt("adl") == 1 && !Bridged("AskForDeviceLocationPermission(UnityEngine.AndroidJavaObject)"));
+			}
+		}
+	}
+}
