@@ -14,12 +14,6 @@ namespace Game.Tests
 {
 	public class EconomyJobTests
 	{
-		/// <summary>The server's record of the signed-in user.</summary>
-		private static Player Me(Flows f)
-		{
-			return f.Server.State.Players[NetworkID.UserID];
-		}
-
 		private static string Strip(Flows f)
 		{
 			return ForegroundManager.Instance.stripPanel.Online.ticketSize.text;
@@ -71,7 +65,7 @@ namespace Game.Tests
 				// The lobby asks for the day's bonus by itself; pod 4 turns before it opens.
 				f.LoginAsGuest();
 				TakeDailyBonus(f, 4);
-				Assert.Equal((50L, "50"), (Me(f).Credit, Strip(f)));
+				Assert.Equal((50L, "50"), (f.Me.Credit, Strip(f)));
 				Assert.Equal(1, PlayerPrefs.GetInt("BigTimeDailyBonusMultiply"));
 				// Job 29: the charity is off here, so the lobby shows no charity button.
 				Assert.DoesNotContain("charityButton", f.Device.Screen());
@@ -82,7 +76,7 @@ namespace Game.Tests
 				TimeSpan left = TimeSpan.Parse(UnityEngine.Object.FindObjectOfType<PopupDaily>().countDownText.text);
 				Assert.InRange((DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow - left).TotalSeconds, -5, 5);
 				f.Do("tap closeButton", () => UnityEngine.Object.FindObjectOfType<PopupDaily>() == null);
-				Assert.Equal(50, Me(f).Credit);
+				Assert.Equal(50, f.Me.Credit);
 			}
 		}
 
@@ -192,7 +186,7 @@ namespace Game.Tests
 				TakeDailyBonus(f);
 				f.Do("tap settingsButton", () => Flows.Shown(PANEL.ACCOUNT));
 				f.Do("tap inviteButton", () => Flows.Shown(PANEL.INVITE_FRIENDS));
-				string code = Me(f).RefCode.ToUpper();
+				string code = f.Me.RefCode.ToUpper();
 				Assert.Contains("codeText: " + code, f.Device.Screen());
 
 				int calls = AndroidJavaObject.Calls.Count;
@@ -211,8 +205,8 @@ namespace Game.Tests
 				f.Do("tap FriendList(Clone)");
 				f.Do("tap sendButton");
 				Assert.Contains(AndroidJavaObject.Calls.Skip(calls), c => c.Contains(".SendSMSMessage(") && c.Contains(code) && c.EndsWith("555-010-0001)"));
-				f.Do("send NativeManager smsFinishedWithResult Sent", () => Me(f).Invites.Count == 1);
-				Assert.Contains("Bea", Newtonsoft.Json.JsonConvert.SerializeObject(Me(f).Invites));
+				f.Do("send NativeManager smsFinishedWithResult Sent", () => f.Me.Invites.Count == 1);
+				Assert.Contains("Bea", Newtonsoft.Json.JsonConvert.SerializeObject(f.Me.Invites));
 			}
 		}
 

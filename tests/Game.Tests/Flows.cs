@@ -43,6 +43,12 @@ namespace Game.Tests
 			Assert.True(EngineLoop.RunUntil(until ?? (() => true), seconds), "after '" + line + "':\n" + Device.Screen());
 		}
 
+		/// <summary>The server's record of the signed-in user.</summary>
+		public Player Me
+		{
+			get { return Server.State.Players[NetworkID.UserID]; }
+		}
+
 		/// <summary>The panel is open and ready for touches (its buttons are wired once the opening has ended).</summary>
 		public static bool Shown(PANEL panel)
 		{

@@ -63,15 +63,10 @@ namespace Game.Tests
 			f.Do("tap " + button, () => !f.Device.Screen().Contains(text));
 		}
 
-		private static Player Me(Flows f)
-		{
-			return f.Server.State.Players[NetworkID.UserID];
-		}
-
 		/// <summary>Waits until the server holds the tickets and the strip shows them.</summary>
 		private static void Tickets(Flows f, long tickets)
 		{
-			f.Do(null, () => Me(f).Credit == tickets && ForegroundManager.Instance.stripPanel.Online.ticketSize.text == Conversion.AddCommas(tickets));
+			f.Do(null, () => f.Me.Credit == tickets && ForegroundManager.Instance.stripPanel.Online.ticketSize.text == Conversion.AddCommas(tickets));
 		}
 
 		private static FreeButton Offer(OFFER_TYPE type)
@@ -202,7 +197,7 @@ namespace Game.Tests
 				f.Do("tap TAPRESEARCH_SURVEY");
 				Assert.Equal(1, PlayerPrefs.GetInt("uvtr"));
 				EngineLoop.Run(2);
-				Assert.Equal(90, Me(f).Credit);
+				Assert.Equal(90, f.Me.Credit);
 			}
 		}
 
@@ -217,7 +212,7 @@ namespace Game.Tests
 				Tickets(f, 1050);
 				f.Do("tap GAME_REWARD");
 				EngineLoop.Run(2);
-				Assert.Equal(1050, Me(f).Credit);
+				Assert.Equal(1050, f.Me.Credit);
 			}
 		}
 
@@ -337,10 +332,10 @@ namespace Game.Tests
 			using (var f = new Flows())
 			{
 				Lobby(f);
-				Assert.Equal("Play free games and win cash prizes! Use my code " + Me(f).RefCode.ToUpperInvariant() + ".", Constants.TWITTER_TEXT);
+				Assert.Equal("Play free games and win cash prizes! Use my code " + f.Me.RefCode.ToUpperInvariant() + ".", Constants.TWITTER_TEXT);
 				Assert.Equal(Constants.TWITTER_TEXT, Constants.FACEBOOK_TEXT);
-				Me(f).Messages.Add(new { message = "Thanks for playing!", reward = 100L, popup = true, subject = "Gift", buttonText = "Ok", buttonLink = string.Empty });
-				Me(f).Messages.Add(new { message = "New levels are out.", reward = 0L, popup = true, subject = "News", buttonText = "Play", buttonLink = "https://www.studio.example/news" });
+				f.Me.Messages.Add(new { message = "Thanks for playing!", reward = 100L, popup = true, subject = "Gift", buttonText = "Ok", buttonLink = string.Empty });
+				f.Me.Messages.Add(new { message = "New levels are out.", reward = 0L, popup = true, subject = "News", buttonText = "Play", buttonLink = "https://www.studio.example/news" });
 				f.Do("background");
 				f.Do("foreground");
 				Popup(f, "You earned 100 tickets!");

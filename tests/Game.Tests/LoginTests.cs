@@ -12,12 +12,6 @@ namespace Game.Tests
 	{
 		private const string Mail = "ann@example.com";
 
-		/// <summary>The server's record of the signed-in user.</summary>
-		private static Player Me(Flows f)
-		{
-			return f.Server.State.Players[NetworkID.UserID];
-		}
-
 		/// <summary>Waits for the popup that shows the text, taps its first button and waits until the condition holds.</summary>
 		private static void Popup(Flows f, string text, System.Func<bool> then)
 		{
@@ -87,7 +81,7 @@ namespace Game.Tests
 			using (var f = new Flows())
 			{
 				SignUp(f);
-				Assert.Equal((Mail, "Ann", false), (Me(f).Email, Me(f).Name, Me(f).PolicyAccepted));
+				Assert.Equal((Mail, "Ann", false), (f.Me.Email, f.Me.Name, f.Me.PolicyAccepted));
 				Assert.Equal(Mail, PlayerPrefs.GetString("BigTimeEmail"));
 				Assert.Equal(0, PlayerPrefs.GetInt("BigTimeGuestUser", 1));
 			}
@@ -104,7 +98,7 @@ namespace Game.Tests
 					f.Do("tap " + pick);
 				}
 				f.Do("tap continueButton", () => Flows.Shown(PANEL.FIRST_TUTORIAL));
-				Assert.Equal(("1990-03-05", true), (Me(f).BirthDate, Me(f).PolicyAccepted));
+				Assert.Equal(("1990-03-05", true), (f.Me.BirthDate, f.Me.PolicyAccepted));
 				Assert.Equal(1, PlayerPrefs.GetInt("BigTimePlayerHasAgreedToTerms"));
 			}
 		}
@@ -175,7 +169,7 @@ namespace Game.Tests
 			{
 				f.Do(null, () => Flows.Shown(PANEL.LOGIN_CHOICE), 60f);
 				f.Do("tap FacebookButton", () => Flows.Shown(PANEL.AGREEMENT));
-				Assert.Equal("fb-ann", Me(f).FbId);
+				Assert.Equal("fb-ann", f.Me.FbId);
 				Assert.Equal(1, PlayerPrefs.GetInt("BigTimeFacebookUser"));
 			});
 		}
@@ -187,7 +181,7 @@ namespace Game.Tests
 			{
 				string guest = GuestToRegisterChoice(f);
 				f.Do("tap loginFacebookButton", () => PlayerPrefs.GetInt("BigTimeFacebookUser") == 1 && Flows.Shown(PANEL.AGREEMENT));
-				Assert.Equal((guest, "fb-ann", null), (NetworkID.UserID, Me(f).FbId, Me(f).GuestId));
+				Assert.Equal((guest, "fb-ann", null), (NetworkID.UserID, f.Me.FbId, f.Me.GuestId));
 				Assert.Equal(0, PlayerPrefs.GetInt("BigTimeGuestUser"));
 			});
 		}
@@ -215,7 +209,7 @@ namespace Game.Tests
 				f.Do("tap registerEmailButton", () => Flows.Shown(PANEL.GUEST_REGISTER_EMAIL));
 				Fill(f, "firstName Ann", "lastName Lee", "email " + Mail, "password1 secret");
 				f.Do("tap signupButton", () => Flows.Shown(PANEL.AGREEMENT));
-				Assert.Equal((guest, Mail, null), (NetworkID.UserID, Me(f).Email, Me(f).GuestId));
+				Assert.Equal((guest, Mail, null), (NetworkID.UserID, f.Me.Email, f.Me.GuestId));
 				Assert.Equal((0, Mail), (PlayerPrefs.GetInt("BigTimeGuestUser"), PlayerPrefs.GetString("BigTimeEmail")));
 			}
 		}
@@ -227,7 +221,7 @@ namespace Game.Tests
 			{
 				f.LoginAsGuest();
 				Lobby(f);
-				Player me = Me(f);
+				Player me = f.Me;
 				f.Do("tap settingsButton", () => Flows.Shown(PANEL.ACCOUNT));
 				f.Do("tap logoutButton", () => Flows.Shown(PANEL.LOGIN_CHOICE) && me.Token == null);
 				Assert.False(NetworkCommunication.Instance.registered);
@@ -261,7 +255,7 @@ namespace Game.Tests
 				NetworkCommunication.Instance.ResetAllData(true); // as an expired session does
 				NetworkCommunication.Instance.Reconnect();
 				f.Do(null, () => ForegroundManager.Instance.stripPanel.isReady && !ForegroundManager.Instance.isLoading);
-				Assert.Equal((guest, Me(f).Token), (NetworkID.UserID, NetworkID.UserAccessToken));
+				Assert.Equal((guest, f.Me.Token), (NetworkID.UserID, NetworkID.UserAccessToken));
 			}
 		}
 	}

@@ -217,7 +217,7 @@ namespace Game.Tests
 				Player rival = f.Server.State.AddPlayer("Rival");
 				f.Server.State.Scores.Add(new ScoreRow { Game = Game, Player = rival, Score = 7, Id = "r1", Created = DateTime.UtcNow, Updated = DateTime.UtcNow });
 				DDGameManager game = Play(f, returning: true);
-				Player me = f.Server.State.Players[NetworkID.UserID];
+				Player me = f.Me;
 				long before = me.Credit;
 				f.PlayUntilGameOver();
 				Gameover gameover = Results(f);
@@ -295,7 +295,7 @@ namespace Game.Tests
 			{
 				DDGameManager game = Play(f, returning: true);
 				Crash(f, game);
-				Player me = f.Server.State.Players[NetworkID.UserID];
+				Player me = f.Me;
 				f.Do(null, () => me.Achievements.ContainsKey(Game));
 				Assert.Equal("1", me.Achievements[Game]);
 

@@ -47,7 +47,7 @@ public class StartTests
             Gameover gameover = (Gameover)PanelManager.Instance.currentPanel;
             Assert.True(gameover.homeButton.gameObject.activeInHierarchy, f.Device.Screen());
             long tickets = gameover.scoreBoard.totalTickets;
-            Assert.True(tickets > 0 && f.Server.State.Players[NetworkID.UserID].Credit >= tickets);
+            Assert.True(tickets > 0 && f.Me.Credit >= tickets);
 
             // Home: the lobby shows the bank and the draw, then itself, with the tickets on the strip.
             Lines(f, "tap homeButton", "wait 3", "tap nextButton", "wait 1", "tap nextButton", "wait 1");
