@@ -329,10 +329,13 @@ namespace Game.Tests
 		[Fact]
 		public void ServerMessagesShowOnResumeAndPayTheirReward()
 		{
+			// A new app process: the lobby asks for the share texts on its first showing.
+			Constants.COUNT_SOCIALTEXT = 0;
 			using (var f = new Flows())
 			{
 				Lobby(f);
-				Assert.Equal("Play free games and win cash prizes! Use my code " + f.Me.RefCode.ToUpperInvariant() + ".", Constants.TWITTER_TEXT);
+				string share = "Play free games and win cash prizes! Use my code " + f.Me.RefCode.ToUpperInvariant() + ".";
+				f.Do(null, () => Constants.TWITTER_TEXT == share);
 				Assert.Equal(Constants.TWITTER_TEXT, Constants.FACEBOOK_TEXT);
 				f.Me.Messages.Add(new { message = "Thanks for playing!", reward = 100L, popup = true, subject = "Gift", buttonText = "Ok", buttonLink = string.Empty });
 				f.Me.Messages.Add(new { message = "New levels are out.", reward = 0L, popup = true, subject = "News", buttonText = "Play", buttonLink = "https://www.studio.example/news" });
