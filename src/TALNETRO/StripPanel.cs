@@ -184,7 +184,8 @@ namespace TALNETRO
         }
 
         /// <summary>
-        /// Stores the player side of the user data (name, tickets, level, bank) and shows it. This
+        /// Stores the player side of the user data (name, tickets, level, bank), keeps it in the offline
+        /// cache (which SetPlayerOffline reads back after a game) and shows it. This
         /// ends the first load: Constants.IS_FIRST_PLAY is cleared, which lets the lobby go on.
         /// </summary>
         public void SetPlayerData(UserInfo userInfo)
@@ -212,6 +213,7 @@ namespace TALNETRO
             _serverLifetime = userInfo.lifetimeCredit;
 
             Constants.PLAYER_DATA_SET = true;
+            OfflineCache.Instance.Save("bigtime-offline");
             _isVortexUpdate = PanelManager.Instance.type == PANEL.TALNETRO_VORTEX && PanelManager.Instance.currentPanel.isOpen;
 
             SetReady();

@@ -23,9 +23,10 @@ namespace GameServerStandIn
         public readonly ServerState State;
 
         /// <summary>
-        /// Port 0 picks a free loopback port. potSeconds is the length of a pot, from one draw to the next.
+        /// Port 0 picks a free loopback port. potSeconds is the length of a pot, from one draw to the next;
+        /// levelTickets the lifetime tickets that make one level.
         /// </summary>
-        public GameServer(int port, int potSeconds = DefaultPotSeconds)
+        public GameServer(int port, int potSeconds = DefaultPotSeconds, long levelTickets = ServerState.DefaultLevelTickets)
         {
             Port = port;
             if (Port == 0)
@@ -35,7 +36,7 @@ namespace GameServerStandIn
                 Port = ((IPEndPoint)probe.LocalEndpoint).Port;
                 probe.Stop();
             }
-            State = new ServerState(potSeconds);
+            State = new ServerState(potSeconds, levelTickets);
             _handlers = new Handlers(State);
         }
 

@@ -493,10 +493,10 @@ namespace GameServerStandIn
         /// <summary>
         /// [UserInfo, UserRefInfo, UserDailyInfo] (UserData.cs).
         /// </summary>
-        private static object[] UserInfo(Player p)
+        private object[] UserInfo(Player p)
         {
             DateTime today = DateTime.UtcNow.Date;
-            long level = Level(p);
+            long level = _state.Level(p);
             return new object[]
             {
                 new
@@ -504,7 +504,7 @@ namespace GameServerStandIn
                     charity = p.Charity, level = level.ToString(), userId = p.Id, lastName = p.LastName, city = string.Empty, province = string.Empty,
                     profileImage = string.Empty, birthDate = p.BirthDate, birthDateType = string.Empty, fbId = p.FbId ?? string.Empty, email = p.Email ?? string.Empty,
                     alternativeEmail = string.Empty, lifetimeCredit = p.Lifetime, dailyDealResetTime = "00:00:00", tutorialViewed = p.TutorialViewed,
-                    dailyDealViewed = p.LastDaily == today, minLevel = (level - 1) * LevelTickets, maxLevel = level * LevelTickets, lastLogin = Format(p.LastLogin),
+                    dailyDealViewed = p.LastDaily == today, minLevel = (level - 1) * _state.LevelTickets, maxLevel = level * _state.LevelTickets, lastLogin = Format(p.LastLogin),
                     nameLastName = (p.Name + " " + p.LastName).Trim(), drawViewed = true, refUsed = p.RefUsed != string.Empty, lastDrawCredit = p.LastDrawCredit,
                     currentCredit = p.Credit, bankCredit = p.Bank, created = Format(p.Created), lastUpdate = Format(p.LastUpdate), refCode = p.RefCode, status = 1,
                     name = p.Name, country = string.Empty, cashEmail = p.CashEmail, cashBalance = Math.Round(p.CashBalance, 2), cashConAmt = CashConAmt, cashConTkt = CashConTkt,

@@ -7,13 +7,15 @@ namespace GameServerStandIn
     public static class Program
     {
         /// <summary>
-        /// Arguments: [port, default 8080] [pot length in seconds, default one day]. Runs until Ctrl+C or kill.
+        /// Arguments: [port, default 8080] [pot length in seconds, default one day] [level width in lifetime tickets, default 1000].
+        /// Runs until Ctrl+C or kill.
         /// </summary>
         public static void Main(string[] args)
         {
             int port = args.Length > 0 ? int.Parse(args[0]) : 8080;
             int potSeconds = args.Length > 1 ? int.Parse(args[1]) : GameServer.DefaultPotSeconds;
-            GameServer server = new GameServer(port, potSeconds);
+            long levelTickets = args.Length > 2 ? long.Parse(args[2]) : ServerState.DefaultLevelTickets;
+            GameServer server = new GameServer(port, potSeconds, levelTickets);
             server.Start();
             Console.WriteLine("Game server stand-in listening on http://localhost:" + server.Port + "/wgr/rest");
 

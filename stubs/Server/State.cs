@@ -122,7 +122,7 @@ namespace GameServerStandIn
         public const string AppVersion = "1.0.9";
         public const int BundleVersion = 16;
         public const long PotPrize = 1000;
-        public const long LevelTickets = 1000;
+        public const long DefaultLevelTickets = 1000;
         public const long DailyTickets = 50;
         public const int BoosterSeconds = 300;
         public const int MinAge = 13;
@@ -164,14 +164,17 @@ namespace GameServerStandIn
         public readonly Dictionary<string, long> AveragesByPot = new Dictionary<string, long>();
         public readonly DateTime Started = DateTime.UtcNow;
         public readonly int PotSeconds;
+        /// <summary>The lifetime tickets that make one level.</summary>
+        public readonly long LevelTickets;
         public DateTime Target;
         public DateTime LastDraw = DateTime.MinValue;
         public string LastPot = string.Empty;
         private readonly Random _random = new Random();
 
-        public ServerState(int potSeconds)
+        public ServerState(int potSeconds, long levelTickets = DefaultLevelTickets)
         {
             PotSeconds = potSeconds;
+            LevelTickets = levelTickets;
             long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             Target = DateTimeOffset.FromUnixTimeSeconds((now / potSeconds + 1) * potSeconds).UtcDateTime;
         }
@@ -191,7 +194,7 @@ namespace GameServerStandIn
             return Guid.NewGuid().ToString("N");
         }
 
-        public static long Level(Player player)
+        public long Level(Player player)
         {
             return 1 + player.Lifetime / LevelTickets;
         }

@@ -17,10 +17,10 @@ namespace Game.Tests
 		public readonly GameServer Server;
 		public readonly Device Device = new Device(TextWriter.Null);
 
-		/// <summary>potSeconds: the server's time from one draw to the next.</summary>
-		public Flows(int potSeconds = GameServer.DefaultPotSeconds)
+		/// <summary>potSeconds: the server's time from one draw to the next; levelTickets: the lifetime tickets of a level.</summary>
+		public Flows(int potSeconds = GameServer.DefaultPotSeconds, long levelTickets = ServerState.DefaultLevelTickets)
 		{
-			Server = new GameServer(0, potSeconds);
+			Server = new GameServer(0, potSeconds, levelTickets);
 			Server.Start();
 			World.Fresh();
 			Hosts.Map = "*=http://127.0.0.1:" + Server.Port;

@@ -216,10 +216,15 @@ namespace Game.Tests
 			{
 				Player rival = f.Server.State.AddPlayer("Rival");
 				f.Server.State.Scores.Add(new ScoreRow { Game = Game, Player = rival, Score = 7, Id = "r1", Created = DateTime.UtcNow, Updated = DateTime.UtcNow });
-				DDGameManager game = Play(f, returning: true);
+				DDGameManager game = Play(f);
 				Player me = f.Me;
 				long before = me.Credit;
 				f.PlayUntilGameOver();
+				// The first game's end shows two tips first.
+				EngineLoop.Run(2f);
+				f.Do("tap nextButton");
+				EngineLoop.Run(1f);
+				f.Do("tap nextButton", () => !ForegroundManager.Instance.isPopupShow);
 				Gameover gameover = Results(f);
 
 				long tickets = gameover.scoreBoard.totalTickets;
@@ -230,6 +235,13 @@ namespace Game.Tests
 				Assert.Equal(2, gameover.leaderContent.CountLeader());
 				Assert.Equal(game.Level.GetDecryptedInt, gameover.leaderContent.GetBestScore());
 				Assert.Contains("Rank: 2", f.Device.Screen());
+
+				// A second run in the same launch is credited too, on the server and on the strip.
+				long second = me.Credit, shown = before + tickets;
+				f.Do("tap restartButton", () => PanelManager.Instance.type == PANEL.NONE && game.GameState == DDGameManager.GameStates.Playing);
+				f.PlayUntilGameOver();
+				tickets = Results(f).scoreBoard.totalTickets;
+				f.Do(null, () => me.Credit >= second + tickets && ForegroundManager.Instance.stripPanel.Online.ticketSize.text == Conversion.AddCommas(shown + tickets));
 			}
 		}
 
