@@ -1,7 +1,8 @@
 /*
  * Base of the mini-game's manager and its bridge to the platform. Awake joins it to the
  * DraneVelConnector; while enabled, the platform's Scene events reach the virtual methods below
- * through the connector's delegates. Scores and ticket events go out as connector calls, and End
+ * through the connector's delegates, and each login asks the server for the game's achievements
+ * (they come back through SetAchievementData). Scores and ticket events go out as connector calls, and End
  * hands the run to the platform's game over (or, with the platform hidden, its high-score panel).
  */
 using System.Collections;
@@ -43,6 +44,7 @@ namespace TALNETRO
 			DraneVelConnector._onLevelList += ShowLevelMenu;
 			DraneVelConnector._onRetryLevel += RetryLevel;
 			DraneVelConnector._onNextLevel += NextLevel;
+			NetworkCommunication.OnLoginGameFinished += OnLoginGameFinished;
 			_draneVelConnector.SetDelegates();
 		}
 
@@ -56,6 +58,7 @@ namespace TALNETRO
 			DraneVelConnector._onLevelList -= ShowLevelMenu;
 			DraneVelConnector._onRetryLevel -= RetryLevel;
 			DraneVelConnector._onNextLevel -= NextLevel;
+			NetworkCommunication.OnLoginGameFinished -= OnLoginGameFinished;
 		}
 		#endregion
 
@@ -99,6 +102,11 @@ namespace TALNETRO
 		public virtual void GameOver()
 		{
 			_gameOver = true;
+		}
+
+		private void OnLoginGameFinished()
+		{
+			MiniGameProperties.Instance.GetGameAchievements();
 		}
 
 		public virtual void SetAchievementData()

@@ -18,11 +18,19 @@ namespace Game.Tests
 
 		/// <summary>
 		/// From the lobby, the mini-game's play button (wired in the Inspector) starts a run. A returning guest has taken the day's
-		/// bonus and allowed the media file; a new guest taps the how-to-play note away on the first-time lobby.
+		/// bonus and allowed the media file; a new guest taps the how-to-play note away on the first-time lobby. An email user logs in
+		/// from the email-login panel instead.
 		/// </summary>
-		static DDGameManager Play(Flows f, bool returning = false, bool tutorialSeen = true)
+		static DDGameManager Play(Flows f, bool returning = false, bool tutorialSeen = true, bool email = false)
 		{
-			f.LoginAsGuest(returning);
+			if (email)
+			{
+				f.LoginByEmail();
+			}
+			else
+			{
+				f.LoginAsGuest(returning);
+			}
 			if (returning)
 			{
 				f.TakeDailyBonus();
@@ -293,21 +301,24 @@ namespace Game.Tests
 		{
 			using (var f = new Flows())
 			{
-				DDGameManager game = Play(f, returning: true);
+				// On one install, an email user passes level 1 and ends the run on level 2.
+				DDGameManager game = Play(f, returning: true, email: true);
+				f.Do(null, () => Lay(game, n => Gap) || game.Level.GetDecryptedInt == 2);
 				Crash(f, game);
 				Player me = f.Me;
 				f.Do(null, () => me.Achievements.ContainsKey(Game));
-				Assert.Equal("1", me.Achievements[Game]);
+				Assert.Equal("2", me.Achievements[Game]);
 
-				// Another device reached level 5: the sync brings it into the next run.
-				me.Achievements[Game] = "5";
-				MiniGameProperties.Instance.GetGameAchievements();
-				f.Do(null, () => MiniGameProperties.Instance.AchievementData == "5");
-				Results(f);
-				f.Do("tap homeButton", () => Flows.Shown(PANEL.GAME_SELECTION) && ForegroundManager.Instance.isPopupShow);
-				f.Do("tap button1", () => !ForegroundManager.Instance.isPopupShow);
+				// A fresh install (a new data folder): the login asks the server for the level, and the first game plays it.
+				World.Fresh();
+				Start.FirstScene.Launch();
+				// The day's bonus was taken on the first install.
+				f.LoginByEmail();
+				game = Object.FindObjectOfType<DDGameManager>();
+				PlayerPrefs.SetInt("BigTimeInGameTutorial" + Game, 1);
 				f.Do("send PlayGameButton ClickButton", () => game.GameState == DDGameManager.GameStates.Playing && !game.Paused);
-				Assert.Equal(5, game.Level.GetDecryptedInt);
+				Assert.Equal("2", MiniGameProperties.Instance.AchievementData);
+				Assert.Equal(2, game.Level.GetDecryptedInt);
 			}
 		}
 
