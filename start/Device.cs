@@ -77,8 +77,20 @@ namespace Start
             }
         }
 
-        /// <summary>Runs one input line.</summary>
+        /// <summary>Runs one input line; an exception its handler throws is logged, as the engine does, and the program goes on.</summary>
         public void Execute(string line)
+        {
+            try
+            {
+                Handle(line);
+            }
+            catch (Exception ex)
+            {
+                UnityEngine.Debug.LogException(ex);
+            }
+        }
+
+        private void Handle(string line)
         {
             string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
             string rest = words.ElementAtOrDefault(2);

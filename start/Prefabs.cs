@@ -281,8 +281,8 @@ namespace Start
         }
 
         /// <summary>
-        /// The big winner reveal of the draw, with its animated parts found by name; the ticket's animations call
-        /// WinnerTicketStart and, at their end, AnimationEvent.
+        /// The big winner reveal of the draw, with its animated parts found by name; the ticket's animations
+        /// (WinnerTicketClips) call WinnerTicketStart and, at their end, AnimationEvent.
         /// </summary>
         private static GameObject BigWinner()
         {
@@ -292,7 +292,7 @@ namespace Start
             Make.Node("Camera", root, false, typeof(Camera));
             Make.Node("Winrs_With_Stars", root, false, typeof(Animator));
             Make.Node("Prize", Make.Node("NextPrize", root, false, typeof(Animator)).transform, false, typeof(TextMesh));
-            Transform ticket = Make.Node("Big_Talnetro_Ticket", root, false, typeof(Animator), typeof(WinnerTicketStart), typeof(AnimationEvent)).transform;
+            Transform ticket = Make.Node("Big_Talnetro_Ticket", root, false, typeof(Animator), typeof(WinnerTicketStart), typeof(AnimationEvent), typeof(WinnerTicketClips)).transform;
             Make.Node("BigWinnerName", ticket, false, typeof(TextMesh));
             Make.Node("BigWinnerQuote", ticket, false, typeof(TextMesh));
             TalnetroBarFade bar = Make.Node("TalnetroBar", root, false, typeof(Animator), typeof(TalnetroBarFade)).GetComponent<TalnetroBarFade>();
@@ -324,7 +324,8 @@ namespace Start
 
         /// <summary>
         /// The foreground UI: its canvas with the in-game bar, the top strip (online and offline), the loader, the
-        /// in-house ad and the popup with its kinds (the special kind scrolls its text) and its buttons.
+        /// in-house ad and the popup with its kinds (the special kind scrolls its text, the info kind steps through its
+        /// animation, the welcome kind takes the typed code) and its buttons.
         /// </summary>
         public static GameObject Foreground()
         {
@@ -351,6 +352,10 @@ namespace Start
             Make.Off(Make.Ui("TalnetroAdForeground", canvas, typeof(TalnetroAdForeground)));
             Popup popup = Make.Off(Make.Ui("Popup", canvas, typeof(Popup))).GetComponent<Popup>();
             popup.special = Make.Ui<SpecialPopup>("special", popup.transform);
+            popup.specialInfo = Make.Ui("specialInfo", popup.transform, typeof(Animator), typeof(SpecialInfoPopup)).GetComponent<SpecialInfoPopup>();
+            popup.specialWelcome = Make.Ui<SpecialWelcomePopup>("specialWelcome", popup.transform);
+            popup.specialWelcome.textInput = Make.Ui<InputField>("textInput", popup.specialWelcome.transform);
+            popup.specialWelcome.textInput.onValueChanged.AddListener(popup.specialWelcome.ValueChange);
             popup.button1Obj = (popup.button1 = Make.UiButton("button1", popup.transform)).GetComponent<RectTransform>();
             popup.button2Obj = (popup.button2 = Make.UiButton("button2", popup.transform)).GetComponent<RectTransform>();
             Make.Ui<Text>("info", Make.Scroll("scroll", popup.special.transform).content);

@@ -88,8 +88,23 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
+        public class OnChangeEvent : UnityEvent<string> { }
+
+        /// <summary>Raised with the new text each time the text changes.</summary>
+        public OnChangeEvent onValueChanged = new OnChangeEvent();
         private string _text = "";
 
-        public string text { get => _text; set => _text = value ?? ""; }
+        public string text
+        {
+            get => _text;
+            set
+            {
+                string text = value ?? "";
+                if (_text == text)
+                    return;
+                _text = text;
+                onValueChanged.Invoke(text);
+            }
+        }
     }
 }

@@ -48,12 +48,12 @@ namespace UnityEngine
             try { Task.WaitAll(tasks, TimeSpan.FromSeconds(NetworkWait)); }
             catch (AggregateException) { }
 
-            BeforeFrame?.Invoke();
+            Safely(BeforeFrame);
             Time.Advance(FrameTime);
             foreach (Action a in _nextFrame.ToList())
             {
                 _nextFrame.Remove(a);
-                a();
+                Safely(a);
             }
             RunStarts();
             while (Time._fixedTime + Time.fixedDeltaTime <= Time._time + 1e-5)
@@ -61,7 +61,7 @@ namespace UnityEngine
                 Time._fixedTime += Time.fixedDeltaTime;
                 Time._inFixed = true;
                 Each("FixedUpdate");
-                FixedStep?.Invoke();
+                Safely(FixedStep);
                 _fixedSteps++;
                 Resume(c => c.Wait is WaitForFixedUpdate && _fixedSteps > c.WaitFixedStep);
                 Time._inFixed = false;
@@ -77,7 +77,20 @@ namespace UnityEngine
                 if (d.Key)
                     DestroyNow(d.Key);
             }
-            AfterFrame?.Invoke();
+            Safely(AfterFrame);
+        }
+
+        /// <summary>Runs a frame's callback; an exception it throws is logged and the frame goes on, as in the engine.</summary>
+        private static void Safely(Action callback)
+        {
+            try
+            {
+                callback?.Invoke();
+            }
+            catch (Exception ex)
+            {
+                Debug.LogException(ex);
+            }
         }
 
         public static void Run(float seconds)

@@ -147,14 +147,18 @@ namespace Game.Tests
 				TakeDailyBonus(f);
 				f.Do("tap settingsButton", () => Flows.Shown(PANEL.ACCOUNT));
 
-				f.Do("tap enterButton", () => ForegroundManager.Instance.isPopupShow);
-				f.Do("send specialWelcome ValueChange " + me.RefCode);
-				f.Do("tap button1");
-				Popup(f, "You cannot use your own referral code.");
+				// The code is typed into the welcome popup's field; the user's own code and a wrong one are refused.
+				foreach ((string code, string refusal) in new[] { (me.RefCode, "You cannot use your own referral code."), ("nosuchcode", "This referral code is not valid.") })
+				{
+					f.Do("tap enterButton", () => ForegroundManager.Instance.isPopupShow);
+					f.Do("type textInput " + code);
+					f.Do("tap button1");
+					Popup(f, refusal);
+				}
 				Assert.Equal(string.Empty, me.RefUsed);
 
 				f.Do("tap enterButton", () => ForegroundManager.Instance.isPopupShow);
-				f.Do("send specialWelcome ValueChange " + friend.RefCode.ToUpper());
+				f.Do("type textInput " + friend.RefCode);
 				f.Do("tap button1", () => me.RefUsed == friend.RefCode && Strip(f) == "2,550");
 				Assert.Equal((2550L, 2500L), (me.Credit, friend.Credit));
 				Assert.DoesNotContain("enterButton", f.Device.Screen());
@@ -170,7 +174,7 @@ namespace Game.Tests
 				TakeDailyBonus(f);
 				f.Do("tap settingsButton", () => Flows.Shown(PANEL.ACCOUNT));
 				f.Do("tap enterButton", () => ForegroundManager.Instance.isPopupShow);
-				f.Do("send specialWelcome ValueChange SP26!");
+				f.Do("type textInput SP26!");
 				f.Do("tap button1", () => me.Credit == 2550 && PlayerProfile.refUsed);
 				Assert.Equal("2,550", Strip(f));
 				Assert.DoesNotContain("enterButton", f.Device.Screen());
@@ -259,12 +263,15 @@ namespace Game.Tests
 				Assert.Equal(ann.Name, GameObject.Find("BigWinnerName").GetComponent<TextMesh>().text);
 				Assert.Equal("$1,000", GameObject.Find("BigWinnerQuote").GetComponent<TextMesh>().text);
 
-				// The reveal ends on a tap once the ticket's animation has finished; the end animation's event closes it.
-				Animator ticket = GameObject.Find("Big_Talnetro_Ticket").GetComponent<Animator>();
-				ticket.Play("FinishedWinner");
+				// The ticket's reveal plays while the strip's tickets drain; a tap then ends it: the client asks for the user
+				// and the next pot (GET_USER_POT), whose prize the reveal shows, and the end animation's event runs the
+				// sponsor's (Kiip) offer, which closes the reveal and opens the lobby.
+				TextMesh prize = GameObject.Find("NextPrize/Prize").GetComponent<TextMesh>();
+				EngineLoop.Run(8f);
 				f.Tap(540, 960);
-				Assert.True(ticket.GetCurrentAnimatorStateInfo(0).IsName("Big_Talnetro_Ticket_End"));
-				f.Do("send Big_Talnetro_Ticket SwitchScene", () => Flows.Shown(PANEL.GAME_SELECTION) && !Constants.IS_DRAWING);
+				f.Do(null, () => prize.text == "$1,000");
+				Assert.True(PlayerProfile.IsDrawViewed);
+				f.Do(null, () => Flows.Shown(PANEL.GAME_SELECTION) && !Constants.IS_DRAWING);
 				Assert.Null(GameObject.Find("BigWinner(Clone)"));
 				Assert.False(PlayerPrefs.HasKey("BigTimeWinnerFirstName"));
 			}

@@ -376,11 +376,13 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void LearnMoreShowsTheTutorialPopup()
+		public void TheStripShowsTheInfoPopupAndLearnMoreTheTutorialPopup()
 		{
 			using (var f = new Flows())
 			{
 				Lobby(f);
+				f.Do("tap StripBtnOnline", () => Enumerable.Range(0, 5).All(i => f.Device.Screen().Contains("step" + i + "Text: ")));
+				f.Do("tap button1", () => !ForegroundManager.Instance.isPopupShow);
 				Open(f, "settingsButton", PANEL.ACCOUNT);
 				f.Do("tap learnMoreButton", () => Object.FindObjectOfType<PopupTabulating>() != null && ForegroundManager.Instance.isPopupShow);
 				f.Tap(540, 960);
