@@ -1,7 +1,9 @@
 /*
  * Base of the mini-game's manager and its bridge to the platform. Awake joins it to the
  * DraneVelConnector; while enabled, the platform's Scene events reach the virtual methods below
- * through the connector's delegates. Scores and ticket events go out as connector calls, and End
+ * through the connector's delegates. A run takes the platform's focus when it starts (the in-game
+ * bar with its pause button shows, and the app's pause opens PAUSE) and gives it up at its game over
+ * or when it is quit. Scores and ticket events go out as connector calls, and End
  * hands the run to the platform's game over (or, with the platform hidden, its high-score panel).
  */
 using System.Collections;
@@ -78,6 +80,7 @@ namespace TALNETRO
 		public virtual void QuitGame()
 		{
 			_draneVelConnector.Paused = true;
+			PlatformPanelManager.Instance.GameIsTheFocus = false;
 		}
 
 		public virtual void ShowLevelMenu()
@@ -99,6 +102,7 @@ namespace TALNETRO
 		public virtual void GameOver()
 		{
 			_gameOver = true;
+			PlatformPanelManager.Instance.GameIsTheFocus = false;
 		}
 
 		public virtual void SetAchievementData()
@@ -111,6 +115,8 @@ namespace TALNETRO
 			_score.EncryptedVariable = "0";
 			_gameOver = false;
 			_draneVelConnector.Paused = false;
+			PlatformPanelManager.Instance.GameIsTheFocus = true;
+			ForegroundManager.Instance.CheckPanel(null, false);
 		}
 		#endregion
 

@@ -166,20 +166,25 @@ namespace Game.Tests
 			{
 				DDGameManager game = Play(f, returning: true);
 				Rigidbody ball = game.playerController.GetComponent<Rigidbody>();
-				// Leaving the app pauses the run (no panel: the game is not the focus); coming back resumes it.
-				f.Do("background", () => game.Paused && ball.isKinematic);
-				Assert.Equal(PANEL.NONE, PanelManager.Instance.type);
-				f.Do("foreground", () => !game.Paused && !ball.isKinematic);
-
-				// The in-game bar's pause (the bar is not shown during a run: nothing sets GameIsTheFocus) opens the pause panel.
-				PlatformPanelManager.Instance.Pause(true);
-				f.Do(null, () => Flows.Shown(PANEL.PAUSE) && game.Paused);
+				f.Do(null, () => Lay(game, n => n < 3 ? Gap : Piece) || game.playerController.CurrentFloor == 3);
+				int score = game.Score.GetDecryptedInt;
+				// The in-game bar's pause button opens the pause panel; resume goes on with the same run.
+				f.Do("tap pauseButton", () => Flows.Shown(PANEL.PAUSE) && game.Paused && ball.isKinematic);
 				f.Do("tap resumeButton", () => PanelManager.Instance.type == PANEL.NONE && !game.Paused && !ball.isKinematic);
-				PlatformPanelManager.Instance.Pause(true);
-				f.Do(null, () => Flows.Shown(PANEL.PAUSE));
+				Assert.Equal(3, game.playerController.CurrentFloor);
+				Assert.Equal(score, game.Score.GetDecryptedInt);
+				// The app leaving the screen during a run opens the pause panel too, and it stays when the app comes back.
+				f.Do("background", () => Flows.Shown(PANEL.PAUSE) && game.Paused);
+				f.Do("foreground");
+				EngineLoop.Run(1f);
+				Assert.True(Flows.Shown(PANEL.PAUSE) && game.Paused);
 				f.Do("tap homeButton", () => Flows.Shown(PANEL.GAME_SELECTION));
 				Assert.Equal(SCENE.MAIN, PlatformPanelManager.Instance.currentScene);
 				Assert.Equal(DDGameManager.GameStates.Prepare, game.GameState);
+				// In the lobby the app's pause opens no pause panel.
+				f.Do("background");
+				EngineLoop.Run(1f);
+				Assert.Equal(PANEL.GAME_SELECTION, PanelManager.Instance.type);
 			}
 		}
 
