@@ -241,8 +241,7 @@ namespace TALNETRO
 			{
 				if (Singleton<PushManager>.Instance.NeedToAskPermission)
 				{
-					Singleton<PushManager>.Instance.ShowPushNotificationPopUp();
-					_notificationPermissionAsked = true;
+					_notificationPermissionAsked = Singleton<PushManager>.Instance.ShowPushNotificationPopUp();
 				}
 				else
 				{

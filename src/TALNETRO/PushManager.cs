@@ -20,8 +20,16 @@ namespace TALNETRO
             get { return PlayerPrefs.GetInt(ASKED_KEY, 0) != 1 && !NativeManager.Instance.IsNoticationEnabled(); }
         }
 
-        public void ShowPushNotificationPopUp()
+        /// <summary>
+        /// Opens the question unless a popup is showing; false when it could not, so the caller asks again later.
+        /// </summary>
+        public bool ShowPushNotificationPopUp()
         {
+            if (ForegroundManager.Instance.isPopupShow)
+            {
+                return false;
+            }
+
             string content = "Would you like to hear about draws, winners and free tickets?";
             string title = LanguageManager.Instance.GetTextValue("TALNETRO.Header.Info");
             string yesBtn = LanguageManager.Instance.GetTextValue("TALNETRO.Popup.Btn.Yes");
@@ -40,6 +48,7 @@ namespace TALNETRO
             {
                 PlayerPrefs.SetInt(ASKED_KEY, 1);
             }, TextAnchor.UpperCenter);
+            return true;
         }
     }
 }

@@ -5,7 +5,8 @@
  * the player's data is in, and raises its static events when that data changes. Most other
  * methods forward to StripBtnOnline. When a panel first shows it after a login, it asks for the
  * user data (GET_USER_START). The strip hides by deactivating its own GameObject, so it
- * listens for user data from Awake to OnDestroy and must start active.
+ * listens for user data from Awake to OnDestroy and must start active. Once the player's data is
+ * in, it tells ForegroundManager that its canvas is ready.
  */
 using System;
 using LanlaTix;
@@ -249,6 +250,7 @@ namespace TALNETRO
         {
             Constants.IS_FIRST_PLAY = false;
             _isReady = true;
+            ForegroundManager.Instance.RecordCanvasReady(Constants.FOREGROUND);
             RefreshStrip();
         }
 

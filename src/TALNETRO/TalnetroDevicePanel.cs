@@ -1,7 +1,7 @@
 /*
  * The root of the middle canvas that holds the panels (found under MidgroundCanvas). It raises
  * onPanelChangesEvent whenever its size changes, the first layout included, so that objects
- * placed relative to the device panel can follow.
+ * placed relative to the device panel can follow. The first layout tells ForegroundManager that its canvas is ready.
  */
 using System;
 using UnityEngine;
@@ -23,6 +23,7 @@ namespace TALNETRO
             {
                 _width = rect.width;
                 _height = rect.height;
+                ForegroundManager.Instance.RecordCanvasReady(GetComponentInParent<Canvas>().name);
 
                 if (onPanelChangesEvent != null)
                 {

@@ -17,12 +17,16 @@ namespace Game.Tests
 		public readonly GameServer Server;
 		public readonly Device Device = new Device(TextWriter.Null);
 
-		/// <summary>potSeconds: the server's time from one draw to the next; levelTickets: the lifetime tickets of a level.</summary>
-		public Flows(int potSeconds = GameServer.DefaultPotSeconds, long levelTickets = ServerState.DefaultLevelTickets)
+		/// <summary>
+		/// potSeconds: the server's time from one draw to the next; levelTickets: the lifetime tickets of a level;
+		/// pushAnswered: the device answered the push question before, so the lobby does not ask it.
+		/// </summary>
+		public Flows(int potSeconds = GameServer.DefaultPotSeconds, long levelTickets = ServerState.DefaultLevelTickets, bool pushAnswered = true)
 		{
 			Server = new GameServer(0, potSeconds, levelTickets);
 			Server.Start();
 			World.Fresh();
+			PlayerPrefs.SetInt("BigTimePushPermissionAsked", pushAnswered ? 1 : 0);
 			Hosts.Map = "*=http://127.0.0.1:" + Server.Port;
 			FirstScene.Launch();
 		}

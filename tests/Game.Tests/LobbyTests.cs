@@ -116,9 +116,11 @@ namespace Game.Tests
 		[Fact]
 		public void RewardedVideoCreditsTicketsAndCountsTheDay()
 		{
-			using (var f = new Flows())
+			using (var f = new Flows(pushAnswered: false))
 			{
-				Lobby(f);
+				f.LoginAsGuest();
+				f.TakeDailyBonus();
+				Popup(f, "Would you like to hear about draws, winners and free tickets?");
 				Open(f, "freeButton", PANEL.FREE_STUFF);
 				f.Do("tap VIDEO");
 				Popup(f, "You earned 25 tickets!");
@@ -391,22 +393,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void LobbyAsksForStorageThenPushThenLocation()
+		public void LobbyAsksForPushThenStorageThenLocation()
 		{
-			using (var f = new Flows())
+			using (var f = new Flows(pushAnswered: false))
 			{
 				f.LoginAsGuest();
-				f.TakeDailyBonus();
 				AndroidJavaObject.Calls.Clear();
+				f.TakeDailyBonus();
+				Popup(f, "Would you like to hear about draws, winners and free tickets?");
+				Assert.True(PlayerPrefs.GetInt("BigTimePushPermissionAsked") == 1 && Bridged("InitNotication(PUSH_PROJECT_NUMBER_PLACEHOLDER)"));
+
+				Open(f, "freeButton", PANEL.FREE_STUFF);
+				Open(f, "backButton", PANEL.GAME_SELECTION);
 				Popup(f, "save to your media file");
 				Assert.True(PlayerPrefs.GetInt("rnwd") == 1 && Bridged("AskForReadAndWritePermission(UnityEngine.AndroidJavaObject)"));
 
 				Open(f, "freeButton", PANEL.FREE_STUFF);
-				f.Do("tap VIDEO");
-				Popup(f, "You earned 25 tickets!");
-				Popup(f, "Would you like to hear about draws, winners and free tickets?");
-				Assert.True(PlayerPrefs.GetInt("BigTimePushPermissionAsked") == 1 && Bridged("InitNotication(PUSH_PROJECT_NUMBER_PLACEHOLDER)"));
-
 				Open(f, "backButton", PANEL.GAME_SELECTION);
 				Popup(f, "rewards based on your location", "button2");
 				Assert.True(PlayerPrefs.GetInt("adl") == 1 && !Bridged("AskForDeviceLocationPermission(UnityEngine.AndroidJavaObject)"));

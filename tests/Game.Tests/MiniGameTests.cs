@@ -321,8 +321,10 @@ namespace Game.Tests
 				f.Do(null, () => me.Achievements.ContainsKey(Game));
 				Assert.Equal("2", me.Achievements[Game]);
 
-				// A fresh install (a new data folder): the login asks the server for the level, and the first game plays it.
+				// A fresh install (a new data folder, the push question answered before): the login asks the server for the
+				// level, and the first game plays it.
 				World.Fresh();
+				PlayerPrefs.SetInt("BigTimePushPermissionAsked", 1);
 				Start.FirstScene.Launch();
 				// The day's bonus was taken on the first install.
 				f.LoginByEmail();

@@ -26,7 +26,7 @@ public class StartTests
     [Fact]
     public void NewGuestLogsInPlaysTheFirstGameAndGoesHomeToTheLobbyWithItsTickets()
     {
-        using (var f = new Flows())
+        using (var f = new Flows(pushAnswered: false))
         {
             Lines(f, "wait 3");
             Assert.True(Flows.Shown(PANEL.LOGIN_CHOICE), f.Device.Screen());
@@ -34,8 +34,11 @@ public class StartTests
             Assert.True(Flows.Shown(PANEL.FIRST_TUTORIAL) && ForegroundManager.Instance.isPopupShow, f.Device.Screen());
             Assert.True(ForegroundManager.Instance.stripPanel.CheckTicketSync(0, -1));
 
-            // A tap closes the how-to-play note; the play button starts the first game, in its tutorial: a tap, then a drag.
-            Lines(f, "press 540 960", "release", "wait 1", "send PlayGameButton ClickButton", "wait 2");
+            // A tap closes the how-to-play note, then the push question comes on its own; the play button starts the first
+            // game, in its tutorial: a tap, then a drag.
+            Lines(f, "press 540 960", "release", "wait 1");
+            Assert.Contains("Would you like to hear about draws", f.Device.Screen());
+            Lines(f, "tap button1", "send PlayGameButton ClickButton", "wait 2");
             DDGameManager game = Object.FindObjectOfType<DDGameManager>();
             Assert.True(PlatformPanelManager.Instance.currentScene == SCENE.GAME && game.TutorialPause, f.Device.Screen());
             Lines(f, "press 540 960", "release", "wait 1", "press 800 960", "move 575 960", "release", "wait 4");
