@@ -25,6 +25,7 @@ namespace Start
     /// press X Y | move X Y | release    the finger on the screen (1080 x 1920, origin bottom left)
     /// send NAME METHOD [ARG]            call what the scene's Inspector wiring or an animation event calls
     /// background | foreground           the app leaves or comes back to the screen
+    /// network off | network on          the phone loses or gets back its network: while off, every request and ping fails
     /// wait SECONDS          let that much game time pass before the next line
     /// screen                print the open panel, the popups, the game and the loader with their texts and
     ///                       controls, and the strip's tickets
@@ -145,6 +146,9 @@ namespace Start
                 case "background":
                 case "foreground":
                     EngineLoop.Pause(words[0] == "background");
+                    break;
+                case "network":
+                    Application.internetReachability = name == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
                     break;
                 case "wait":
                     _resumeAt = Time.realtimeSinceStartup + float.Parse(name, CultureInfo.InvariantCulture);

@@ -126,6 +126,9 @@ namespace TALNETRO
         #region User Data
         private void HandleOnUserInfoSucceed(UserInfo userInfo, UserRefInfo userRefInfo, UserDailyInfo userDailyInfo)
         {
+            // The server's data is in: the strip is online (the offline strip waits for it, see UpdateConnection).
+            Online.gameObject.SetActive(true);
+            Offline.gameObject.SetActive(false);
             SetUserData(userInfo, userRefInfo, userDailyInfo);
             SetPlayerData(userInfo);
         }
@@ -134,7 +137,10 @@ namespace TALNETRO
         {
             if (!_isReady)
             {
+                // The first load failed: the cached profile shows, and a connection check tells the scenes,
+                // whose answer (ForegroundManager.UpdateConnection) shows the offline strip when offline.
                 SetPlayerOffline();
+                NetworkCommunication.Instance.CheckConnection();
             }
             if (onUpdateCash != null)
             {
@@ -276,8 +282,22 @@ namespace TALNETRO
         #endregion
 
         #region Show and Hide
+        /// <summary>
+        /// Shows the online or the offline strip. The offline strip's tap (NetworkCommunication.Reconnect) waits
+        /// under the loader; back online, the offline strip stays until the server's data replaces the cached
+        /// profile (HandleOnUserInfoSucceed).
+        /// </summary>
         public void UpdateConnection(bool isConnect)
         {
+            if (Offline.gameObject.activeSelf)
+            {
+                ForegroundManager.Instance.HideLoader();
+                if (isConnect)
+                {
+                    NetworkCommunication.Instance.GetUserStart();
+                    return;
+                }
+            }
             Online.gameObject.SetActive(isConnect);
             Offline.gameObject.SetActive(!isConnect);
         }

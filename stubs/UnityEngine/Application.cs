@@ -6,7 +6,8 @@ namespace UnityEngine
     public static class Application
     {
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+        /// <summary>The phone's network: the device's `network off` makes it NotReachable, and then every WWW and Ping fails.</summary>
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static bool isPlaying => true;
         public static string persistentDataPath => Directory.CreateDirectory(EngineSettings.DataDir).FullName;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Ping, a real ICMP echo to the host that Hosts maps the address to. Renders nothing.
+// Stand-in for the Unity engine: Ping, a real ICMP echo to the host that Hosts maps the address to (none while the phone has no network). Renders nothing.
 using System;
 using System.Net;
 using System.Net.NetworkInformation;
@@ -32,7 +32,7 @@ namespace UnityEngine
             try
             {
                 string baseUrl = IPAddress.TryParse(address, out _) ? Hosts.BaseUrl(address) : null;
-                if (baseUrl == null)
+                if (baseUrl == null || Application.internetReachability == NetworkReachability.NotReachable)
                 {
                     return;
                 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: legacy WWW over real HTTP (addresses go through Hosts) or a local file. Renders nothing.
+// Stand-in for the Unity engine: legacy WWW over real HTTP (addresses go through Hosts; none while the phone has no network) or a local file. Renders nothing.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -74,6 +74,12 @@ namespace UnityEngine
                 {
                     int scheme = url.IndexOf("file://", StringComparison.Ordinal);
                     _bytes = File.ReadAllBytes(scheme < 0 ? url : url.Substring(scheme + 7));
+                    return;
+                }
+
+                if (Application.internetReachability == NetworkReachability.NotReachable)
+                {
+                    _error = "Cannot connect to destination host";
                     return;
                 }
 

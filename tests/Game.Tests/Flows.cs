@@ -30,6 +30,7 @@ namespace Game.Tests
 		public void Dispose()
 		{
 			Server.Stop();
+			Device.Execute("network on");
 			EngineLoop.Reset(true);
 		}
 

@@ -1,5 +1,6 @@
 // The login jobs as a user runs them against the server stand-in: email sign-up and login, password reset, Facebook,
 // guest upgrades, the terms, logout and reconnecting.
+using System.Reflection;
 using Facebook.Unity;
 using GameServerStandIn;
 using TALNETRO;
@@ -230,9 +231,10 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Offline, the lobby's strip shows its no-connection alert and locks the tickets; the lobby's next check once the network
-		/// is back clears them. The offline strip's button (shown only by the game and daily scenes' answer to a connection check,
-		/// which nothing runs, so its call is made here) signs the guest in again when the session is gone.
+		/// The phone loses its network in the lobby: the strip shows its no-connection alert and locks the tickets, and the
+		/// lobby's next check once the network is back clears them. A guest who earned tickets launches the app again offline:
+		/// the lobby shows the strip's cached tickets under the offline strip; with the network back, a tap on the offline strip
+		/// brings the lobby online with the server's tickets.
 		/// </summary>
 		[Fact]
 		public void LobbyShowsTheLostConnectionAndRecoversWhenTheNetworkIsBack()
@@ -241,21 +243,29 @@ namespace Game.Tests
 			{
 				f.LoginAsGuest();
 				Lobby(f);
-				string guest = NetworkID.UserID;
-				StripBtnOnline strip = ForegroundManager.Instance.stripPanel.Online;
-				string online = Hosts.Map;
-				Hosts.Map = string.Empty;
+				StripPanel strip = ForegroundManager.Instance.stripPanel;
+				f.Do("network off");
 				f.Do("background");
-				f.Do("foreground", () => strip.noConnectionAlert1.activeInHierarchy && strip.ticketLock.activeInHierarchy);
-				Hosts.Map = online;
-				f.Do(null, () => !strip.noConnectionAlert1.activeInHierarchy && !strip.ticketLock.activeInHierarchy);
-				f.Do("background");
-				f.Do("foreground", () => NetworkCommunication.Instance.isOnline);
+				f.Do("foreground", () => strip.Online.noConnectionAlert1.activeInHierarchy && strip.Online.ticketLock.activeInHierarchy);
+				f.Do("network on", () => !strip.Online.noConnectionAlert1.activeInHierarchy && !strip.Online.ticketLock.activeInHierarchy);
+				Assert.Equal("50", strip.Online.ticketSize.text);
 
-				NetworkCommunication.Instance.ResetAllData(true); // as an expired session does
-				NetworkCommunication.Instance.Reconnect();
-				f.Do(null, () => ForegroundManager.Instance.stripPanel.isReady && !ForegroundManager.Instance.isLoading);
-				Assert.Equal((guest, f.Me.Token), (NetworkID.UserID, NetworkID.UserAccessToken));
+				// A new app process on the same data folder (no user data loaded yet, no scene listening), the phone offline.
+				EngineLoop.Reset();
+				Constants.IS_FIRST_PLAY = true;
+				typeof(NetworkCommunication).GetField("OnConnection", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+				f.Do("network off");
+				Start.FirstScene.Launch();
+				strip = ForegroundManager.Instance.stripPanel;
+				f.Do(null, () => Flows.Shown(PANEL.GAME_SELECTION) && f.Device.Screen().Contains("strip offline"), 60f);
+				Assert.Equal("50", strip.Online.ticketSize.text);
+
+				// Meanwhile the account put 20 tickets in its bank on another device.
+				f.Me.Credit = 30;
+				f.Me.Bank = 20;
+				f.Me.LastUpdate = System.DateTime.UtcNow.AddMinutes(1);
+				f.Do("network on");
+				f.Do("tap StripBtnOffline", () => f.Device.Screen().Contains("strip tickets 30") && !ForegroundManager.Instance.isLoading);
 			}
 		}
 	}
