@@ -51,6 +51,8 @@ namespace TALNETRO
 
 		private void OnDisable()
 		{
+			NetworkCommunication.OnConnection -= CheckConnection;
+			NetworkCommunication.OnLoginGameFinished -= OnLoginGameFinished;
 			if (ExclusiveConstants.SINGLE_GAME_PLATFORM)
 			{
 				if (_dailyPanel != null) Destroy(_dailyPanel.gameObject.transform.parent.gameObject);

@@ -1,6 +1,5 @@
 // The login jobs as a user runs them against the server stand-in: email sign-up and login, password reset, Facebook,
 // guest upgrades, the terms, logout and reconnecting.
-using System.Reflection;
 using Facebook.Unity;
 using GameServerStandIn;
 using TALNETRO;
@@ -250,10 +249,9 @@ namespace Game.Tests
 				f.Do("network on", () => !strip.Online.noConnectionAlert1.activeInHierarchy && !strip.Online.ticketLock.activeInHierarchy);
 				Assert.Equal("50", strip.Online.ticketSize.text);
 
-				// A new app process on the same data folder (no user data loaded yet, no scene listening), the phone offline.
+				// A new app process on the same data folder (no user data loaded yet), the phone offline.
 				EngineLoop.Reset();
 				Constants.IS_FIRST_PLAY = true;
-				typeof(NetworkCommunication).GetField("OnConnection", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 				f.Do("network off");
 				Start.FirstScene.Launch();
 				strip = ForegroundManager.Instance.stripPanel;
