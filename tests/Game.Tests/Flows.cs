@@ -34,6 +34,7 @@ namespace Game.Tests
 		public void Dispose()
 		{
 			Server.Stop();
+			Device.Execute("network on");
 			EngineLoop.Reset(true);
 		}
 
