@@ -1,4 +1,4 @@
-// Stand-in for the game server: the HTTP plumbing (System.Net.HttpListener on loopback, form bodies in, JSON arrays out).
+// Stand-in for the game server: the HTTP plumbing (System.Net.HttpListener on loopback, form bodies in, JSON arrays or plain pages out).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -57,7 +57,7 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// Answers one request at a time, so the state needs no locks. Every answer is HTTP 200.
+        /// Answers one request at a time, so the state needs no locks. Every answer is HTTP 200: a page the code fetches, else a REST call's JSON.
         /// </summary>
         private void Serve()
         {
@@ -75,9 +75,10 @@ namespace GameServerStandIn
 
                 string path = Uri.UnescapeDataString(context.Request.RawUrl.Split('?')[0]);
                 string json;
+                string page = _handlers.Page(path);
                 try
                 {
-                    json = _handlers.Handle(path, ParseForm(new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd()));
+                    json = page ?? _handlers.Handle(path, ParseForm(new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd()));
                 }
                 catch (Exception e)
                 {
@@ -90,7 +91,7 @@ namespace GameServerStandIn
                 {
                     byte[] bytes = Encoding.UTF8.GetBytes(json);
                     context.Response.StatusCode = 200;
-                    context.Response.ContentType = "application/json; charset=utf-8";
+                    context.Response.ContentType = page != null ? "text/html; charset=utf-8" : "application/json; charset=utf-8";
                     context.Response.ContentLength64 = bytes.Length;
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                     context.Response.Close();

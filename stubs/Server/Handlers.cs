@@ -69,9 +69,15 @@ namespace GameServerStandIn
                 return Reply.Ok(new { appId = app.Id, token = app.Token });
             });
             Route("version/getbv_", q => Reply.Ok(BundleVersion.ToString()));
-            Route("version/chkver", q => Reply.Ok(AppVersion));
+            Route("version/chkver", q => Reply.Ok(_state.NewestVersion));
             Route("app/bundleused_", q => Reply.Ok());
-            Route("app/prodinfo", q => Reply.Ok(new { scoreEventFactor = 1f, version = AppVersion, time = Format(DateTime.UtcNow), talnetroAdIdData = string.Empty, talnetroAdFreeStuff = string.Empty }));
+            Route("app/prodinfo", q =>
+            {
+                // The path id is the client's version: below the lowest accepted it must update (2), below the newest it may (1).
+                Version version = Version.Parse(q.Id);
+                object info = new { scoreEventFactor = 1f, version = _state.NewestVersion, time = Format(DateTime.UtcNow), talnetroAdIdData = string.Empty, talnetroAdFreeStuff = string.Empty };
+                return version < Version.Parse(_state.LowestVersion) ? new Reply(-2) : new Reply(version < Version.Parse(_state.NewestVersion) ? 1 : 0, info);
+            });
             Route("user/loginguest_", q =>
             {
                 if (q["deviceId"] == string.Empty)
@@ -360,6 +366,22 @@ namespace GameServerStandIn
                 reply = handler(q);
             }
             return JsonConvert.SerializeObject(reply.Data == null ? new object[] { new { code = reply.Code } } : new object[] { new { code = reply.Code }, reply.Data });
+        }
+
+        /// <summary>
+        /// The web pages the code fetches by host (GAME_HOSTS maps them here), as HTML; null for any other path. The contest rules
+        /// (Account.cs) tell the server's own rules.
+        /// </summary>
+        public string Page(string path)
+        {
+            if (path != "/rules-plain")
+            {
+                return null;
+            }
+            return "<html><head><title>Official Rules</title></head><body><h1>Official Rules</h1>" +
+                "<p>No purchase necessary. Open to players aged " + MinAge + " &amp; over.</p>" +
+                "<p>Each ticket in the pot is one entry. The draw picks one ticket at random; its owner wins $" + PotPrize.ToString("N0", CultureInfo.InvariantCulture) + ", paid to the wallet.</p>" +
+                "</body></html>";
         }
 
         #region Routing

@@ -7,7 +7,8 @@ namespace GameServerStandIn
     public static class Program
     {
         /// <summary>
-        /// Arguments: [port, default 8080] [pot length in seconds, default one day] [level width in lifetime tickets, default 1000].
+        /// Arguments: [port, default 8080] [pot length in seconds, default one day] [level width in lifetime tickets, default 1000]
+        /// [newest app version] [lowest app version accepted] (both default to the client's own, 1.0.9).
         /// Runs until Ctrl+C or kill.
         /// </summary>
         public static void Main(string[] args)
@@ -16,6 +17,8 @@ namespace GameServerStandIn
             int potSeconds = args.Length > 1 ? int.Parse(args[1]) : GameServer.DefaultPotSeconds;
             long levelTickets = args.Length > 2 ? long.Parse(args[2]) : ServerState.DefaultLevelTickets;
             GameServer server = new GameServer(port, potSeconds, levelTickets);
+            server.State.NewestVersion = args.Length > 3 ? args[3] : ServerState.AppVersion;
+            server.State.LowestVersion = args.Length > 4 ? args[4] : ServerState.AppVersion;
             server.Start();
             Console.WriteLine("Game server stand-in listening on http://localhost:" + server.Port + "/wgr/rest");
 

@@ -166,6 +166,9 @@ namespace GameServerStandIn
         public readonly int PotSeconds;
         /// <summary>The lifetime tickets that make one level.</summary>
         public readonly long LevelTickets;
+        /// <summary>The newest app version (an older one is offered the update) and the lowest one accepted (an older one must update).</summary>
+        public string NewestVersion = AppVersion;
+        public string LowestVersion = AppVersion;
         public DateTime Target;
         public DateTime LastDraw = DateTime.MinValue;
         public string LastPot = string.Empty;
@@ -387,7 +390,7 @@ namespace GameServerStandIn
         }
 
         /// <summary>
-        /// Picks a ticket at random among all users' current credits; its owner wins the prize. Every user's credits then start over.
+        /// Picks a ticket at random among all users' current credits; its owner wins the prize, in dollars to the wallet. Every user's credits then start over.
         /// </summary>
         private void Draw()
         {
@@ -418,6 +421,7 @@ namespace GameServerStandIn
                     levelName = Level(winner).ToString(), winnerImage = string.Empty, blurb = string.Empty, winnerName = winner.Name,
                     winnerLastName = winner.LastName, country = string.Empty
                 });
+                winner.CashBalance += PotPrize;
                 Earn(winner, winner, 4, PotPrize);
                 winner.Messages.Add(new { message = "You won the draw " + PotName + ": $" + PotPrize + "!", type = 0, reward = 0L, thumbnail = string.Empty, buttonText = "Ok", buttonLink = string.Empty, xtr1 = string.Empty, xtr2 = string.Empty, popup = true, status = 1, subject = "Winner", bonusId = string.Empty, expiration = 0L });
             }

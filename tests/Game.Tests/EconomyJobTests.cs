@@ -113,26 +113,36 @@ namespace Game.Tests
 		{
 			using (var f = new Flows())
 			{
-				// The wallet closes for 15 minutes before a draw: the next draw is a day away.
-				f.Server.State.Target = DateTime.UtcNow.AddDays(1);
-				Player me = f.LoginByEmail(10000);
-				me.CashBalance = 10;
-				TakeDailyBonus(f);
+				// Alone in the last pot, the user won its draw two hours ago: the prize is in the wallet. The next draw is 22 hours
+				// away (the wallet closes around a draw), and the new pot holds the tickets earned since.
+				Player me = f.EmailAccount();
+				me.Credit = 10000;
+				f.Server.State.Target = DateTime.UtcNow.AddHours(-2);
+				f.Server.State.Tick();
+				me.Credit = 10000;
+				f.LoginByEmail();
+				f.TakeDailyBonus();
+				Popup(f, "You won the draw " + f.Server.State.LastPot + ": $1000!");
 				f.Do("tap walletButton", () => Flows.Shown(PANEL.INVITE_STATUS) && !ForegroundManager.Instance.isLoading);
 				InviteStatusToggle earned = UnityEngine.Object.FindObjectOfType<InviteStatusToggle>();
-				Assert.Equal("$ 10.00", earned.balance.text);
+				Assert.Equal("$ 1000.00", earned.balance.text);
 
 				f.Do("tap transferButton");
 				Popup(f, "Convert <color=#ffcc00>10,000</color> tickets");
 				f.Do(null, () => !ForegroundManager.Instance.isLoading && Strip(f) == "50");
-				Assert.Equal((50L, 10.1), (me.Credit, me.CashBalance));
-				Assert.Equal("$ 10.10", earned.balance.text);
+				Assert.Equal((50L, 1000.1), (me.Credit, me.CashBalance));
+				Assert.Equal("$ 1000.10", earned.balance.text);
 				Assert.Contains("userName: Ticket Conversion", f.Device.Screen());
 
+				// The cash-out asks for the PayPal email: an empty one is refused.
+				f.Do("tap paypalButton", () => f.Device.Screen().Contains("Cashed Out"));
+				f.Do("tap button1");
+				Popup(f, "Please enter a valid email address.");
+				Assert.Equal((1000.1, 0.0), (me.CashBalance, me.PendingCash));
 				f.Do("tap paypalButton", () => f.Device.Screen().Contains("Cashed Out"));
 				f.Do("type emailInput ann@paypal.example");
-				f.Do("tap button1", () => !ForegroundManager.Instance.isLoading && earned.processing.text == "$ 10.10");
-				Assert.Equal((0.0, 10.1, "ann@paypal.example"), (me.CashBalance, me.PendingCash, me.CashEmail));
+				f.Do("tap button1", () => !ForegroundManager.Instance.isLoading && earned.processing.text == "$ 1000.10");
+				Assert.Equal((0.0, 1000.1, "ann@paypal.example"), (me.CashBalance, me.PendingCash, me.CashEmail));
 				Assert.Equal("$ 0.00", earned.balance.text);
 			}
 		}

@@ -1,11 +1,7 @@
 // Jobs 30-42 run from the lobby as the user does: language, settings, free stuff (video, social, offer walls, cross-promotion),
 // rating, contest rules, server messages, tutorials and the permission and push prompts.
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Text;
-using System.Threading;
 using Facebook.Unity;
 using GameServerStandIn;
 using TALNETRO;
@@ -257,54 +253,22 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>A web page on a free loopback port that answers every request with the html until stopped.</summary>
-		private static HttpListener Page(string html, out int port)
-		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			HttpListener page = new HttpListener();
-			page.Prefixes.Add("http://127.0.0.1:" + port + "/");
-			page.Start();
-			new Thread(() =>
-			{
-				try
-				{
-					for (;;)
-					{
-						HttpListenerContext context = page.GetContext();
-						byte[] bytes = Encoding.UTF8.GetBytes(html);
-						context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-						context.Response.Close();
-					}
-				}
-				catch (HttpListenerException)
-				{
-				}
-			}) { IsBackground = true }.Start();
-			return page;
-		}
-
 		[Fact]
 		public void ContestRulesShowThePageAndKeepItForOffline()
 		{
-			int port;
-			using (HttpListener page = Page("<html><head><title>Official Rules</title></head><body><h1>Official Rules</h1>" +
-				"<p>No purchase necessary.</p><p>Open to residents &amp; visitors.</p></body></html>", out port))
 			using (var f = new Flows())
 			{
 				Lobby(f);
 				Open(f, "settingsButton", PANEL.ACCOUNT);
-				// The rules site's host points at the page; the page going down leaves the copy kept from the last visit.
-				Hosts.Map = "www.contest-site.example=http://127.0.0.1:" + port + ";*=http://127.0.0.1:" + f.Server.Port;
+				// The rules site's host points at the server (GAME_HOSTS); the network going down leaves the copy kept from the last visit.
 				string rules = "headerText: Official Rules";
-				string body = "info: No purchase necessary. / Open to residents & visitors.";
+				string body = "info: No purchase necessary. Open to players aged 13 & over. / Each ticket in the pot is one entry.";
 				f.Do("tap ruleButton", () => f.Device.Screen().Contains(rules) && f.Device.Screen().Contains(body));
 				Popup(f, rules);
-				Assert.Equal(("Official Rules", "No purchase necessary.\nOpen to residents & visitors."), (PlayerPrefs.GetString("BigTimeContestHeader"), PlayerPrefs.GetString("BigTimeContestBody")));
+				Assert.Equal("Official Rules", PlayerPrefs.GetString("BigTimeContestHeader"));
+				Assert.StartsWith("No purchase necessary. Open to players aged 13 & over.\nEach ticket", PlayerPrefs.GetString("BigTimeContestBody"));
 
-				page.Stop();
+				f.Server.Stop();
 				f.Do("tap ruleButton", () => f.Device.Screen().Contains(rules) && f.Device.Screen().Contains(body));
 			}
 		}

@@ -1,5 +1,6 @@
 // The start's first scene, run against the server stand-in by the device's input lines (the README's example): a new guest's first
-// launch, guest login, first game from the first-time lobby to its end, and the way home to the lobby with the tickets won.
+// launch, guest login, first game from the first-time lobby to its end, and the way home to the lobby with the tickets won; the
+// version check against the server's newest and lowest accepted versions.
 using Game.Tests;
 using TALNETRO;
 using UnityEngine;
@@ -53,6 +54,30 @@ public class StartTests
             Lines(f, "tap homeButton", "wait 3", "tap nextButton", "wait 1", "tap nextButton", "wait 1");
             Assert.True(Flows.Shown(PANEL.GAME_SELECTION) && !ForegroundManager.Instance.isPopupShow, f.Device.Screen());
             Assert.Contains("strip tickets " + Conversion.AddCommas(tickets), f.Device.Screen());
+        }
+    }
+
+    [Fact]
+    public void TheServersNewerVersionIsOfferedAndItsLowestAcceptedAboveTheAppsStopsTheStart()
+    {
+        // The newest version is above the app's 1.0.9: the update can wait (Later), and the start goes on to the login and the lobby.
+        using (var f = new Flows())
+        {
+            f.Server.State.NewestVersion = "1.1.0";
+            Lines(f, "wait 3");
+            Assert.Contains("info: A new version is available. Update now?", f.Device.Screen());
+            Lines(f, "tap button1");
+            f.LoginAsGuest();
+        }
+
+        // The lowest accepted version is above it: the only button goes to the store, and the start goes no further.
+        using (var f = new Flows())
+        {
+            f.Server.State.LowestVersion = "1.1.0";
+            Lines(f, "wait 3");
+            Assert.Contains("info: This version is no longer supported. Please update to keep playing.", f.Device.Screen());
+            Lines(f, "tap button1", "wait 10");
+            Assert.Equal("panel NONE\nstrip tickets", f.Device.Screen().Trim());
         }
     }
 }
