@@ -121,6 +121,7 @@ namespace Game.Tests
 				f.Server.State.Tick();
 				me.Credit = 10000;
 				f.LoginByEmail();
+				LobbyTests.Answered();
 				f.TakeDailyBonus();
 				Popup(f, "You won the draw " + f.Server.State.LastPot + ": $1000!");
 				f.Do("tap walletButton", () => Flows.Shown(PANEL.INVITE_STATUS) && !ForegroundManager.Instance.isLoading);

@@ -16,7 +16,7 @@ namespace Game.Tests
 		private static readonly string[] _prompts = { "rnwd", "adl", "BigTimePushPermissionAsked" };
 
 		/// <summary>The device answered the permission and push prompts before.</summary>
-		private static void Answered()
+		internal static void Answered()
 		{
 			foreach (string prompt in _prompts)
 			{
