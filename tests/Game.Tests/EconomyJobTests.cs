@@ -114,7 +114,9 @@ namespace Game.Tests
 			using (var f = new Flows())
 			{
 				// Alone in the last pot, the user won its draw two hours ago: the prize is in the wallet. The next draw is 22 hours
-				// away (the wallet closes around a draw), and the new pot holds the tickets earned since.
+				// away (the wallet closes around a draw), and the new pot holds the tickets earned since. A new app process: the
+				// lobby asks for the server's messages on its first showing.
+				Constants.COUNT_SOCIALTEXT = 0;
 				Player me = f.EmailAccount();
 				me.Credit = 10000;
 				f.Server.State.Target = DateTime.UtcNow.AddHours(-2);

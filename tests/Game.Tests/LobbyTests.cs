@@ -270,7 +270,7 @@ namespace Game.Tests
 				Assert.Equal("Official Rules", PlayerPrefs.GetString("BigTimeContestHeader"));
 				Assert.StartsWith("No purchase necessary. Open to players aged 13 & over.\nEach ticket", PlayerPrefs.GetString("BigTimeContestBody"));
 
-				f.Server.Stop();
+				f.Do("network off");
 				f.Do("tap ruleButton", () => f.Device.Screen().Contains(rules) && f.Device.Screen().Contains(body));
 			}
 		}
