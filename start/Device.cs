@@ -19,12 +19,13 @@ namespace Start
     /// <summary>
     /// One line per touch. A name is an object's name or the end of its path ("Popup/button1"):
     /// <code>
-    /// tap NAME              click the active Button, or flip the active Toggle, of that name
+    /// tap NAME              click the active Button, or flip the active Toggle, of that name or showing that text
     /// type NAME TEXT        put TEXT into the active InputField of that name
     /// slide NAME VALUE      move the active Slider of that name
     /// press X Y | move X Y | release    the finger on the screen (1080 x 1920, origin bottom left)
     /// send NAME METHOD [ARG]            call what the scene's Inspector wiring or an animation event calls
     /// background | foreground           the app leaves or comes back to the screen
+    /// offers N              the offer network reports N credits the user earned (the next SuperSonic offer wall pays them)
     /// wait SECONDS          let that much game time pass before the next line
     /// screen                print the open panel, the popups, the game and the loader with their texts and
     ///                       controls, and the strip's tickets
@@ -100,7 +101,7 @@ namespace Start
                 case null:
                     break;
                 case "tap":
-                    Selectable target = Find<Selectable>(name, s => s is Button || s is Toggle);
+                    Selectable target = Find<Selectable>(rest == null ? name : name + " " + rest, s => s is Button || s is Toggle);
                     if (target is Button button)
                     {
                         button.OnPointerClick(null);
@@ -145,6 +146,9 @@ namespace Start
                 case "background":
                 case "foreground":
                     EngineLoop.Pause(words[0] == "background");
+                    break;
+                case "offers":
+                    IronSource.Agent.PendingOfferwallCredits += int.Parse(name, CultureInfo.InvariantCulture);
                     break;
                 case "wait":
                     _resumeAt = Time.realtimeSinceStartup + float.Parse(name, CultureInfo.InvariantCulture);
@@ -201,7 +205,7 @@ namespace Start
             var texts = new StringBuilder();
             foreach (Component c in root.GetComponentsInChildren<Component>())
             {
-                string text = c is Text t && t.enabled ? t.text : c is TextMeshProUGUI m && m.enabled ? m.text : c is InputField f ? f.text : null;
+                string text = Shown(c);
                 if (!string.IsNullOrEmpty(text))
                 {
                     texts.Append("\n  " + c.name + ": " + text.Replace("\n", " / "));
@@ -211,11 +215,18 @@ namespace Start
             return texts + (controls.Length == 0 ? string.Empty : "\n  controls: " + string.Join(" ", controls));
         }
 
-        /// <summary>The active, interactable control of that name; those on popups first.</summary>
+        /// <summary>The text a Text, TextMeshProUGUI or InputField shows, or null.</summary>
+        private static string Shown(Component c)
+        {
+            return c is Text t && t.enabled ? t.text : c is TextMeshProUGUI m && m.enabled ? m.text : c is InputField f ? f.text : null;
+        }
+
+        /// <summary>The active, interactable control of that name, or showing that text; those on popups first.</summary>
         private T Find<T>(string name, Func<T, bool> kind) where T : Selectable
         {
             T found = Object.FindObjectsOfType<T>()
-                .Where(c => kind(c) && c.IsInteractable() && (Path(c.transform) == name || Path(c.transform).EndsWith("/" + name)))
+                .Where(c => kind(c) && c.IsInteractable() && (Path(c.transform) == name || Path(c.transform).EndsWith("/" + name)
+                    || c.GetComponentsInChildren<Component>().Any(label => Shown(label) == name)))
                 .OrderBy(c => c.GetComponentInParent<Popup>() == null && c.GetComponentInParent<StaticPopup>() == null)
                 .FirstOrDefault();
             if (found == null)

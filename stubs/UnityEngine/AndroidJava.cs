@@ -1,6 +1,8 @@
-// Stand-in for the Unity engine: the native Android bridge. Calls are recorded and answer default values. Renders nothing.
+// Stand-in for the Unity engine: the native Android bridge. Calls are recorded and answer default values, but for a device
+// whose user allows each permission the app asks for (remembered in the data folder). Renders nothing.
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -9,7 +11,17 @@ namespace UnityEngine
         /// <summary>Every call made through the bridge, as "class.member(args)".</summary>
         public static readonly List<string> Calls = new List<string>();
 
+        /// <summary>The plugin's permission checks, each with the request that the user allows.</summary>
+        private static readonly Dictionary<string, string> _permissions = new Dictionary<string, string>
+        {
+            { "HasContactPermissions", "AskForDeviceContactsPermission" },
+            { "HasReadAndWritePermission", "AskForReadAndWritePermission" },
+            { "HasLocationPermission", "AskForDeviceLocationPermission" }
+        };
+
         private readonly string _className;
+
+        private static string Granted => Path.Combine(EngineSettings.DataDir, "permissions");
 
         public AndroidJavaObject(string className, params object[] args)
         {
@@ -49,12 +61,24 @@ namespace UnityEngine
         private void Record(string member, object[] args)
         {
             Calls.Add(_className + "." + member + (args == null ? "" : "(" + string.Join(", ", args) + ")"));
+            if (_permissions.ContainsValue(member))
+            {
+                Directory.CreateDirectory(EngineSettings.DataDir);
+                File.AppendAllLines(Granted, new[] { member });
+            }
         }
 
-        /// <summary>Records the call; the answer is "" for a string, a bridge object named after the member for a Java object, else default(T).</summary>
+        /// <summary>
+        /// Records the call; the answer is whether the user allowed it for a permission check, "" for a string, a bridge
+        /// object named after the member for a Java object, else default(T).
+        /// </summary>
         private T Record<T>(string member, object[] args)
         {
             Record(member, args);
+            if (_permissions.TryGetValue(member, out string request))
+            {
+                return (T)(object)(File.Exists(Granted) && Array.IndexOf(File.ReadAllLines(Granted), request) >= 0);
+            }
             if (typeof(T) == typeof(string))
             {
                 return (T)(object)"";

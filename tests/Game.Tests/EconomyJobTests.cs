@@ -197,20 +197,21 @@ namespace Game.Tests
 				f.Do("tap shareCode");
 				Assert.Contains(AndroidJavaObject.Calls.Skip(calls), c => c.Contains(".SendEmailMessage(") && c.Contains(code));
 
-				// The device has not given access to its contacts: the app says so and asks for it.
+				// The invite buttons ask the device for its contacts, which the user allows; SMS then asks for the contact list.
 				f.Do("tap inviteFriends", () => Flows.Shown(PANEL.INVITE_BUTTONS));
-				f.Do("tap smsButton");
-				Popup(f, "Access to your contacts is not enabled.");
 				Assert.Contains(AndroidJavaObject.Calls.Skip(calls), c => c.Contains(".AskForDeviceContactsPermission("));
+				f.Do("tap smsButton");
+				Assert.Contains(AndroidJavaObject.Calls.Skip(calls), c => c.EndsWith(".AskForContactSMS()"));
 
-				// Once it has, the device hands over the contacts the user picked; the chosen one gets a text, and on its
-				// sending the server holds the invite.
-				f.Do("send NativeManager contactListSMS [{\"fName\":\"Bea\",\"lName\":\"Cruz\",\"phones\":[\"555-010-0001\"]}]", () => Flows.Shown(PANEL.CONTACT_LIST));
-				f.Do("tap FriendList(Clone)");
+				// The device hands over the two contacts the user picked; the chosen one gets a text, and on its sending the
+				// server holds the invite.
+				f.Do("send NativeManager contactListSMS [{\"fName\":\"Bea\",\"lName\":\"Cruz\",\"phones\":[\"555-010-0001\"]},{\"fName\":\"Dan\",\"lName\":\"Eng\",\"phones\":[\"555-010-0002\"]}]", () => Flows.Shown(PANEL.CONTACT_LIST));
+				Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<FriendList>().Length);
+				f.Do("tap Dan Eng");
 				f.Do("tap sendButton");
-				Assert.Contains(AndroidJavaObject.Calls.Skip(calls), c => c.Contains(".SendSMSMessage(") && c.Contains(code) && c.EndsWith("555-010-0001)"));
+				Assert.Contains(AndroidJavaObject.Calls.Skip(calls), c => c.Contains(".SendSMSMessage(") && c.Contains(code) && c.EndsWith("555-010-0002)"));
 				f.Do("send NativeManager smsFinishedWithResult Sent", () => f.Me.Invites.Count == 1);
-				Assert.Contains("Bea", Newtonsoft.Json.JsonConvert.SerializeObject(f.Me.Invites));
+				Assert.Contains("Dan", Newtonsoft.Json.JsonConvert.SerializeObject(f.Me.Invites));
 			}
 		}
 

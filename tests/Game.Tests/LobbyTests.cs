@@ -89,9 +89,12 @@ namespace Game.Tests
 				Open(f, "languageButton", PANEL.LANGUAGE);
 				LanguagePanel languages = Object.FindObjectOfType<LanguagePanel>();
 				Assert.Equal("English", languages.CurrentLanguage.text);
-				languages.content.GetComponentsInChildren<Button>().Single(b => b.GetComponentInChildren<Text>().text == "Español").OnPointerClick(null);
+				// Each language's button is named alike; the user taps the name it shows.
+				f.Do("tap Español");
 				Assert.Equal("Español", languages.CurrentLanguage.text);
 				Assert.Equal("es", PlayerPrefs.GetString("BigTimeCurrentLanguageCode"));
+				f.Do("tap English");
+				Assert.Equal(("English", "en"), (languages.CurrentLanguage.text, PlayerPrefs.GetString("BigTimeCurrentLanguageCode")));
 			}
 		}
 
@@ -186,10 +189,18 @@ namespace Game.Tests
 			{
 				Lobby(f);
 				Open(f, "freeButton", PANEL.FREE_STUFF);
-				IronSource.Agent.PendingOfferwallCredits = 40;
+				// The offer network reports what the user earned; each offer wall pays what was reported since the last one.
+				f.Do("offers 40");
 				f.Do("tap SUPERSONIC_OFFERS");
 				Popup(f, "You earned 40 tickets!");
 				Tickets(f, 90);
+				f.Do("offers 15");
+				f.Do("tap SUPERSONIC_OFFERS");
+				Popup(f, "You earned 15 tickets!");
+				Tickets(f, 105);
+				f.Do("tap SUPERSONIC_OFFERS");
+				EngineLoop.Run(2);
+				Assert.False(ForegroundManager.Instance.isPopupShow);
 
 				f.Do("tap NATIVE_X");
 				Popup(f, "There are no offers right now.");
@@ -197,7 +208,7 @@ namespace Game.Tests
 				f.Do("tap TAPRESEARCH_SURVEY");
 				Assert.Equal(1, PlayerPrefs.GetInt("uvtr"));
 				EngineLoop.Run(2);
-				Assert.Equal(90, f.Me.Credit);
+				Assert.Equal(105, f.Me.Credit);
 			}
 		}
 
