@@ -26,6 +26,7 @@ namespace Start
     /// send NAME METHOD [ARG]            call what the scene's Inspector wiring or an animation event calls
     /// background | foreground           the app leaves or comes back to the screen
     /// offers N              the offer network reports N credits the user earned (the next SuperSonic offer wall pays them)
+    /// network off | network on          the phone loses or gets back its network: while off, every request and ping fails
     /// wait SECONDS          let that much game time pass before the next line
     /// screen                print the open panel, the popups, the game and the loader with their texts and
     ///                       controls, and the strip's tickets
@@ -149,6 +150,9 @@ namespace Start
                     break;
                 case "offers":
                     IronSource.Agent.PendingOfferwallCredits += int.Parse(name, CultureInfo.InvariantCulture);
+                    break;
+                case "network":
+                    Application.internetReachability = name == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
                     break;
                 case "wait":
                     _resumeAt = Time.realtimeSinceStartup + float.Parse(name, CultureInfo.InvariantCulture);

@@ -5,7 +5,8 @@
  * the player's data is in, and raises its static events when that data changes. Most other
  * methods forward to StripBtnOnline. When a panel first shows it after a login, it asks for the
  * user data (GET_USER_START). The strip hides by deactivating its own GameObject, so it
- * listens for user data from Awake to OnDestroy and must start active.
+ * listens for user data from Awake to OnDestroy and must start active. Once the player's data is
+ * in, it tells ForegroundManager that its canvas is ready.
  */
 using System;
 using LanlaTix;
@@ -126,6 +127,9 @@ namespace TALNETRO
         #region User Data
         private void HandleOnUserInfoSucceed(UserInfo userInfo, UserRefInfo userRefInfo, UserDailyInfo userDailyInfo)
         {
+            // The server's data is in: the strip is online (the offline strip waits for it, see UpdateConnection).
+            Online.gameObject.SetActive(true);
+            Offline.gameObject.SetActive(false);
             SetUserData(userInfo, userRefInfo, userDailyInfo);
             SetPlayerData(userInfo);
         }
@@ -134,7 +138,10 @@ namespace TALNETRO
         {
             if (!_isReady)
             {
+                // The first load failed: the cached profile shows, and a connection check tells the scenes,
+                // whose answer (ForegroundManager.UpdateConnection) shows the offline strip when offline.
                 SetPlayerOffline();
+                NetworkCommunication.Instance.CheckConnection();
             }
             if (onUpdateCash != null)
             {
@@ -249,6 +256,7 @@ namespace TALNETRO
         {
             Constants.IS_FIRST_PLAY = false;
             _isReady = true;
+            ForegroundManager.Instance.RecordCanvasReady(Constants.FOREGROUND);
             RefreshStrip();
         }
 
@@ -276,8 +284,22 @@ namespace TALNETRO
         #endregion
 
         #region Show and Hide
+        /// <summary>
+        /// Shows the online or the offline strip. The offline strip's tap (NetworkCommunication.Reconnect) waits
+        /// under the loader; back online, the offline strip stays until the server's data replaces the cached
+        /// profile (HandleOnUserInfoSucceed).
+        /// </summary>
         public void UpdateConnection(bool isConnect)
         {
+            if (Offline.gameObject.activeSelf)
+            {
+                ForegroundManager.Instance.HideLoader();
+                if (isConnect)
+                {
+                    NetworkCommunication.Instance.GetUserStart();
+                    return;
+                }
+            }
             Online.gameObject.SetActive(isConnect);
             Offline.gameObject.SetActive(!isConnect);
         }
