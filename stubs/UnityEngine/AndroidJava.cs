@@ -1,8 +1,10 @@
 // Stand-in for the Unity engine: the native Android bridge. Calls are recorded and answer default values, but for a device
-// whose user allows each permission the app asks for (remembered in the data folder). Renders nothing.
+// whose user allows each permission the app asks for (remembered in the data folder), a URL check that asks the URL
+// (through WWW and GAME_HOSTS) and a video ad that plays to its end and tells the app it closed. Renders nothing.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -32,6 +34,10 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args)
         {
             Record(methodName, args);
+            if (methodName == "ShowVideoAd" || methodName == "ShowVideoAdUrl")
+            {
+                EngineLoop.NextFrame(() => GameObject.Find("NativeManager")?.SendMessage("onTalnetroAdClose", string.Empty));
+            }
         }
 
         public T Call<T>(string methodName, params object[] args)
@@ -68,6 +74,14 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The HTTP status code of a GET of the URL, 0 when nothing answers.</summary>
+        private static int UrlResponse(string url)
+        {
+            WWW www = new WWW(url);
+            SpinWait.SpinUntil(() => www.isDone, TimeSpan.FromSeconds(10));
+            return www.responseHeaders.TryGetValue("STATUS", out string status) ? int.Parse(status.Split(' ')[1]) : 0;
+        }
+
         /// <summary>
         /// Records the call; the answer is whether the user allowed it for a permission check, "" for a string, a bridge
         /// object named after the member for a Java object, else default(T).
@@ -78,6 +92,10 @@ namespace UnityEngine
             if (_permissions.TryGetValue(member, out string request))
             {
                 return (T)(object)(File.Exists(Granted) && Array.IndexOf(File.ReadAllLines(Granted), request) >= 0);
+            }
+            if (member == "GetUrlResponse")
+            {
+                return (T)(object)UrlResponse((string)args[0]);
             }
             if (typeof(T) == typeof(string))
             {
