@@ -91,7 +91,7 @@ namespace GameServerStandIn
                 {
                     byte[] bytes = Encoding.UTF8.GetBytes(json);
                     context.Response.StatusCode = 200;
-                    context.Response.ContentType = page != null ? "text/html; charset=utf-8" : "application/json; charset=utf-8";
+                    context.Response.ContentType = page == null ? "application/json; charset=utf-8" : path.EndsWith(".mp4", StringComparison.Ordinal) ? "video/mp4" : "text/html; charset=utf-8";
                     context.Response.ContentLength64 = bytes.Length;
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);
                     context.Response.Close();

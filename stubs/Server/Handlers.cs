@@ -75,7 +75,7 @@ namespace GameServerStandIn
             {
                 // The path id is the client's version: below the lowest accepted it must update (2), below the newest it may (1).
                 Version version = Version.Parse(q.Id);
-                object info = new { scoreEventFactor = 1f, version = _state.NewestVersion, time = Format(DateTime.UtcNow), talnetroAdIdData = string.Empty, talnetroAdFreeStuff = string.Empty };
+                object info = new { scoreEventFactor = 1f, version = _state.NewestVersion, time = Format(DateTime.UtcNow), talnetroAdIdData = InHouseAdId + ",1", talnetroAdFreeStuff = string.Empty };
                 return version < Version.Parse(_state.LowestVersion) ? new Reply(-2) : new Reply(version < Version.Parse(_state.NewestVersion) ? 1 : 0, info);
             });
             Route("user/loginguest_", q =>
@@ -337,7 +337,9 @@ namespace GameServerStandIn
                 }
                 return Reply.Ok(new { dtext = new[] { SocialText("facebook", share), SocialText("twitter", share) }, umessages = messages });
             });
-            Route("winrads/getads", q => Reply.Ok(new object[0]));
+            // The in-house video ads asked for by id (the free-stuff list, under "freestuff/", has none).
+            Route("winrads/getads", q => Reply.Ok(q.Id.StartsWith("freestuff/", StringComparison.Ordinal) || !q["talnetroAdIds"].Split(',').Contains(InHouseAdId.ToString())
+                ? new object[0] : new object[] { new { adId = InHouseAdId, adLink = "https://rest.draw-service.example" + InHouseVideo, iOSID = string.Empty, androidID = "com.example.inhouse", name = "In-house video" } }));
             Route("trace/manual_", q => Reply.Ok());
             #endregion
         }
@@ -368,12 +370,20 @@ namespace GameServerStandIn
             return JsonConvert.SerializeObject(reply.Data == null ? new object[] { new { code = reply.Code } } : new object[] { new { code = reply.Code }, reply.Data });
         }
 
+        /// <summary>The one in-house video ad, whose video the server serves itself (Page).</summary>
+        private const int InHouseAdId = 1;
+        private const string InHouseVideo = "/ads/in-house-1.mp4";
+
         /// <summary>
         /// The web pages the code fetches by host (GAME_HOSTS maps them here), as HTML; null for any other path. The contest rules
-        /// (Account.cs) tell the server's own rules.
+        /// (Account.cs) tell the server's own rules; the in-house ad's video is a blank placeholder.
         /// </summary>
         public string Page(string path)
         {
+            if (path == InHouseVideo)
+            {
+                return string.Empty;
+            }
             if (path != "/rules-plain")
             {
                 return null;

@@ -113,6 +113,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void InHouseVideoPlaysInTheLobbyAndItsCloseUsesItsView()
+		{
+			using (var f = new Flows())
+			{
+				int calls = AndroidJavaObject.Calls.Count;
+				Lobby(f);
+				// The server lists one in-house video: the lobby checks its address and has the device play it under the ad foreground;
+				// the device tells when it closed, which takes the foreground away and uses the ad's one view (its weight, 1).
+				f.Do(null, () => AndroidJavaObject.Calls.Skip(calls).Any(c => c.Contains(".ShowVideoAdUrl(") && c.Contains("/ads/in-house-1.mp4")));
+				f.Do(null, () => !ForegroundManager.Instance.TalnetroAdIsOpen() && PlayerPrefs.GetString("waddblist") == string.Empty);
+			}
+		}
+
+		[Fact]
 		public void RewardedVideoCreditsTicketsAndCountsTheDay()
 		{
 			using (var f = new Flows(pushAnswered: false))
