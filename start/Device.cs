@@ -198,7 +198,7 @@ namespace Start
             }
             else if (Object.FindObjectOfType<StripBtnOffline>() != null)
             {
-                screen.AppendLine("strip offline");
+                screen.AppendLine("strip offline, tickets held " + Object.FindObjectOfType<StripPanel>().Online.ticketSize.text);
             }
             return screen.ToString();
         }

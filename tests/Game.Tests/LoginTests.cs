@@ -255,8 +255,7 @@ namespace Game.Tests
 				f.Do("network off");
 				Start.FirstScene.Launch();
 				strip = ForegroundManager.Instance.stripPanel;
-				f.Do(null, () => Flows.Shown(PANEL.GAME_SELECTION) && f.Device.Screen().Contains("strip offline"), 60f);
-				Assert.Equal("50", strip.Online.ticketSize.text);
+				f.Do(null, () => Flows.Shown(PANEL.GAME_SELECTION) && f.Device.Screen().Contains("strip offline, tickets held 50"), 60f);
 
 				// Meanwhile the account put 20 tickets in its bank on another device.
 				f.Me.Credit = 30;
