@@ -180,6 +180,10 @@ namespace Start
             {
                 screen.AppendLine("popup " + popup.name + Texts(popup.gameObject));
             }
+            foreach (ClickableObject board in Object.FindObjectsOfType<ClickableObject>())
+            {
+                screen.AppendLine("board " + string.Join(" / ", board.lines.Select(line => line.text).Where(text => !string.IsNullOrEmpty(text))));
+            }
             InGameUI ingame = Object.FindObjectOfType<InGameUI>();
             DDGameManager game = Object.FindObjectOfType<DDGameManager>();
             if (ingame != null || game != null && PlatformPanelManager.Instance.currentScene == SCENE.GAME)

@@ -303,18 +303,42 @@ namespace Game.Tests
 		[Fact]
 		public void LevelUpShowsTheNewLevelAndAwardsItsBooster()
 		{
-			using (var f = new Flows())
+			// Levels ten lifetime tickets wide on the server. The lobby takes the level from the server on every fourth
+			// return (the daily machine and three games), and the next game's end shows the level up and its booster.
+			using (var f = new Flows(levelTickets: 10))
 			{
-				Player me = f.LoginByEmail(0, 995);
+				Player me = f.LoginByEmail();
 				Answered();
 				f.TakeDailyBonus();
+				for (int game = 1; game <= 3; game++)
+				{
+					Play(f);
+					f.Do(null, () => ((Gameover)PanelManager.Instance.currentPanel).homeButton.gameObject.activeInHierarchy);
+					if (game == 1)
+					{
+						// The launch's first game end shows the level the player is on, and offers its booster.
+						LevelUp(f, "1");
+						Popup(f, "You got a Epic Booster", "button2");
+					}
+					EngineLoop.Run(3f);
+					Open(f, "homeButton", PANEL.GAME_SELECTION);
+				}
+				long level = f.Server.State.Level(me);
+				Assert.True(level > 1);
 				Play(f);
-				f.Do(null, () => Object.FindObjectOfType<ClickableObject>() != null);
-				Assert.Equal("2", Object.FindObjectOfType<ClickableObject>().lines[0].text);
-				f.Tap(540, 960);
-				Popup(f, "You got a Super Booster: 2x tickets for 5 minutes!");
-				f.Do(null, () => me.BoosterName == "SUPER");
+				LevelUp(f, level.ToString());
+				string booster = BoosterManager.Instance.GetBoosterForNextLevel(level).ToString();
+				Popup(f, "You got a " + booster.Substring(0, 1) + booster.Substring(1).ToLowerInvariant() + " Booster");
+				f.Do(null, () => me.BoosterName == booster);
 			}
+		}
+
+		/// <summary>Waits for the level-up popup at the game's end, checks the level it shows and taps it away.</summary>
+		private static void LevelUp(Flows f, string level)
+		{
+			f.Do(null, () => f.Device.Screen().Contains("\nboard "));
+			Assert.Contains("\nboard " + level + "\n", f.Device.Screen());
+			f.Tap(540, 960);
 		}
 
 		[Fact]
