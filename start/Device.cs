@@ -28,8 +28,8 @@ namespace Start
     /// offers N              the offer network reports N credits the user earned (the next SuperSonic offer wall pays them)
     /// network off | network on          the phone loses or gets back its network: while off, every request and ping fails
     /// wait SECONDS          let that much game time pass before the next line
-    /// screen                print the open panel, the popups, the game and the loader with their texts and
-    ///                       controls, and the strip's tickets
+    /// screen                print the open panel, the popups, the end-of-game board, the game and the loader
+    ///                       with their texts and controls, and the strip's tickets
     /// quit                  end (so does the end of the input)
     /// </code>
     /// </summary>

@@ -109,17 +109,16 @@ namespace Game.Tests
 
 		/// <summary>
 		/// An email account that another device made (terms accepted, holding the tickets given) logs in from the
-		/// email-login panel, up to the lobby. Call it before any frame runs. lifetime: the tickets it earned so far (its level).
+		/// email-login panel, up to the lobby. Call it before any frame runs.
 		/// On a later install the account the server holds logs in as it is.
 		/// </summary>
-		public Player LoginByEmail(long tickets = 0, long lifetime = 0)
+		public Player LoginByEmail(long tickets = 0)
 		{
 			Player player = Server.State.Find(p => p.Email == "ann@example.com");
 			if (player == null)
 			{
 				player = EmailAccount();
 				player.Credit = tickets;
-				player.Lifetime = lifetime;
 			}
 			Do(null, () => Shown(PANEL.LOGIN_CHOICE), 60f);
 			PlayerPrefs.SetInt("BigTimeShowedTutorials", 1);
