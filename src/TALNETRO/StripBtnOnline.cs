@@ -1050,6 +1050,7 @@ namespace TALNETRO
             if (NetworkListener.Instance.AbleToConnectWithNetwork(false) && !Constants.IS_DRAWING)
             {
                 Constants.IS_ANNOUNCEMENT = false;
+                _isShowAnnouncement = false;
                 _isBumping = true;
                 _isColorChange = true;
 
@@ -1439,6 +1440,7 @@ namespace TALNETRO
             }
             else if (Constants.IS_ANNOUNCEMENT)
             {
+                _oldTime = DateTime.UtcNow;
                 _isBumping = true;
                 _isColorChange = true;
 
@@ -1522,6 +1524,7 @@ namespace TALNETRO
             }
             else
             {
+                _oldTime = DateTime.UtcNow;
                 AnimateCountDown(false);
             }
         }
@@ -1741,6 +1744,7 @@ namespace TALNETRO
                         if (_isShowAnnouncement == false)
                         {
                             CountDownLocalText.UpdateKey(TRANSLATE_KEY + kTabulate);
+                            SetAnouncementTicket(false);
                         }
                         else
                         {

@@ -259,35 +259,40 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job28_TheDrawRevealsTheWinnerThenTheLobbyComesBack()
+		public void Job28_EachDrawOfALaunchRevealsItsWinnerThenTheLobbyComesBack()
 		{
-			// The server draws in a few seconds, then announces the result for 3 seconds (a 24th of its 72-second pot).
-			using (var f = new Flows(72))
+			// The server announces each draw's result for 10 seconds (a 24th of its 240-second pot); the app starts just
+			// after a draw, during the announcement, and the next draw comes 50 seconds later.
+			using (var f = new Flows(240))
 			{
-				f.Server.State.Target = DateTime.UtcNow.AddMinutes(1);
 				Player ann = f.Server.State.AddPlayer("Ann");
 				ann.Credit = 1000000000;
+				f.Server.State.Target = DateTime.UtcNow;
+				f.Server.State.Tick();
+				f.Server.State.Target = DateTime.UtcNow.AddSeconds(50);
 				f.LoginAsGuest();
 				TakeDailyBonus(f);
-				f.Server.State.Target = DateTime.UtcNow.AddSeconds(2);
-				// Back from the background, the strip asks for the time to the draw and counts it down.
-				f.Do("background");
-				f.Do("foreground");
-				Assert.True(RealTime(() => Flows.Shown(PANEL.TALNETRO_VORTEX) && GameObject.Find("BigWinnerName") != null && GameObject.Find("BigWinnerName").GetComponent<TextMesh>().text != "", 20), f.Device.Screen());
-				Assert.Equal(ann.Name, GameObject.Find("BigWinnerName").GetComponent<TextMesh>().text);
-				Assert.Equal("$1,000", GameObject.Find("BigWinnerQuote").GetComponent<TextMesh>().text);
-
-				// The ticket's reveal plays while the strip's tickets drain; a tap then ends it: the client asks for the user
-				// and the next pot (GET_USER_POT), whose prize the reveal shows, and the end animation's event runs the
-				// sponsor's (Kiip) offer, which closes the reveal and opens the lobby.
-				TextMesh prize = GameObject.Find("NextPrize/Prize").GetComponent<TextMesh>();
-				EngineLoop.Run(8f);
-				f.Tap(540, 960);
-				f.Do(null, () => prize.text == "$1,000");
-				Assert.True(PlayerProfile.IsDrawViewed);
-				f.Do(null, () => Flows.Shown(PANEL.GAME_SELECTION) && !Constants.IS_DRAWING);
-				Assert.Null(GameObject.Find("BigWinner(Clone)"));
-				Assert.False(PlayerPrefs.HasKey("BigTimeWinnerFirstName"));
+				for (int i = 0; i < 2; i++)
+				{
+					DateTime draw = i == 0 ? f.Server.State.LastDraw : f.Server.State.Target;
+					// At the announcement's end the ticket's reveal shows the winner, then plays while the strip's tickets drain; the
+					// user watches it (the first one for 25 seconds, while the next draw comes nearer), then a tap ends it: the client
+					// asks for the user and the next pot (GET_USER_POT), whose prize the reveal shows, and the end animation's event
+					// runs the sponsor's (Kiip) offer, which closes the reveal and opens the lobby.
+					Assert.True(RealTime(() => Flows.Shown(PANEL.TALNETRO_VORTEX) && GameObject.Find("BigWinnerName") != null && GameObject.Find("BigWinnerName").GetComponent<TextMesh>().text != "", 60), f.Device.Screen());
+					Assert.InRange((DateTime.UtcNow - draw).TotalSeconds, 10, 16);
+					Assert.Equal(ann.Name, GameObject.Find("BigWinnerName").GetComponent<TextMesh>().text);
+					Assert.Equal("$1,000", GameObject.Find("BigWinnerQuote").GetComponent<TextMesh>().text);
+					TextMesh prize = GameObject.Find("NextPrize/Prize").GetComponent<TextMesh>();
+					RealTime(() => false, i == 0 ? 25 : 8);
+					f.Tap(540, 960);
+					f.Do(null, () => prize.text == "$1,000");
+					Assert.True(PlayerProfile.IsDrawViewed);
+					f.Do(null, () => Flows.Shown(PANEL.GAME_SELECTION) && !Constants.IS_DRAWING);
+					Assert.Null(GameObject.Find("BigWinner(Clone)"));
+					Assert.False(PlayerPrefs.HasKey("BigTimeWinnerFirstName"));
+					ann.Credit = 1000000000;
+				}
 			}
 		}
 
