@@ -219,7 +219,7 @@ namespace Start
                     texts.Append("\n  " + c.name + ": " + text.Replace("\n", " / "));
                 }
             }
-            string[] controls = root.GetComponentsInChildren<Selectable>().Where(s => s.IsInteractable()).Select(s => s.name).ToArray();
+            string[] controls = root.GetComponentsInChildren<Selectable>().Where(s => s.IsInteractable()).Select(Name).ToArray();
             return texts + (controls.Length == 0 ? string.Empty : "\n  controls: " + string.Join(" ", controls));
         }
 
@@ -246,7 +246,13 @@ namespace Start
 
         private static string Path(Transform t)
         {
-            return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+            return t.parent == null ? Name(t) : Path(t.parent) + "/" + Name(t);
+        }
+
+        /// <summary>The object's name; a prefab's copy goes by the prefab's name ("TutorialBtn(Clone)" is TutorialBtn).</summary>
+        private static string Name(Component c)
+        {
+            return c.name.Replace("(Clone)", string.Empty);
         }
 
         /// <summary>Calls the method on the active object of that name, with the argument turned into the type it takes.</summary>

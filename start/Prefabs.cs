@@ -40,7 +40,13 @@ namespace Start
             });
             Resources.Register("TALNETRO/UI/ChallengeBar", () => Make.Ui("ChallengeBar", null, typeof(InGameChallenge)));
             Resources.Register("TALNETRO/UI/TutorialBar", () => Make.Ui("TutorialBar", null, typeof(InGameTutorialBar)));
-            Resources.Register("TALNETRO/UI/TutorialBtn", () => Make.Ui("TutorialBtn", null, typeof(TutorialButton)));
+            // The lobby's tutorial button: the Inspector wires its click to ClickButton.
+            Resources.Register("TALNETRO/UI/TutorialBtn", () =>
+            {
+                Button button = Make.UiButton("TutorialBtn", null, typeof(TutorialButton));
+                button.onClick.AddListener(button.GetComponent<TutorialButton>().ClickButton);
+                return button.gameObject;
+            });
             Resources.Register("TALNETRO/UI/DeemphasizedGameSelectionButtons", () =>
             {
                 GameObject holder = Make.Ui("DeemphasizedGameSelectionButtons", null, typeof(DeemphasizedUI));
@@ -225,11 +231,13 @@ namespace Start
             return text;
         }
 
-        /// <summary>The spinning game icons of the lobby, with the mini-game's play button (wired in the Inspector).</summary>
+        /// <summary>The spinning game icons of the lobby, with the mini-game's play button, whose click the Inspector wires to its ClickButton.</summary>
         private static SpriteFade GameIcons(Transform panel)
         {
             SpriteFade icons = Make.Ui<SpriteFade>("GameIcons", panel);
-            Make.Node("PlayGameButton", icons.transform, false, typeof(SpriteRenderer), typeof(IconRotation), typeof(PlayGameButton)).GetComponent<PlayGameButton>().GameName = GameId.MiniGame;
+            PlayGameButton play = Make.Node("PlayGameButton", icons.transform, false, typeof(SpriteRenderer), typeof(IconRotation), typeof(PlayGameButton), typeof(Button)).GetComponent<PlayGameButton>();
+            play.GameName = GameId.MiniGame;
+            play.GetComponent<Button>().onClick.AddListener(play.ClickButton);
             return icons;
         }
 

@@ -24,7 +24,7 @@ namespace TALNETRO
 
         /// <summary>
         /// _isDown holds between press and release, and _isClick blocks further requests until
-        /// OnDaily or the popup clears it. _isEnabled gates all input in Update.
+        /// OnDaily, the popup or the lobby's next showing (OnEnable) clears it. _isEnabled gates all input in Update.
         /// </summary>
         private bool _isDown;
         private bool _isClick;
@@ -132,6 +132,7 @@ namespace TALNETRO
             {
                 _isEnabled = true;
             }
+            _isClick = false;
 
             // Subcribe OnDaily event
             NetworkCommunication.OnDaily += OnDaily;
@@ -187,7 +188,7 @@ namespace TALNETRO
         /// An empty reply means failure and DAILY_USED means the bonus was already claimed; both
         /// leave the button usable with no stored result. Any other text is parsed as DailyInfo
         /// JSON. In that case _isClick stays set and input is disabled, so the button cannot fire
-        /// again during the scene switch.
+        /// again during the scene switch; OnEnable frees it when the lobby shows again.
         /// </summary>
         private void OnDaily(string data)
         {

@@ -59,6 +59,8 @@ namespace TALNETRO {
             {
                 _freeStuffOffersData = offersDataTextAsset.text;
             }
+
+            loadReceivedTicketsForGames();
         }
 
         void OnDisable()

@@ -36,7 +36,7 @@ namespace Game.Tests
 		private static void Play(Flows f)
 		{
 			PlayerPrefs.SetInt("BigTimeInGameTutorial" + PlatformPanelManager.Instance.gameInfo.IdAsString, 1);
-			f.Do("send PlayGameButton ClickButton", () => PlatformPanelManager.Instance.currentScene == SCENE.GAME && PanelManager.Instance.type == PANEL.NONE);
+			f.Do("tap PlayGameButton", () => PlatformPanelManager.Instance.currentScene == SCENE.GAME && PanelManager.Instance.type == PANEL.NONE);
 			f.PlayUntilGameOver();
 		}
 
@@ -235,6 +235,17 @@ namespace Game.Tests
 				Tickets(f, 1050);
 				f.Do("tap GAME_REWARD");
 				EngineLoop.Run(2);
+				Assert.Equal(1050, f.Me.Credit);
+
+				// A new app process on the same data folder: the offer is still taken, and its tap sends no claim.
+				EngineLoop.Reset();
+				Constants.IS_FIRST_PLAY = true;
+				Start.FirstScene.Launch();
+				f.Do(null, () => Flows.Shown(PANEL.GAME_SELECTION) && ForegroundManager.Instance.stripPanel.isReady, 60f);
+				Open(f, "freeButton", PANEL.FREE_STUFF);
+				f.Do("tap GAME_REWARD");
+				EngineLoop.Run(2);
+				Assert.False(ForegroundManager.Instance.isPopupShow, f.Device.Screen());
 				Assert.Equal(1050, f.Me.Credit);
 			}
 		}

@@ -46,7 +46,7 @@ namespace Game.Tests
 			}
 			PlayerPrefs.SetInt("BigTimeInGameTutorial" + Game, tutorialSeen ? 1 : 0);
 			DDGameManager game = Object.FindObjectOfType<DDGameManager>();
-			f.Do("send PlayGameButton ClickButton", () => game.GameState == DDGameManager.GameStates.Playing && !game.Paused);
+			f.Do("tap PlayGameButton", () => game.GameState == DDGameManager.GameStates.Playing && !game.Paused);
 			return game;
 		}
 
@@ -296,7 +296,7 @@ namespace Game.Tests
 				Start.FirstScene.Launch();
 				var device = new Start.Device(System.IO.TextWriter.Null);
 				Assert.True(EngineLoop.RunUntil(() => Flows.Shown(PANEL.GAME_SELECTION), 60));
-				device.Execute("send PlayGameButton ClickButton");
+				device.Execute("tap PlayGameButton");
 				DDGameManager game = Object.FindObjectOfType<DDGameManager>();
 				Assert.True(EngineLoop.RunUntil(() => game.GameState == DDGameManager.GameStates.Playing && !game.Paused, 30));
 				Assert.True(EngineLoop.RunUntil(() => Lay(game, n => n < 7 ? Gap : n == 7 ? Piece : Enemy) || Flows.Shown(PANEL.HIGHSCORE), 60), device.Screen());
@@ -335,7 +335,7 @@ namespace Game.Tests
 				f.LoginByEmail();
 				game = Object.FindObjectOfType<DDGameManager>();
 				PlayerPrefs.SetInt("BigTimeInGameTutorial" + Game, 1);
-				f.Do("send PlayGameButton ClickButton", () => game.GameState == DDGameManager.GameStates.Playing && !game.Paused);
+				f.Do("tap PlayGameButton", () => game.GameState == DDGameManager.GameStates.Playing && !game.Paused);
 				Assert.Equal("2", MiniGameProperties.Instance.AchievementData);
 				Assert.Equal(2, game.Level.GetDecryptedInt);
 			}

@@ -1,6 +1,6 @@
 // The start's first scene, run against the server stand-in by the device's input lines (the README's example): a new guest's first
-// launch, guest login, first game from the first-time lobby to its end, and the way home to the lobby with the tickets won; the
-// version check against the server's newest and lowest accepted versions.
+// launch, guest login, first game from the first-time lobby to its end, the way home to the lobby with the tickets won, the day's
+// bonus from the lobby's daily button and the tutorial's replay; the version check against the server's newest and lowest accepted versions.
 using Game.Tests;
 using TALNETRO;
 using UnityEngine;
@@ -25,7 +25,7 @@ public class StartTests
     }
 
     [Fact]
-    public void NewGuestLogsInPlaysTheFirstGameAndGoesHomeToTheLobbyWithItsTickets()
+    public void NewGuestLogsInPlaysTheFirstGameGoesHomeWithItsTicketsTakesTheDailyBonusAndReplaysTheTutorial()
     {
         using (var f = new Flows(pushAnswered: false))
         {
@@ -39,7 +39,7 @@ public class StartTests
             // game, in its tutorial: a tap, then a drag.
             Lines(f, "press 540 960", "release", "wait 1");
             Assert.Contains("Would you like to hear about draws", f.Device.Screen());
-            Lines(f, "tap button1", "send PlayGameButton ClickButton", "wait 2");
+            Lines(f, "tap button1", "tap PlayGameButton", "wait 2");
             DDGameManager game = Object.FindObjectOfType<DDGameManager>();
             Assert.True(PlatformPanelManager.Instance.currentScene == SCENE.GAME && game.TutorialPause, f.Device.Screen());
             Lines(f, "press 540 960", "release", "wait 1", "press 800 960", "move 575 960", "release", "wait 4");
@@ -57,6 +57,22 @@ public class StartTests
             Lines(f, "tap homeButton", "wait 3", "tap nextButton", "wait 1", "tap nextButton", "wait 1");
             Assert.True(Flows.Shown(PANEL.GAME_SELECTION) && !ForegroundManager.Instance.isPopupShow, f.Device.Screen());
             Assert.Contains("strip tickets " + Conversion.AddCommas(tickets), f.Device.Screen());
+
+            // The daily button gives the day's bonus (the storage question follows); tapped again in the same launch, it counts
+            // down to the next one.
+            Lines(f, "press 540 960", "release");
+            f.TakeDailyBonus();
+            f.Do(null, () => f.Device.Screen().Contains("save to your media file"));
+            long credit = f.Me.Credit;
+            Lines(f, "tap button2", "wait 1", "press 540 960", "release", "wait 2");
+            Assert.Contains("countDownText", f.Device.Screen());
+            Assert.Equal(credit, f.Me.Credit);
+
+            // The tutorial button asks before it replays the in-game tutorial.
+            Lines(f, "tap closeButton", "wait 1", "tap TutorialBtn", "wait 1");
+            Assert.Contains("info: Play the tutorial again?", f.Device.Screen());
+            Lines(f, "tap button1", "wait 2");
+            Assert.True(PlatformPanelManager.Instance.currentScene == SCENE.GAME && game.TutorialPause, f.Device.Screen());
         }
     }
 
