@@ -29,6 +29,10 @@ namespace Start
             UnityEngine.SceneManagement.SceneManager.Register(Name, Build);
             Prefabs.Register();
             UnityEngine.SceneManagement.SceneManager.LoadScene(Name);
+            // The game-over panel, woken with the scene, is hidden until opened as the other panels are, its script on.
+            GameObject gameover = GameObject.Find("MidgroundCanvas/TalnetroDevicePanel/Gameover");
+            gameover.SetActive(false);
+            gameover.GetComponent<Gameover>().enabled = true;
         }
 
         private static void Build()
@@ -47,6 +51,11 @@ namespace Start
             {
                 Prefabs.UiPanel(panel, device);
             }
+            // The game-over panel is active at the load, so its board and level bar wake with the scene; its own script, which
+            // needs the platform's started game, is off until the panel is hidden.
+            Transform gameover = device.Find("Gameover");
+            gameover.GetComponent<Gameover>().enabled = false;
+            gameover.gameObject.SetActive(true);
             Make.Ui("BackgroundGameScene", canvas, typeof(Image));
             Make.Ui<ChallengeStarTitleSprite>("Stars", Make.Ui("StarBar", canvas).transform);
 

@@ -303,10 +303,12 @@ namespace Game.Tests
 		[Fact]
 		public void LevelUpShowsTheNewLevelAndAwardsItsBooster()
 		{
-			// Levels ten lifetime tickets wide on the server. The lobby takes the level from the server on every fourth
-			// return (the daily machine and three games), and the next game's end shows the level up and its booster.
+			// Levels ten lifetime tickets wide on the server; the account earned a ticket on another device. The lobby takes
+			// the level from the server on every fourth return (the daily machine and three games), and the next game's end shows
+			// the level up and its booster.
 			using (var f = new Flows(levelTickets: 10))
 			{
+				f.EmailAccount().Lifetime = 1;
 				Player me = f.LoginByEmail();
 				Answered();
 				f.TakeDailyBonus();
@@ -314,13 +316,8 @@ namespace Game.Tests
 				{
 					Play(f);
 					f.Do(null, () => ((Gameover)PanelManager.Instance.currentPanel).homeButton.gameObject.activeInHierarchy);
-					if (game == 1)
-					{
-						// The launch's first game end shows the level the player is on, and offers its booster.
-						LevelUp(f, "1");
-						Popup(f, "You got a Epic Booster", "button2");
-					}
-					EngineLoop.Run(3f);
+					// Until then the level stays, and no game's end (the launch's first neither) shows a level up or offers a booster.
+					Assert.False(EngineLoop.RunUntil(() => f.Device.Screen().Contains("\nboard ") || ForegroundManager.Instance.isPopupShow, 3f));
 					Open(f, "homeButton", PANEL.GAME_SELECTION);
 				}
 				long level = f.Server.State.Level(me);
