@@ -314,10 +314,10 @@ namespace Game.Tests
 		[Fact]
 		public void LevelUpShowsTheNewLevelAndAwardsItsBooster()
 		{
-			// Levels ten lifetime tickets wide on the server; the account earned a ticket on another device. The lobby takes
-			// the level from the server on every fourth return (the daily machine and three games), and the next game's end shows
-			// the level up and its booster.
-			using (var f = new Flows(levelTickets: 10))
+			// Levels fifteen lifetime tickets wide on the server, so three games reach level 2 to 4 (level 5 offers a character in
+			// place of the booster); the account earned a ticket on another device. The lobby takes the level from the server on
+			// every fourth return (the daily machine and three games), and the next game's end shows the level up and its booster.
+			using (var f = new Flows(levelTickets: 15))
 			{
 				f.EmailAccount().Lifetime = 1;
 				Player me = f.LoginByEmail();

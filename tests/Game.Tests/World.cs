@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using TALNETRO;
 using UnityEngine;
 
 namespace Game.Tests
@@ -12,6 +15,19 @@ namespace Game.Tests
 			EngineSettings.DataDir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(EngineSettings.DataDir);
 			EngineLoop.Reset();
+			// A new app process: the score manager, a plain singleton that outlives the world, starts as its constructor leaves
+			// it on a fresh device (no queued or offline credits, no submission waiting for the pot, no counts).
+			OfflineCache.Instance.ClearData("bigtime-offline");
+			ScoreManager.Instance.ResetQueueCredit();
+			Set("_eventOffline", new Dictionary<string, ScoreEvent>());
+			Set("_callback", null);
+			Set("_countTimes", Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, 0));
+			Set("_countTickets", Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, 0));
+		}
+
+		private static void Set(string field, object value)
+		{
+			typeof(ScoreManager).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ScoreManager.Instance, value);
 		}
 	}
 }
