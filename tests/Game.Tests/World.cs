@@ -21,8 +21,9 @@ namespace Game.Tests
 			ScoreManager.Instance.ResetQueueCredit();
 			Set("_eventOffline", new Dictionary<string, ScoreEvent>());
 			Set("_callback", null);
-			Set("_countTimes", Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, 0));
-			Set("_countTickets", Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, 0));
+			string zero = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, 0);
+			Set("_countTimes", zero);
+			Set("_countTickets", zero);
 		}
 
 		private static void Set(string field, object value)
