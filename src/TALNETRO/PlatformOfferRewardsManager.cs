@@ -211,6 +211,8 @@ namespace TALNETRO {
                 {
                     long drawPoints = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.DrawPoints) + Constants.APP_BONUS_CREDIT;
                     PlayerProfile.DrawPoints = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, drawPoints);
+                    OfflineCache.Instance.Data.DrawPoints = PlayerProfile.DrawPoints;
+                    OfflineCache.Instance.SaveSerializeOnly("bigtime-offline");
                     ForegroundManager.Instance.stripPanel.UpdateTicketOnly(true);
                     ForegroundManager.Instance.stripPanel.UpdateLevelBar();
 

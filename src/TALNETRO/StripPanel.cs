@@ -127,11 +127,17 @@ namespace TALNETRO
         #region User Data
         private void HandleOnUserInfoSucceed(UserInfo userInfo, UserRefInfo userRefInfo, UserDailyInfo userDailyInfo)
         {
-            // The server's data is in: the strip is online (the offline strip waits for it, see UpdateConnection).
+            // The server's data is in: the strip is online (the offline strip waits for it, see UpdateConnection)
+            // and, on a reconnect, shows the server's tickets, more or fewer than the held ones.
+            bool isReconnect = Offline.gameObject.activeSelf;
             Online.gameObject.SetActive(true);
             Offline.gameObject.SetActive(false);
             SetUserData(userInfo, userRefInfo, userDailyInfo);
             SetPlayerData(userInfo);
+            if (isReconnect)
+            {
+                UpdateTicketOnly(false);
+            }
         }
 
         private void HandleOnUserInfoFailed()

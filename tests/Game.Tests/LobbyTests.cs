@@ -236,6 +236,11 @@ namespace Game.Tests
 				f.Do("tap GAME_REWARD");
 				EngineLoop.Run(2);
 				Assert.Equal(1050, f.Me.Credit);
+				// A later credit adds to the strip that holds the bonus.
+				f.Do("offers 40");
+				f.Do("tap SUPERSONIC_OFFERS");
+				Popup(f, "You earned 40 tickets!");
+				Tickets(f, 1090);
 
 				// A new app process on the same data folder: the offer is still taken, and its tap sends no claim.
 				EngineLoop.Reset();
@@ -246,7 +251,7 @@ namespace Game.Tests
 				f.Do("tap GAME_REWARD");
 				EngineLoop.Run(2);
 				Assert.False(ForegroundManager.Instance.isPopupShow, f.Device.Screen());
-				Assert.Equal(1050, f.Me.Credit);
+				Assert.Equal(1090, f.Me.Credit);
 			}
 		}
 

@@ -257,12 +257,11 @@ namespace Game.Tests
 				strip = ForegroundManager.Instance.stripPanel;
 				f.Do(null, () => Flows.Shown(PANEL.GAME_SELECTION) && f.Device.Screen().Contains("strip offline, tickets held 50"), 60f);
 
-				// Meanwhile the account put 20 tickets in its bank on another device.
-				f.Me.Credit = 30;
-				f.Me.Bank = 20;
+				// Meanwhile the account earned 30 tickets on another device.
+				f.Me.Credit = 80;
 				f.Me.LastUpdate = System.DateTime.UtcNow.AddMinutes(1);
 				f.Do("network on");
-				f.Do("tap StripBtnOffline", () => f.Device.Screen().Contains("strip tickets 30") && !ForegroundManager.Instance.isLoading);
+				f.Do("tap StripBtnOffline", () => f.Device.Screen().Contains("strip tickets 80") && !ForegroundManager.Instance.isLoading);
 			}
 		}
 	}
