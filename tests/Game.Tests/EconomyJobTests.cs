@@ -44,15 +44,20 @@ namespace Game.Tests
 		/// <summary>Frames at the device's pace (the draw runs on the server's clock) until the condition holds.</summary>
 		private static bool RealTime(Func<bool> until, double seconds)
 		{
+			// Each frame waits for its time on the clock, so a slow step does not slow the game's clock against the server's.
 			Stopwatch clock = Stopwatch.StartNew();
-			while (!until())
+			for (int frame = 1; !until(); frame++)
 			{
 				if (clock.Elapsed.TotalSeconds > seconds)
 				{
 					return false;
 				}
 				EngineLoop.Step();
-				Thread.Sleep(TimeSpan.FromSeconds(EngineLoop.FrameTime));
+				TimeSpan wait = TimeSpan.FromSeconds(frame * EngineLoop.FrameTime) - clock.Elapsed;
+				if (wait > TimeSpan.Zero)
+				{
+					Thread.Sleep(wait);
+				}
 			}
 			return true;
 		}
@@ -270,8 +275,10 @@ namespace Game.Tests
 				f.Server.State.Target = DateTime.UtcNow;
 				f.Server.State.Tick();
 				f.Server.State.Target = DateTime.UtcNow.AddSeconds(50);
+				// The device answered the prompts before: no question of the lobby's covers a reveal, however slow the frames.
+				LobbyTests.Answered();
 				f.LoginAsGuest();
-				TakeDailyBonus(f);
+				f.TakeDailyBonus();
 				for (int i = 0; i < 2; i++)
 				{
 					DateTime draw = i == 0 ? f.Server.State.LastDraw : f.Server.State.Target;

@@ -24,6 +24,8 @@ namespace Game.Tests
 			string zero = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, 0);
 			Set("_countTimes", zero);
 			Set("_countTickets", zero);
+			// Nor a draw showing, which a test that failed during one leaves behind.
+			Constants.IS_DRAWING = Constants.IS_ANNOUNCEMENT = false;
 		}
 
 		private static void Set(string field, object value)
