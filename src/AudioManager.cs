@@ -218,7 +218,6 @@ public class AudioManager : MonoBehaviour {
                 }
             }
         }
-        Instance.IsPaused = true;
     }
 
     public static void Pause() {
@@ -396,7 +395,6 @@ public class AudioManager : MonoBehaviour {
     }
 
     public static void StopSoundOfType(SoundType type) {
-        Instance.StopAllCoroutines();
         foreach (Sound sound in Instance.soundPools) {
             if (sound.soundType == type && sound.audioSource != null) {
                 sound.audioSource.Stop();
@@ -406,7 +404,6 @@ public class AudioManager : MonoBehaviour {
     }
 
     public static void StopSound(string filename) {
-        Instance.StopAllCoroutines();
         foreach (Sound sound in Instance.soundPools) {
             if (sound.audioSource != null && sound.audioSource.clip != null && sound.audioSource.clip.name == filename) {
                 sound.audioSource.Stop();
@@ -424,6 +421,7 @@ public class AudioManager : MonoBehaviour {
             if (item != null) {
                 item.Stop();
                 item.clip = null;
+                Destroy(item);
             }
         }
         Instance.audioSources.Clear();
@@ -514,10 +512,11 @@ public class AudioManager : MonoBehaviour {
         if (Instance.soundPools.Count > 0) {
             foreach (Sound sound in Instance.soundPools) {
                 if (sound.audioSource == null || sound.audioSource.clip == null) {
-                    return -1;
+                    continue;
                 }
                 if (sound.audioSource.clip.name == filename && sound.soundType == soundType) {
                     if (sound.audioSource.isPlaying && soundType == SoundType.MUSIC) {
+                        sound.onDonePlaying = onDonePlaying;
                         Instance.StartCoroutine(Instance.WaitForDonePlaying(sound, ignoreTimescaleForCallback));
                         return sound.audioSource.clip.length;
                     } else {
@@ -525,6 +524,7 @@ public class AudioManager : MonoBehaviour {
                             sound.audioSource.Stop();
                         }
 
+                        sound.onDonePlaying = onDonePlaying;
                         Instance.StartCoroutine(Instance.WaitForDonePlaying(sound, ignoreTimescaleForCallback));
                         AdjustSoundVolume(soundType, sound.audioSource, volumeModifier);
 
@@ -605,7 +605,7 @@ public class AudioManager : MonoBehaviour {
         if (Instance.soundPools.Count > 0) {
             foreach (Sound sound in Instance.soundPools) {
                 if (sound.audioSource == null || sound.audioSource.clip == null) {
-                    return -1;
+                    continue;
                 }
                 if (sound.audioSource.clip.name == filename && sound.soundType == soundType) {
                     if (sound.audioSource.isPlaying && soundType == SoundType.MUSIC) {
@@ -787,7 +787,7 @@ public class AudioManager : MonoBehaviour {
     }
 
     IEnumerator WaitForFinishedPlaying() {
-        while ((Instance.audioQueue.Count > 0 && Instance.audioQueue[0].audioSource.isPlaying) || IsPaused) {
+        while ((Instance.audioQueue.Count > 0 && (Instance.audioQueue[0].audioSource.isPlaying || Instance.audioQueue[0].isPause)) || IsPaused) {
             yield return null;
         }
 
@@ -812,7 +812,7 @@ public class AudioManager : MonoBehaviour {
         float count = 0f;
         if (time > 0f) {
             while (sound.volumeModifier < 1f) {
-                count += Time.fixedDeltaTime;
+                count += Time.deltaTime;
                 sound.volumeModifier = count / time;
                 sound.UpdateVolume();
                 yield return null;
@@ -830,7 +830,7 @@ public class AudioManager : MonoBehaviour {
         float count = time;
         if (time > 0f) {
             while (sound.volumeModifier > 0f) {
-                count -= Time.fixedDeltaTime;
+                count -= Time.deltaTime;
                 sound.volumeModifier = count / time;
                 sound.UpdateVolume();
                 yield return null;
