@@ -29,6 +29,7 @@ public class Cheese_Child : MonoBehaviour
         }
 
         yield return new WaitForSeconds(Random.Range(0.05f, 0.2f));
+        Destroy(meshRenderer.material);
         meshRenderer.material = Singleton<DDGameManager>.Instance.MaterialFade;
         meshRenderer.material.color = startColor;
 
@@ -81,6 +82,7 @@ public class Cheese_Child : MonoBehaviour
         meshRenderer.material.color = startColor;
         meshCollider.isTrigger = false;
         rigidbody.isKinematic = true;
+        Destroy(meshRenderer.material);
         meshRenderer.material = Singleton<DDGameManager>.Instance.MaterialOpaque;
         meshRenderer.material.color = startColor;
         DidExplode = false;
