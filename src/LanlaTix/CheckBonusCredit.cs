@@ -51,6 +51,14 @@ namespace LanlaTix
                         }, null);
                     }
                     break;
+                default:
+                    {
+                        if (OnCallFailed != null)
+                        {
+                            OnCallFailed(_restType, false);
+                        }
+                    }
+                    break;
             }
         }
 
