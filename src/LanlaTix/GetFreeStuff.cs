@@ -17,8 +17,11 @@ namespace LanlaTix
 
 		override protected void ResponseStatus200()
 		{
-			if (this._responseCode == 0 && this.OnCallSucceed != null) {
-				this.OnCallSucceed(this._restType, this._responseData);
+			if (this._responseCode == 0) {
+				if (this.OnCallSucceed != null)
+					this.OnCallSucceed(this._restType, this._responseData);
+			} else if (this.OnCallFailed != null) {
+				this.OnCallFailed (this._restType, false);
 			}
 		}
 
