@@ -28,7 +28,7 @@ namespace LanlaTix
         protected string _responseData;
         protected long _timeStamp;
 
-        protected static string _params = "";
+        protected string _params = "";
         public Action<REST, string> OnCallSucceed;
         public Action<REST, bool> OnCallFailed;
         int _retryCount;
@@ -251,7 +251,16 @@ namespace LanlaTix
 
             if (responseRaw != null && responseRaw != "")
             { 
-                object[] json = Newtonsoft.Json.JsonConvert.DeserializeObject<object[]>(responseRaw);
+                object[] json;
+                try
+                {
+                    json = Newtonsoft.Json.JsonConvert.DeserializeObject<object[]>(responseRaw);
+                }
+                catch (Newtonsoft.Json.JsonException)
+                {
+                    PlatformDebugConsole.Print("responseRaw is not JSON");
+                    json = new object[0];
+                }
 
 
                 if (json.Length > 0) {
@@ -429,7 +438,7 @@ namespace LanlaTix
 
         protected string GetSecret()
         {          
-            MD5 md5Hasher = MD5.Create();
+            using MD5 md5Hasher = MD5.Create();
 
             //Concatenate it into one string
             string str = "SECRET_KEY_PART_1_PLACEHOLDER"
@@ -562,6 +571,10 @@ namespace LanlaTix
                 {
                     OnCallSucceed(_restType, _responseData);
                 }
+            }
+            else if (OnCallFailed != null)
+            {
+                OnCallFailed(_restType, false);
             }
         }
 
