@@ -35,13 +35,13 @@ namespace LanlaTix
 
 					SetSocialText(texts.dtext);
 
-					if (texts.umessages.Length > 0)
+					if (texts.umessages != null && texts.umessages.Length > 0)
 					{
 						int count = 0;
 						CheckPopup(texts.umessages, count);
 					}
 				}
-				catch (Exception)
+				catch (JsonException)
 				{
 					SocialTextInfo[] texts = JsonConvert.DeserializeObject<SocialTextInfo[]>(_responseData);
 
@@ -98,6 +98,15 @@ namespace LanlaTix
 							CheckPopup(msgInfos, count);
 						}
 					}, UnityEngine.TextAnchor.UpperCenter);
+				}
+			}
+			else
+			{
+				count++;
+
+				if (count < msgInfos.Length)
+				{
+					CheckPopup(msgInfos, count);
 				}
 			}
 		}

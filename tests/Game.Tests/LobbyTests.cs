@@ -365,6 +365,7 @@ namespace Game.Tests
 				string share = "Play free games and win cash prizes! Use my code " + f.Me.RefCode.ToUpperInvariant() + ".";
 				f.Do(null, () => Constants.TWITTER_TEXT == share);
 				Assert.Equal(Constants.TWITTER_TEXT, Constants.FACEBOOK_TEXT);
+				f.Me.Messages.Add(new { message = "Welcome back.", reward = 0L, popup = false, subject = "Hello", buttonText = "Ok", buttonLink = string.Empty });
 				f.Me.Messages.Add(new { message = "Thanks for playing!", reward = 100L, popup = true, subject = "Gift", buttonText = "Ok", buttonLink = string.Empty });
 				f.Me.Messages.Add(new { message = "New levels are out.", reward = 0L, popup = true, subject = "News", buttonText = "Play", buttonLink = "https://www.studio.example/news" });
 				f.Do("background");
