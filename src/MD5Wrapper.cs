@@ -15,8 +15,11 @@ public static class MD5Wrapper
         byte[] bytes = ue.GetBytes(strToEncrypt);
 
         // hash bytes
-        System.Security.Cryptography.MD5CryptoServiceProvider md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
-        byte[] hashBytes = md5.ComputeHash(bytes);
+        byte[] hashBytes;
+        using (System.Security.Cryptography.MD5CryptoServiceProvider md5 = new System.Security.Cryptography.MD5CryptoServiceProvider())
+        {
+            hashBytes = md5.ComputeHash(bytes);
+        }
 
         // Convert the hash bytes to a string (base 16)
         string hashString = "";
