@@ -106,7 +106,8 @@ public class Paint_Management : MonoBehaviour
         var scaler2 = Random.Range(-10f, 10f);
         var scaler3 = Random.Range(0.95f, 1.05f);
 
-        var xVal = t.TransformPoint(t.GetComponent<Cheese_Child>().localCentre).x;
+        var hitChild = t.GetComponent<Cheese_Child>();
+        var xVal = hitChild != null ? t.TransformPoint(hitChild.localCentre).x : pos.x;
         if (xVal < 0)
         {
             decal.transform.eulerAngles = new Vector3(45f + scaler1, -90f + scaler2, Random.Range(0f, 360f));
@@ -118,6 +119,10 @@ public class Paint_Management : MonoBehaviour
 
         var charIndex = DDGameManager.Instance.CurrentCharacterIndex;
         var randIndex = Random.Range(0, 3);
+        if (decal.GetComponent<Renderer>().sharedMaterial != DDGameManager.Instance.SplashMaterial)
+        {
+            Destroy(decal.GetComponent<Renderer>().sharedMaterial);
+        }
         decal.GetComponent<Renderer>().material = DDGameManager.Instance.SplashMaterial;
         decal.GetComponent<Renderer>().material.mainTexture = Resources.Load<Texture>("splash_" + randIndex + "/" + charIndex);
         decal.GetComponent<Renderer>().material.color = new Color(1, 1, 1, 0.9f);
@@ -184,7 +189,8 @@ public class Paint_Management : MonoBehaviour
             var scaler2 = Random.Range(-5f, 5f);
             var scaler3 = Random.Range(0.95f, 1.05f);
 
-            var xVal = hitTransforms[i].TransformPoint(hitTransforms[i].GetComponent<Cheese_Child>().localCentre).x;
+            var hitChild = hitTransforms[i].GetComponent<Cheese_Child>();
+            var xVal = hitChild != null ? hitTransforms[i].TransformPoint(hitChild.localCentre).x : hitPositions[i].x;
             if (xVal < 0)
             {
                 newSplat.transform.eulerAngles =
@@ -197,6 +203,10 @@ public class Paint_Management : MonoBehaviour
 
             var charIndex = DDGameManager.Instance.CurrentCharacterIndex;
             var randIndex = Random.Range(0, 3);
+            if (newSplat.GetComponent<Renderer>().sharedMaterial != DDGameManager.Instance.SplashMaterial)
+            {
+                Destroy(newSplat.GetComponent<Renderer>().sharedMaterial);
+            }
             newSplat.GetComponent<Renderer>().material = DDGameManager.Instance.SplashMaterial;
             newSplat.GetComponent<Renderer>().material.mainTexture = Resources.Load<Texture>("splash_" + randIndex + "/" + charIndex);
             newSplat.GetComponent<Renderer>().sortingOrder = sortingOrder;
@@ -267,7 +277,8 @@ public class Paint_Management : MonoBehaviour
             var xVal = 0f;
             if (!isCylinder)
             {
-                xVal = hits[i].transform.TransformPoint(hits[i].transform.GetComponent<Cheese_Child>().localCentre).x;
+                var hitChild = hits[i].transform.GetComponent<Cheese_Child>();
+                xVal = hitChild != null ? hits[i].transform.TransformPoint(hitChild.localCentre).x : hits[i].point.x;
             }
             else
             {
@@ -285,6 +296,10 @@ public class Paint_Management : MonoBehaviour
 
             var charIndex = DDGameManager.Instance.CurrentCharacterIndex;
             var randIndex = Random.Range(0, 3);
+            if (newSplat.GetComponent<Renderer>().sharedMaterial != DDGameManager.Instance.SplashMaterial)
+            {
+                Destroy(newSplat.GetComponent<Renderer>().sharedMaterial);
+            }
             newSplat.GetComponent<Renderer>().material = DDGameManager.Instance.SplashMaterial;
             newSplat.GetComponent<Renderer>().material.mainTexture = Resources.Load<Texture>("splash_" + randIndex + "/" + charIndex);
             newSplat.GetComponent<Renderer>().sortingOrder = sortingOrder;
@@ -353,6 +368,10 @@ public class Paint_Management : MonoBehaviour
 
                 var charIndex = DDGameManager.Instance.CurrentCharacterIndex;
                 var randIndex = Random.Range(0, 3);
+                if (newSplat.GetComponent<Renderer>().sharedMaterial != DDGameManager.Instance.SplashMaterial)
+                {
+                    Destroy(newSplat.GetComponent<Renderer>().sharedMaterial);
+                }
                 newSplat.GetComponent<Renderer>().material = DDGameManager.Instance.SplashMaterial;
                 newSplat.GetComponent<Renderer>().material.mainTexture = Resources.Load<Texture>("splash_" + randIndex + "/" + charIndex);
                 newSplat.GetComponent<Renderer>().sortingOrder = sortingOrder;
