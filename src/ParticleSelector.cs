@@ -7,10 +7,11 @@ using UnityEngine;
 public class ParticleSelector : MonoBehaviour
 {
     public GameObject []splineParticleSystems;
+    private Vector2 scrollPosition;
 
     void OnGUI()
     {
-        GUILayout.BeginScrollView(Vector2.zero);
+        scrollPosition = GUILayout.BeginScrollView(scrollPosition);
         foreach (GameObject GO in splineParticleSystems)
         {
             if (GUILayout.Button(GO.name))
