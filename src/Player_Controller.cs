@@ -261,6 +261,7 @@ public class Player_Controller : MonoBehaviour
         {
             StopCoroutine(this.bounceRoutine);
             this.bounceRoutine = null;
+            this.mesh.transform.localScale = startScale;
         }
 
         paint.trailRenderer.Clear();
@@ -420,6 +421,7 @@ public class Player_Controller : MonoBehaviour
         {
             StopCoroutine(bounceRoutine);
             bounceRoutine = null;
+            this.mesh.transform.localScale = startScale;
         }
 
         if (this.Distortion1.isPlaying)
