@@ -331,6 +331,7 @@ namespace TALNETRO
 			NetworkCommunication.Instance.LogoutUser();
 			NetworkCommunication.Instance.ForceLogout(PANEL.LOGIN_CHOICE);
 			_sprite = null;
+			_link = null;
 		}
 
 		private void ClickBack()
@@ -409,14 +410,15 @@ namespace TALNETRO
 				numButtonNotDisplayed++;
 			}
 
-			width							= (MAX_BUTTON - numButtonNotDisplayed) * BUTTON_SIZE + (MAX_BUTTON - numButtonNotDisplayed) * _layoutGroup.spacing;
-			content.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, width);
-			scorllRect.normalizedPosition	= Vector2.one;
-
 			if(MiniGameProperties.Instance.InviteFriendsDisabled())
 			{
 				inviteButton.gameObject.SetActive(false);
+				numButtonNotDisplayed++;
 			}
+
+			width							= (MAX_BUTTON - numButtonNotDisplayed) * BUTTON_SIZE + (MAX_BUTTON - numButtonNotDisplayed) * _layoutGroup.spacing;
+			content.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, width);
+			scorllRect.normalizedPosition	= Vector2.one;
 		}
 
 		IEnumerator WaitForLoading (string url) 
@@ -424,16 +426,18 @@ namespace TALNETRO
 			WWW www						= new WWW(url);
 			yield return www;
 
+			Texture2D texture			= string.IsNullOrEmpty(www.error) ? www.texture : null;
+
 			if(!string.IsNullOrEmpty(www.error))
 			{
 				ShowDefault();
 			}
-			else if (www.texture != null) 
+			else if (texture != null) 
 			{
-				_sprite					= Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f), 100f);
+				_sprite					= Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100f);
 
-				float width				= www.texture.width;
-				float height			= www.texture.height;
+				float width				= texture.width;
+				float height			= texture.height;
 				float scale;
 
 				if(width < height)
