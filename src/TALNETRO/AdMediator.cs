@@ -328,6 +328,7 @@ namespace TALNETRO
             if (_videoIndex >= _videoPriorities.Count)
             {
                 _videoIndex = 0;
+                _specialInGameVideo = false;
                 VideoAdDidFailed();
                 //video play failed
             }
