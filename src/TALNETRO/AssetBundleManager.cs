@@ -207,7 +207,7 @@ namespace TALNETRO
 	                {
 	                    while (www != null && !www.isDone && string.IsNullOrEmpty(www.error))
 	                    {
-	                        _progress = www.progress * ((float)(i + 1) / urls.Length) + (float)i / urls.Length;
+	                        _progress = www.progress * (1f / urls.Length) + (float)i / urls.Length;
 	                        yield return new WaitForEndOfFrame();
 	                    }
 
