@@ -57,6 +57,8 @@ namespace TALNETRO
 		private bool _isDrawEnd;
 		private bool _readyForPrize;
         private Texture2D charityImage;
+        private Vector2 _charityScale = Vector2.one;
+        private Vector2 _charityOffset = Vector2.zero;
 
         private Camera _camera;
 
@@ -164,14 +166,15 @@ namespace TALNETRO
             WWW www = new WWW(url);
             yield return www;
 
+            Texture2D texture;
+
             if(!string.IsNullOrEmpty(www.error))
             {
                 Debug.LogWarning("Can't load the image = " + www.error);
                 facebookImage.sharedMaterial.mainTexture = defaultImage;
             }
-            else if(www.texture != null)
+            else if((texture = www.texture) != null)
             {
-                Texture2D texture = www.texture;
 
                 // Crops to a centred square: an 800 by 400 photo gives factor 2, scale (0.5, 1)
                 // and offset 0.25, so the middle half of the width shows. A square image takes the
@@ -207,8 +210,8 @@ namespace TALNETRO
 
         /// <summary>
         /// Downloads the charity photo into charityImage for UpdateWinner to show; the
-        /// centred-square crop is written to the shared material when the download finishes, not
-        /// when the image is shown.
+        /// centred-square crop is stored and written to the shared material when the image is
+        /// shown.
         /// </summary>
         private IEnumerator WaitForLoadingCharity(string url)
         {
@@ -217,14 +220,15 @@ namespace TALNETRO
             yield return www;
 
 
+            Texture2D texture;
+
             if(!string.IsNullOrEmpty(www.error))
             {
                 Debug.LogWarning("Can't load the image = " + www.error);
                 charityImage = defaultImage;
             }
-            else if(www.texture != null)
+            else if((texture = www.texture) != null)
             {
-                Texture2D texture = www.texture;
 
                 Debug.Log("texture.width = " + texture.width);
                 Debug.Log("texture.height = " + texture.height);
@@ -233,19 +237,19 @@ namespace TALNETRO
                 {
                     float factor = (float)texture.width / (float)texture.height;
 
-                    facebookImage.sharedMaterial.SetTextureScale("_MainTex", new Vector2(1f / factor, 1f));
+                    _charityScale = new Vector2(1f / factor, 1f);
 
                     float offset = (1f - (1f / factor)) / 2f;
-                    facebookImage.sharedMaterial.SetTextureOffset("_MainTex", new Vector2(offset,0f));
+                    _charityOffset = new Vector2(offset,0f);
                 }
                 else
                 {
                     float factor = (float)texture.height / (float)texture.width;
 
-                    facebookImage.sharedMaterial.SetTextureScale("_MainTex", new Vector2(1f,1f / factor));
+                    _charityScale = new Vector2(1f,1f / factor);
 
                     float offset = (1f - (1f / factor)) / 2f;
-                    facebookImage.sharedMaterial.SetTextureOffset("_MainTex", new Vector2(0f, offset));
+                    _charityOffset = new Vector2(0f, offset);
                 }
 
                 charityImage = texture;
@@ -325,6 +329,7 @@ namespace TALNETRO
             }
             else
             {
+                ticketInfoText.gameObject.SetActive(true);
                 ticketInfoText.text = "$" + Conversion.AddCommas(prize);
             }
         }
@@ -351,6 +356,8 @@ namespace TALNETRO
                 SetName(firstName, lastName, prizeValue);
             }
 
+            facebookImage.sharedMaterial.SetTextureScale("_MainTex", _charityScale);
+            facebookImage.sharedMaterial.SetTextureOffset("_MainTex", _charityOffset);
             facebookImage.sharedMaterial.mainTexture = charityImage;
             _talnetroBarFade.UpdateCharityText();
         }
