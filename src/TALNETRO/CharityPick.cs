@@ -60,7 +60,7 @@ namespace TALNETRO
 		{
 			if(_charObjects != null)
 			{
-				for(int i = 0; i < Constants.CHARITY_DATA.Length; i++)
+				for(int i = 0; i < Constants.CHARITY_DATA.Length && i < _charObjects.Length; i++)
 				{
 					_charObjects[i].Cleanup();
 				}
@@ -119,7 +119,7 @@ namespace TALNETRO
 			backButton.onClick.AddListener(ClickBack);
 			if(_charObjects != null)
 			{
-				for(int i = 0; i < Constants.CHARITY_DATA.Length; i ++)
+				for(int i = 0; i < Constants.CHARITY_DATA.Length && i < _charObjects.Length; i ++)
 				{
 					_charObjects[i].AddListeners(this);
 				}
@@ -131,7 +131,7 @@ namespace TALNETRO
 			backButton.onClick.RemoveAllListeners();
 			if(_charObjects != null)
 			{
-				for(int i = 0; i < Constants.CHARITY_DATA.Length; i ++)
+				for(int i = 0; i < Constants.CHARITY_DATA.Length && i < _charObjects.Length; i ++)
 				{
 					_charObjects[i].RemoveAllListeners();
 				}
