@@ -383,13 +383,13 @@ namespace TALNETRO
             {
                 msg = 
                     LocalizedObject.GetNewString(SmartLocalization.LanguageManager.Instance.GetTextValue("TALNETRO.Msg.RefMsg1"),
-                        new string[] { PlayerProfile.FirstName, tic, cash, LINK_CODE, PlayerProfile.userRefInfo.personalRefCode.ToUpper() }, null);
+                        new string[] { PlayerProfile.FirstName, tic, cash, LINK_CODE, (PlayerProfile.userRefInfo.personalRefCode ?? string.Empty).ToUpper() }, null);
             }
             else
             {
                 msg =
                     LocalizedObject.GetNewString(SmartLocalization.LanguageManager.Instance.GetTextValue("TALNETRO.Msg.RefMsg2"),
-                        new string[] { PlayerProfile.FirstName, tic, cash, PlayerProfile.userRefInfo.personalRefCode.ToUpper() }, null);
+                        new string[] { PlayerProfile.FirstName, tic, cash, (PlayerProfile.userRefInfo.personalRefCode ?? string.Empty).ToUpper() }, null);
             }
 
             if (isFacebook)
