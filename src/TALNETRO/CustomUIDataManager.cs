@@ -127,7 +127,7 @@ namespace TALNETRO
 
     string GetColourIDForElementID(string id)
     {
-      if(!string.IsNullOrEmpty(id) && customUIDatabase.ContainsKey(id))
+      if(!string.IsNullOrEmpty(id) && customUIDatabase != null && customUIDatabase.ContainsKey(id))
       {
         return customUIDatabase[id].colourID;
       }
