@@ -330,7 +330,7 @@ namespace TALNETRO
 		/// missing. It then drops that many leading parameters so the next line starts again at
 		/// {0}. Example: params [3, Bob, Ann] and "Won {0}" → "Won 3"; {1} is absent, so one item
 		/// is removed and [Bob, Ann] remains. If the loop runs through every parameter without a
-		/// miss, the list is left unchanged.
+		/// miss, the whole list is cleared.
 		/// </summary>
 		private string GetNewString(string str, ref List<string> strParams)
 		{
@@ -341,6 +341,11 @@ namespace TALNETRO
 				if (_tempStr.IndexOf(_currentStr) != -1)
 				{
 					_tempStr = _tempStr.Replace(_currentStr, strParams[i]);
+					if (i == strParams.Count - 1)
+					{
+						strParams.Clear();
+						break;
+					}
 					continue;
 				}
 				else
