@@ -49,6 +49,10 @@ public class DraneVelConnector : MonoBehaviour
 
 	public void SetDelegates(Scene.OnStartGame onStartGame, Scene.OnRestart onRestart, Scene.OnPause onPause, Scene.OnQuitGame onQuitGame)
 	{
+		_onRestart			 += onRestart;
+		_onPause			 += onPause;
+		_onStartGame		 += onStartGame;
+		_onQuitGame			 += onQuitGame;
 		Scene.onRestart		 += _onRestart;
 		Scene.onPause		 += _onPause;
 		Scene.onStartGame	 += _onStartGame;
