@@ -104,9 +104,16 @@ namespace TALNETRO
 
         protected override void UpdateConnection()
         {
-            if (_isConnect)
+            if (_isConnect && _password != null)
             {
-                PanelManager.Instance.CloseCurrentPanel(gameObject.GetComponent<Panel>(), RegisterEmail);
+                PanelManager.Instance.CloseCurrentPanel(gameObject.GetComponent<Panel>(), () =>
+                {
+                    ForegroundManager.Instance.ShowLoader(false, false);
+                    Analytics.CustomEvent("Sign Up", new System.Collections.Generic.Dictionary<string, object>
+                    {
+                        { "User Type", "Email" }
+                    });
+                });
 
                 if (!NetworkCommunication.Instance.registered)
                 {
