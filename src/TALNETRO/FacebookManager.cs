@@ -211,6 +211,7 @@ namespace TALNETRO
 				if (_leaderCallback != null)
 				{
 					_leaderCallback ();
+					_leaderCallback = null;
 				}
 				else if (_isSwitch)
 				{
@@ -402,7 +403,7 @@ namespace TALNETRO
 		public void LikeUsOnFacebook ()
 		{
 			_clickFBLike = true;
-			if (checkPackageAppIsPresent("com.facebook.katana"))
+			if (Application.platform == RuntimePlatform.Android && checkPackageAppIsPresent("com.facebook.katana"))
 				Application.OpenURL("fb://page/000000000000000");
 			else
 				Application.OpenURL("https://www.facebook.com/ExampleGamePage/");
@@ -458,6 +459,7 @@ namespace TALNETRO
 			for(int i=0;i< size; i++) {
 				AndroidJavaObject appInfo = installedPackages.Call<AndroidJavaObject>("get",i);
 				string pName = appInfo.Get<string>("packageName");
+				appInfo.Dispose();
 				if(pName.CompareTo(package) == 0) {
 					return true;
 				}
@@ -686,7 +688,7 @@ namespace TALNETRO
 						{
 							for (int i = 0; i < friendsList.Count; i++)
 							{
-								if (newInviteList.IndexOf (friendsList [i]) == -1)
+								if (("," + newInviteList).IndexOf ("," + friendsList [i] + ",") == -1)
 								{
 									newInviteList += friendsList [i] + ",";
 								}
