@@ -27,7 +27,7 @@ namespace TALNETRO
 
         private SpriteRenderer _sprite;
         private ParticleSystem _particle;
-        private bool _isMoving, _isAlpha, _useCurve;
+        private bool _isMoving, _isAlpha, _useCurve, _played;
         private float _timeScale = 1.0f;
 
         private Action _callback;
@@ -35,7 +35,7 @@ namespace TALNETRO
         private Vector3 _maxScale, _startScale;
 
         private List<Vector3> _curvePoints;
-        private int _count, _index;
+        private int _count = 1, _index = -1;
 
 
         private void Awake()
@@ -50,6 +50,9 @@ namespace TALNETRO
         // Use this for initialization
         void Start()
         {
+            if (_played)
+                return;
+
             _isMoving = false;
             _isAlpha = false;
             _useCurve = false;
@@ -75,9 +78,9 @@ namespace TALNETRO
                     if (pointDistance <= 0.01f)
                         _count = Mathf.Min(_count + 1, _curvePoints.Count - 1);
 
-                    // Step length is fixedDeltaTime * segment * SPEED * _timeScale cubed; with a
+                    // Step length is fixedDeltaTime * segment * SPEED * _timeScale; with a
                     // step of 0.02, segment 10 and _timeScale 1 that is 1.4 units per step.
-                    transform.localPosition = Vector3.MoveTowards(transform.localPosition, _curvePoints[_count], Time.fixedDeltaTime * segment * _timeScale * SPEED * _timeScale * _timeScale);
+                    transform.localPosition = Vector3.MoveTowards(transform.localPosition, _curvePoints[_count], Time.fixedDeltaTime * segment * SPEED * _timeScale);
                 }
                 else    // Straight line
                 {
@@ -115,12 +118,12 @@ namespace TALNETRO
 
                     _isAlpha = false;
 
-                    if (_callback != null)
-                        _callback();
-
                     // Clearing _index lets the next Play store a new index.
                     _index = -1;
                     gameObject.SetActive(false);
+
+                    if (_callback != null)
+                        _callback();
                 }
                 else
                 {
@@ -148,6 +151,7 @@ namespace TALNETRO
             if (_index == -1)
                 _index = index;
 
+            _played = true;
             _useCurve = useCurve;
             if (_useCurve)
             {
@@ -171,6 +175,7 @@ namespace TALNETRO
             color.a = 0.8f;
             _sprite.color = color;
 
+            _isAlpha = false;
             if (delay > 0)
                 StartCoroutine(WaitForDelay(delay));
             else
@@ -208,12 +213,12 @@ namespace TALNETRO
                 if (_curvePoints.Count > 1)
                 {
                     Vector3 oldPoint = _curvePoints[0];
-                    for (int i = 1; i < _curvePoints.Count - 1; i++)
+                    for (int i = 1; i < _curvePoints.Count; i++)
                     {
                         // Points are stored in local space, so the parent's world position is
                         // added to draw them where the ticket actually flies.
-                        Gizmos.DrawLine(oldPoint + transform.parent.position, _curvePoints[i + 1] + transform.parent.position);
-                        oldPoint = _curvePoints[i + 1];
+                        Gizmos.DrawLine(oldPoint + transform.parent.position, _curvePoints[i] + transform.parent.position);
+                        oldPoint = _curvePoints[i];
                     }
                 }
             }
