@@ -304,6 +304,10 @@ namespace TALNETRO
                         }
                     }, false, true, 0f);
             }
+            else if (callback != null)
+            {
+                callback();
+            }
         }
 
         public void PlayFlyTicketToStripBar(Vector3[] fromPositions, Action callback = null)
