@@ -120,6 +120,7 @@ namespace TALNETRO
 
         private void OnVideoWatched()
         {
+            if (ButtonType != OFFER_TYPE.VIDEO) { return; }
             int videoWatched = PlayerPrefs.GetInt("BigTimeVideosWatchedToday", 0);
             string ticketEventAmountToGive = Conversion.AddCommas(TicketEvent.Events["AdMediation-WatchAVideo"]);
             
@@ -274,6 +275,7 @@ namespace TALNETRO
                 }
             }
             updateEveryHours = offerData.updateEveryHours;
+            _waitSeconds = updateEveryHours * 3600;
             if (AdText != null) { AdText.gameObject.SetActive(false);}
             if(!string.IsNullOrEmpty(offerData.buttonTitleKey) && ButtonTitleLocalized!=null)
             {
@@ -436,13 +438,15 @@ namespace TALNETRO
                 WWW www = new WWW(url);
                 yield return www;
 
+                Texture2D texture;
+
                 if (!string.IsNullOrEmpty(www.error))
                 {
                     yield return null;
                 }
-                else if(www.texture != null)
+                else if((texture = www.texture) != null)
                 {
-                    rewardSprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f), 100.0f);
+                    rewardSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100.0f);
                 }
 
                 www.Dispose();
@@ -486,8 +490,14 @@ namespace TALNETRO
                         if ((www != null) && (www.isDone) && (www.error == null))
                         {
                             FileStream fs = new FileStream(imgFilePath, FileMode.Create);
-                            fs.Write(www.bytes, 0, www.bytes.Length);
-                            fs.Close();
+                            try
+                            {
+                                fs.Write(www.bytes, 0, www.bytes.Length);
+                            }
+                            finally
+                            {
+                                fs.Close();
+                            }
                         }
                         www.Dispose();
                     }
@@ -623,17 +633,14 @@ namespace TALNETRO
             if (_startCountdown)
             {
                 double timer = UpdateTime();
-                if (_textInfo != null)
+                if (timer <= 0)
                 {
-                    if (timer <= 0)
-                    {
-                        _textInfo.text = "00:00:00";
-                        StopCountDown();
-                    }
-                    else
-                    {
-                        _textInfo.text = Conversion.TimeSecToHoursNoMilisec(timer);
-                    }
+                    if (_textInfo != null) { _textInfo.text = "00:00:00"; }
+                    StopCountDown();
+                }
+                else if (_textInfo != null)
+                {
+                    _textInfo.text = Conversion.TimeSecToHoursNoMilisec(timer);
                 }
             }
         }
