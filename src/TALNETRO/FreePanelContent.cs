@@ -154,7 +154,7 @@ namespace TALNETRO
                     _children++;
             }
 
-            float height = itemHeight * _children + _layout.spacing * (_children - 1);
+            float height = itemHeight * _children + _layout.spacing * Mathf.Max(0, _children - 1);
             _rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);
         }
       
