@@ -1162,6 +1162,7 @@ namespace TALNETRO
 			if (!string.IsNullOrEmpty(_ticket))
 			{
 				int tickets = Encryption.DecryptInt(kKey1, kKey2, _ticket);
+				_ticket = string.Empty;
 				ForegroundManager.Instance.OpenPopupSpecial(POPUP.TICKET_EARNED, Constants.GetSpecialInfo("watched_video"), new long[] { tickets }, new string[] { Conversion.AddCommas(tickets) }, delegate (string type) {
 					ScoreManager.Instance.AddCredit("Rewards", "rewards", tickets);
 					ToggleInteractiveButtons(true);
