@@ -52,9 +52,9 @@ namespace TALNETRO
 
 		protected override void UpdateConnection()
 		{
-			if (_isConnect)
+			if (_isConnect && _password != null)
 			{
-				PanelManager.Instance.CloseCurrentPanel (gameObject.GetComponent<Panel> (), RegisterEmail);
+				PanelManager.Instance.CloseCurrentPanel (gameObject.GetComponent<Panel> (), () => ForegroundManager.Instance.ShowLoader (false, false));
 
 				if (!NetworkCommunication.Instance.registered) {
 					LoginManager.Instance.LoginApp (SetEmail, false);
