@@ -232,7 +232,7 @@ namespace TALNETRO
 
         private void PlayEffect()
         {
-            if (!(_isEnabled) && _particleTicket != null)
+            if (_isEnabled && _particleTicket != null)
             {
                 if (Time.timeScale > 1f)
                 {
