@@ -69,12 +69,11 @@ namespace TALNETRO
 
                     if (!_isLoaded)
                     {
-                        _isLoaded = true;
                         NetworkCommunication.Instance.GetPendingReferralList();
-
-                        NetworkCommunication.OnPendingListSucceed += this.OnSucceed;
-                        NetworkCommunication.OnPendingListFailed += this.OnFailed;
                     }
+
+                    NetworkCommunication.OnPendingListSucceed += this.OnSucceed;
+                    NetworkCommunication.OnPendingListFailed += this.OnFailed;
                 }
             }
         }
@@ -159,6 +158,7 @@ namespace TALNETRO
 
         private void OnSucceed(string data)
         {
+            _isLoaded = true;
             if (data != "[]")
             {
                 listObject.SetActive(true);
@@ -193,6 +193,12 @@ namespace TALNETRO
             Debug.Log("Failed");
             defaultObject.SetActive(true);
             listObject.SetActive(false);
+
+            if (_isReload)
+            {
+                _isReload = false;
+                ForegroundManager.Instance.HideLoader();
+            }
 
             if (!NetworkListener.Instance.Connected)
             {
