@@ -115,7 +115,9 @@ namespace TALNETRO
 					var index = i;
 					_allButtons[index].onClick.AddListener(() => { 
 						ForegroundManager.Instance.PlayTouchEffectForwardSound();
-						LocalizationManager.Instance.ChangeLanguage(LocalizationManager.Instance.GetAvailableLanguage[index].languageCode);
+						var languages = LocalizationManager.Instance.GetAvailableLanguage;
+						var languageCode = languages != null ? languages[index].languageCode : SmartLocalization.LanguageManager.Instance.GetSupportedSystemLanguage().languageCode;
+						LocalizationManager.Instance.ChangeLanguage(languageCode);
 					});
 				}
 			}
