@@ -27,6 +27,8 @@ namespace TALNETRO
 						} else {
 							_value = LanguageManager.Instance.GetTextValue (Key);
 						}
+					} else {
+						_value = LanguageManager.Instance.GetTextValue (Key);
 					}
 	
 					if (_replace != null) {
