@@ -360,9 +360,11 @@ namespace TALNETRO
         }
         
         public static AndroidJavaObject GetAndroidActitivy(){
-            AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject _plugin = jc.GetStatic<AndroidJavaObject>("currentActivity");
-            return _plugin;
+            using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            {
+                AndroidJavaObject _plugin = jc.GetStatic<AndroidJavaObject>("currentActivity");
+                return _plugin;
+            }
         }
             
         #region Interface Result
