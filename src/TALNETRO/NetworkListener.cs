@@ -16,7 +16,7 @@ namespace TALNETRO
         {
             _connected = true;
       
-            _nextListen = networkCheckInterval;
+            _nextListen = 0;
             DontDestroyOnLoad(gameObject);
             
             CheckConnection();        
