@@ -135,6 +135,7 @@ namespace TALNETRO
                 _myPanelRect.anchoredPosition3D = _closedPos;
 
                 _slideInPanel = true;
+                _slideOutPanel = false;
                 _slideTime = 0f;
             }
         }
@@ -205,7 +206,7 @@ namespace TALNETRO
                     _slideTime += Time.deltaTime / _slideInTime;
                     _myPanelRect.anchoredPosition3D = Vector3.Lerp(_closedPos, _openPos, _slideTime);
 
-                    if (_myPanelRect.anchoredPosition3D.x == _openPos.x)
+                    if (_myPanelRect.anchoredPosition3D == _openPos)
                     {
                         _slideInPanel = false;
                     }
@@ -244,7 +245,7 @@ namespace TALNETRO
                 if (_fadeInPanel)
                 {
                     _fadeTime += Time.deltaTime / _timeToFadeIn;
-                    _myPanel.canvasGroup.alpha = 1f * (_fadeTime / _timeToFadeIn);
+                    _myPanel.canvasGroup.alpha = 1f * _fadeTime;
 
                     if (_myPanel.canvasGroup.alpha >= 1f)
                     {
@@ -254,7 +255,7 @@ namespace TALNETRO
                 else if (_fadeOutPanel)
                 {
                     _fadeTime += Time.deltaTime / _timeToFadeOut;
-                    _myPanel.canvasGroup.alpha = 1f * (1f - (_fadeTime / _timeToFadeOut));
+                    _myPanel.canvasGroup.alpha = 1f * (1f - _fadeTime);
 
                     if (_myPanel.canvasGroup.alpha <= 0f)
                     {

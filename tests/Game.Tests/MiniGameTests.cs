@@ -91,6 +91,7 @@ namespace Game.Tests
 
 				Rigidbody ball = game.playerController.GetComponent<Rigidbody>();
 				float floor = game.cheeseSpawner.CurrentFloor.transform.position.y;
+				f.Do(null, () => ball.velocity.y < 0f);
 				f.Do(null, () => ball.velocity.y > 0f);
 				Assert.InRange(ball.transform.position.y, floor, floor + 0.5f);
 				f.Do(null, () => ball.velocity.y <= 0f);
