@@ -57,6 +57,7 @@ namespace TALNETRO
                         float extraInX = (devicePanelRect.rect.width - _referenceCanvas.x) / 2f;
                         float inGameTicketLocatorLeftPart = (-1f * devicePanelRect.rect.width / 2f + extraInX) * inGameTicketLocatorLeftFromCenter;
                         float inGameTicketLocatorTopPart = devicePanelRect.rect.height / 2f * inGameTicketLocatorTopFromCenter;
+                        inGameUITicketLocator.transform.SetParent(this.transform);
                         inGameUITicketLocator.transform.localPosition = new Vector3(inGameTicketLocatorLeftPart, inGameTicketLocatorTopPart, inGameUITicketLocator.transform.localPosition.z);
                         inGameUITicketLocator.transform.SetParent(this.transform.parent);
                     }
@@ -65,10 +66,11 @@ namespace TALNETRO
                         float extraInX = (devicePanelRect.rect.width - _referenceCanvas.x) / 2f;
                         float levelSparklePosRightPart = (devicePanelRect.rect.width / 2f - extraInX) * levelSparklePosRightFromCenter;
                         float levelSparklePosTopPart = devicePanelRect.rect.height / 2f * levelSparklePosTopFromCenter;
-                        _levelSparkleTop.transform.localPosition = new Vector3(levelSparklePosRightPart, levelSparklePosTopPart, _ticketParticleTop.transform.localPosition.z);               
+                        _levelSparkleTop.transform.localPosition = new Vector3(levelSparklePosRightPart, levelSparklePosTopPart, _levelSparkleTop.transform.localPosition.z);               
                     }
-                    if(stripPanelTicketLocator != null)
+                    if(stripPanelTicketLocator != null && _ticketParticleTop != null)
                     {
+                        stripPanelTicketLocator.transform.SetParent(this.transform);
                         stripPanelTicketLocator.transform.localPosition = _ticketParticleTop.transform.localPosition;
                         stripPanelTicketLocator.transform.SetParent(this.transform.parent);
                     }
