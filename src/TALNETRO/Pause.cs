@@ -80,9 +80,9 @@ namespace TALNETRO
             if (BoosterManager.Instance.ActiveBooster != null)
             {
                 _currentBooster = BoosterManager.Instance.ActiveBooster.Type;
-                boosterSuper.SetActive(false);
-                boosterMega.SetActive(false);
-                boosterEpic.SetActive(false);
+                boosterSuper.SetActive(_currentBooster == BoosterType.SUPER);
+                boosterMega.SetActive(_currentBooster == BoosterType.MEGA);
+                boosterEpic.SetActive(_currentBooster == BoosterType.EPIC);
                 switch (_currentBooster)
                 {
                     case BoosterType.SUPER:
