@@ -149,7 +149,6 @@ namespace TALNETRO
         {
             if (!HasContactPermissions())
             {
-                PlayerPrefs.SetInt("adl", 1);
                 NativeManager.Instance.AskForDeviceContactsPermission();
             }
         }

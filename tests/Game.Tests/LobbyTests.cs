@@ -435,7 +435,12 @@ namespace Game.Tests
 				Popup(f, "save to your media file");
 				Assert.True(PlayerPrefs.GetInt("rnwd") == 1 && Bridged("AskForReadAndWritePermission(UnityEngine.AndroidJavaObject)"));
 
-				Open(f, "freeButton", PANEL.FREE_STUFF);
+				// The invite buttons ask for the contacts, which leaves the location question to the lobby.
+				Open(f, "settingsButton", PANEL.ACCOUNT);
+				Open(f, "inviteButton", PANEL.INVITE_FRIENDS);
+				Open(f, "inviteFriends", PANEL.INVITE_BUTTONS);
+				Open(f, "backButton", PANEL.INVITE_FRIENDS);
+				Open(f, "backButton", PANEL.ACCOUNT);
 				Open(f, "backButton", PANEL.GAME_SELECTION);
 				Popup(f, "rewards based on your location", "button2");
 				Assert.True(PlayerPrefs.GetInt("adl") == 1 && !Bridged("AskForDeviceLocationPermission(UnityEngine.AndroidJavaObject)"));
