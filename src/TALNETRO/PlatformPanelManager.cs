@@ -150,6 +150,7 @@ namespace TALNETRO
         }
 
         private bool _isBundleLoading;
+        private Coroutine _downloadRoutine;
         private AudioClip[] _gameAudioClips;
 
         public AssetBundle currentAssetBundle
@@ -1454,7 +1455,11 @@ namespace TALNETRO
         private void FailedLoadBundle()
         {
             //Download Again
-            StopCoroutine(DownloadProgress());
+            if (_downloadRoutine != null)
+            {
+                StopCoroutine(_downloadRoutine);
+                _downloadRoutine = null;
+            }
             _isBundleLoading = false;
             UnloadAssetBundle(true);
             Resources.UnloadUnusedAssets();
@@ -1472,11 +1477,12 @@ namespace TALNETRO
                                                             ForegroundManager.Instance.ShowLoader(true, false);
                                                             int version = PlayerPrefs.GetInt("BigTimeBundleVersion", 16);
                                                             _assetBundle = AssetBundleManager.GetAssetBundle(_currentGameInfo, version);
+                                                            AssetBundleManager.OnFailed -= FailedLoadBundle;
                                                             AssetBundleManager.OnFailed += FailedLoadBundle;
 
                                                             if (_assetBundle == null)
                                                             {
-                                                                StartCoroutine(DownloadProgress());
+                                                                _downloadRoutine = StartCoroutine(DownloadProgress());
                                                             }
                                                             _isBundleLoading = true;
                                                         }, (obj) =>
