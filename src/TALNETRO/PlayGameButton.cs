@@ -38,8 +38,10 @@ public class PlayGameButton : MonoBehaviour {
 		// if in 1st tutorial mode
 		if(GameName==GameId.Slot001 && PanelManager.Instance.type == PANEL.FIRST_TUTORIAL)
 			gameObject.SetActive(false);
-		else
+		else {
 			gameObject.SetActive(true);
+			StartCoroutine(WaitForReady());
+		}
 	}
 
 	void OnDisable() {
