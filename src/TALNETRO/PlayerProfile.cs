@@ -38,10 +38,20 @@ namespace TALNETRO
 							PlayerPrefs.SetString ("BigTimePlayerBonusScores", _characterData [i].ticketsScore);
 							_bonusScore = Encryption.DecryptFloat ("CHARACTER_SALT_PLACEHOLDER", "SECRET_KEY_PLACEHOLDER", _characterData [i].ticketsScore);
 						}
+						else
+						{
+							PlayerPrefs.DeleteKey ("BigTimePlayerBonusScores");
+							_bonusScore = 0f;
+						}
 						if (!string.IsNullOrEmpty (_characterData [i].ticketsIngame)) 
 						{
 							PlayerPrefs.SetString ("BigTimePlayerBonusTickets", _characterData [i].ticketsIngame);
 							_bonusTicket = Encryption.DecryptFloat ("CHARACTER_SALT_PLACEHOLDER", "SECRET_KEY_PLACEHOLDER", _characterData [i].ticketsIngame);
+						}
+						else
+						{
+							PlayerPrefs.DeleteKey ("BigTimePlayerBonusTickets");
+							_bonusTicket = 0f;
 						}
 						break;
 					}
