@@ -202,6 +202,9 @@ namespace TALNETRO
 			case POPUP_ICON.CHARITY:
 				this._icon 									= this.iconCharity;
 				break;
+			case POPUP_ICON.DAILY:
+				this._icon 									= this.iconDaily;
+				break;
 			default:
 				this._icon 									= this.iconInfo;
 				break;
