@@ -58,8 +58,8 @@ namespace TALNETRO
             {
                 infoText.UpdateKey(KEY + "NoSigned");
 
-                earnedTicket.SetActive(true);
-                pendingTicket.SetActive(false);
+                earnedTicket.SetActive(false);
+                pendingTicket.SetActive(true);
             }
             else
             {
