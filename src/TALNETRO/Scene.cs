@@ -117,6 +117,7 @@ namespace TALNETRO
 		{
 			NetworkCommunication.OnGetProductInfo -= ReceivedProductInfo;
 			NetworkCommunication.OnCheckVersion -= VersionCheckComplete;
+			NetworkCommunication.OnGetBundleVersion -= GetAssetBundle;
 		}
 
 		public void CallRestartGame()
