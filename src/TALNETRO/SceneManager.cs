@@ -49,6 +49,7 @@ namespace TALNETRO
         private bool _gameIsAlreadyOver = false;
         
         private bool _waitForFbPopup = false;
+        private Coroutine _downloadCoroutine;
 
         private int _count = 0;
         private bool _isUpdateCount;
@@ -1275,10 +1276,11 @@ namespace TALNETRO
 
                 var version = PlayerPrefs.GetInt("BigTimeBundleVersion", 16);
                 _assetBundle = AssetBundleManager.GetAssetBundle(_currentGameInfo, version);
+                AssetBundleManager.OnFailed -= FailedLoadBundle;
                 AssetBundleManager.OnFailed += FailedLoadBundle;
                 if (_assetBundle == null)
                 {
-                    StartCoroutine(DownloadProgress());
+                    _downloadCoroutine = StartCoroutine(DownloadProgress());
                 }
                 _isBundleLoading = true;
             }
@@ -1393,7 +1395,8 @@ namespace TALNETRO
 
         void FailedLoadBundle()
         {
-            StopCoroutine(DownloadProgress());
+            if (_downloadCoroutine != null)
+                StopCoroutine(_downloadCoroutine);
             _isBundleLoading = false;
             _isWaitTime = false;
             _isUpdateCount = false;
@@ -1415,10 +1418,11 @@ namespace TALNETRO
                 ForegroundManager.Instance.ShowLoader(true, false);
                 var version = PlayerPrefs.GetInt("BigTimeBundleVersion", 16);
                 _assetBundle = AssetBundleManager.GetAssetBundle(_currentGameInfo, version);
+                AssetBundleManager.OnFailed -= FailedLoadBundle;
                 AssetBundleManager.OnFailed += FailedLoadBundle;
                 if (_assetBundle == null)
                 {
-                    StartCoroutine(DownloadProgress());
+                    _downloadCoroutine = StartCoroutine(DownloadProgress());
                 }
                 _isBundleLoading = true;
             }, (indifier) => {
