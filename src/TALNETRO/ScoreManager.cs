@@ -430,10 +430,10 @@ public class ScoreManager {
 
     public void DeQueueCredit(string gameId, string eventId, long score, string gamePlayID, long gamePlayTime, int characterID, bool addFakeTickets = false, bool isSlot = false) {
         if (ExclusiveConstants.SINGLE_GAME_PLATFORM) {
-            QueueCredit(PlatformPanelManager.Instance.gameInfo.IdAsString, eventId, null, score, gamePlayID, gamePlayTime, characterID, addFakeTickets, true, isSlot);
+            QueueCredit(gameId, eventId, null, score, gamePlayID, gamePlayTime, characterID, addFakeTickets, true, isSlot);
         }
         else {
-            QueueCredit(SceneManager.Instance.gameInfo.IdAsString, eventId, null, score, gamePlayID, gamePlayTime, characterID, addFakeTickets, true, isSlot);
+            QueueCredit(gameId, eventId, null, score, gamePlayID, gamePlayTime, characterID, addFakeTickets, true, isSlot);
         }
     }
 
@@ -953,9 +953,9 @@ public class ScoreManager {
 
             result += GetDataFromGameAndEventID(eventID, eq.Value.GameName, num, eq.Value.TimeStamp, eq.Value.GamePlayID, latestGameScore, timeInGame, characterId, boosterId, eq.Value.HasBooster, numSlot) + "&";
 
-			if (tracker != null) {
+			if (tracker != null && TicketEvent.Events.ContainsKey(eventID)) {
                 tracker.AddTicketsToTracker(TicketEvent.Events[eventID] * num);
-			} else if (webTracker != null) {
+			} else if (webTracker != null && TicketEvent.Events.ContainsKey(eventID)) {
                 webTracker.AddTicketsToTracker(TicketEvent.Events[eventID] * num);
 			}
 		}
@@ -1055,10 +1055,10 @@ public class ScoreManager {
 
             result += GetDataFromGameAndEventID(eventID, eq.Value.GameName, num, eq.Value.TimeStamp,  eq.Value.GamePlayID, latestGameScore, timeInGame, characterId, boosterId, eq.Value.HasBooster, numSlot) + "&";
 
-            if (tracker != null) {
+            if (tracker != null && TicketEvent.Events.ContainsKey(eventID)) {
                 tracker.AddTicketsToTracker(TicketEvent.Events[eventID] * num);
             }
-            else if (webTracker != null) {
+            else if (webTracker != null && TicketEvent.Events.ContainsKey(eventID)) {
                 webTracker.AddTicketsToTracker(TicketEvent.Events[eventID] * num);
             }
         }
