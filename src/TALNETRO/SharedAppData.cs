@@ -600,6 +600,7 @@ namespace TALNETRO
             {
                 PlatformDebugConsole.Print("**** ROBIN saving ReceivedTicketsForGames =  " + PlatformOfferRewardsManager.Instance.getReceivedTicketListsString(),false);
                 ReceivedTicketsForGames = PlatformOfferRewardsManager.Instance.getReceivedTicketListsString();
+                madeNeedToSave = true;
             }
 
             //save the name info everytime
@@ -607,6 +608,7 @@ namespace TALNETRO
             if(name != Name)
             {
                 Name = name;
+                madeNeedToSave = true;
             }
 
             long lastLevel = Encryption.DecryptLong (Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.Level.Number);
