@@ -87,7 +87,7 @@ namespace TALNETRO
 			{
 				_count++;
 
-				if (_count < kMaxStep)
+				if (_count <= kMaxStep)
 				{
 					_animator.Play(kStep + _count.ToString());
 					return false;
