@@ -795,7 +795,7 @@ namespace TALNETRO
 
                 if (name.Length > 27)
                 {
-                    string[] nameSplit = name.Split(' ');
+                    string[] nameSplit = name.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
                     if (nameSplit.Length > 1)
                     {
@@ -1166,7 +1166,7 @@ namespace TALNETRO
                     PlayerPrefs.SetInt("BigTimeWinnerCharityEnable", 1);
                     for (int i = 0; i < winners.Count; ++i)
                     {
-                        if (winners[i].WinnerType == WinnerType.Charity)
+                        if (winners[i].WinnerType != WinnerType.Charity)
                         {
                             winnerFirstName = winners[i].FirstName;
                             winnerLastName = winners[i].LastName;
@@ -1254,7 +1254,7 @@ namespace TALNETRO
                 if (newSpan.TotalSeconds >= 1)
                 {
                     Constants.TIME_TO_DRAW.timeLeftInSeconds -= Mathf.FloorToInt((float)newSpan.TotalSeconds);
-                    _oldTime = DateTime.UtcNow;
+                    _oldTime = _oldTime.AddSeconds(Mathf.FloorToInt((float)newSpan.TotalSeconds));
                 }
 
                 _timeCheckForSync = Constants.TIME_TO_DRAW.timeLeftInSeconds;
@@ -1461,7 +1461,7 @@ namespace TALNETRO
                 if (newSpan.TotalSeconds >= 1)
                 {
                     Constants.TIME_TO_DRAW.timeLeftInSecondsToAnnouncement -= Mathf.FloorToInt((float)newSpan.TotalSeconds);
-                    _oldAnnounceTime = DateTime.UtcNow;
+                    _oldAnnounceTime = _oldAnnounceTime.AddSeconds(Mathf.FloorToInt((float)newSpan.TotalSeconds));
                 }
 
                 _timeCheckForSync = Constants.TIME_TO_DRAW.timeLeftInSecondsToAnnouncement;

@@ -108,9 +108,12 @@ namespace Game.Tests
 		{
 			using (var f = new Flows())
 			{
+				// A long name, typed with two spaces, is cut to the first name and an initial on the strip.
+				f.EmailAccount().Name = "Mary  Alexandrina Montgomery-Smithson";
 				Player ann = f.LoginByEmail();
 				Assert.Equal((ann.Id, ann.Token), (NetworkID.UserID, NetworkID.UserAccessToken));
 				Assert.Equal((ann.Name, Mail), (PlayerProfile.Name, PlayerPrefs.GetString("BigTimeEmail")));
+				Assert.Equal("Mary A.", ForegroundManager.Instance.stripPanel.Online.nameText.text);
 			}
 		}
 
