@@ -227,16 +227,15 @@ namespace TALNETRO
         }
 
         /// <summary>
-        /// Rebuilds the saved "id,weight|id,weight" format from the current weights, covering as
-        /// many entries as _adsDataList holds. Example: IDs 12 and 15 with weights 2 and 1 and two
-        /// data entries give "12,2|15,1".
+        /// Rebuilds the saved "id,weight|id,weight" format from the current weights, covering
+        /// every parsed ID. Example: IDs 12 and 15 with weights 2 and 1 give "12,2|15,1".
         /// </summary>
         private string GetCurrAdIdPriorityString()
         {
             string adIdPriorityList = string.Empty;
-            if (_adsDataList.Count > 0)
+            if (_adsIDList.Count > 0)
             {
-                for (int i = 0; i < _adsDataList.Count; i++)
+                for (int i = 0; i < _adsIDList.Count; i++)
                 {
                     if (_adsIDList.Count > i && _adsPriorityList.Count > i)
                     {
@@ -359,11 +358,17 @@ namespace TALNETRO
                 return;
             }
 
+            int dataIndex = GetCurrentAdDataIndex();
+            if (dataIndex == -1)
+            {
+                return;
+            }
+
             if (!_alreadyLoadedAd)
             {
-                PlatformDebugConsole.Print("####### ABOUT TO LOAD TALNETRO AD  at " + _currentAdIndex + " with link " + _adsDataList[_currentAdIndex].adLink);
+                PlatformDebugConsole.Print("####### ABOUT TO LOAD TALNETRO AD  at " + _currentAdIndex + " with link " + _adsDataList[dataIndex].adLink);
                 _loadingAd = true;
-                string[] fileNameArr = _adsDataList[_currentAdIndex].adLink.Split('/');
+                string[] fileNameArr = _adsDataList[dataIndex].adLink.Split('/');
                 if (fileNameArr.Length > 0)
                 {
                     string fileName = fileNameArr[fileNameArr.Length - 1];
@@ -374,11 +379,11 @@ namespace TALNETRO
                         // them, it is downloaded or reused from disk.
                         if (!PermissionsManager.Instance.HasReadAndWritePermissions())
                         {
-                            StartAdFromURL(_adsDataList[_currentAdIndex].adLink);
+                            StartAdFromURL(_adsDataList[dataIndex].adLink);
                         }
                         else
                         {
-                            StartCoroutine(downloadVideo(_adsDataList[_currentAdIndex].adLink, fileName));
+                            StartCoroutine(downloadVideo(_adsDataList[dataIndex].adLink, fileName));
                         }
                     }
                 }
@@ -464,8 +469,14 @@ namespace TALNETRO
                 {
                     PlatformDebugConsole.Print("###### video download complete");
                     FileStream f = new FileStream(videoFilePath, FileMode.Create);
-                    f.Write(www.bytes, 0, www.bytes.Length);
-                    f.Close();
+                    try
+                    {
+                        f.Write(www.bytes, 0, www.bytes.Length);
+                    }
+                    finally
+                    {
+                        f.Close();
+                    }
                     _haveContent = true;
                     _filePath = videoFilePath;
                 }
@@ -474,6 +485,7 @@ namespace TALNETRO
                     PlatformDebugConsole.Print("###### video download with error " + www.error);
                     _videoHasUrlError = true;
                 }
+                www.Dispose();
             }
             else
             {
@@ -615,9 +627,10 @@ namespace TALNETRO
                     PlayerPrefs.SetString("wadcurlist", currTalnetroAdPriorityDataString);
                 }
 
-                if (_currentAdIndex != -1 && _adsDataList.Count > _currentAdIndex)
+                int dataIndex = GetCurrentAdDataIndex();
+                if (dataIndex != -1)
                 {
-                    LanlaTix.TalnetroAdData adData = _adsDataList[_currentAdIndex];
+                    LanlaTix.TalnetroAdData adData = _adsDataList[dataIndex];
                     Analytics.CustomEvent("Talnetro Ad Viewed", new Dictionary<string, object>
                     {
                         { "Name", adData.name }
@@ -638,9 +651,10 @@ namespace TALNETRO
         /// </summary>
         public void OpenTalnetroAdLink()
         {
-            if (_currentAdIndex != -1 && _adsDataList.Count > _currentAdIndex)
+            int dataIndex = GetCurrentAdDataIndex();
+            if (dataIndex != -1)
             {
-                LanlaTix.TalnetroAdData adData = _adsDataList[_currentAdIndex];
+                LanlaTix.TalnetroAdData adData = _adsDataList[dataIndex];
                 Analytics.CustomEvent("Talnetro Ad Clicked", new Dictionary<string, object>
                 {
                     { "Name", adData.name }
@@ -673,6 +687,25 @@ namespace TALNETRO
                 }
             }
             return currWeight;
+        }
+
+        /// <summary>
+        /// Returns the position in _adsDataList of the entry for the chosen ID, or -1 if none.
+        /// </summary>
+        private int GetCurrentAdDataIndex()
+        {
+            if (_currentAdIndex == -1 || _adsIDList.Count <= _currentAdIndex)
+            {
+                return -1;
+            }
+            for (int i = 0; i < _adsDataList.Count; i++)
+            {
+                if (_adsDataList[i].adId == _adsIDList[_currentAdIndex])
+                {
+                    return i;
+                }
+            }
+            return -1;
         }
     }
 }
