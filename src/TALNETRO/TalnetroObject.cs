@@ -19,6 +19,9 @@ namespace TALNETRO
 		private Winner		_winner;
 		private Button		_button;
 		private long		_prize;
+		private WWW			_www;
+		private WWW			_flagWww;
+		private Coroutine	_loadingRoutine;
 
 		private void OnEnable()
 		{
@@ -35,6 +38,20 @@ namespace TALNETRO
 			else
 			{
 				ShowDefault();
+			}
+		}
+
+		private void OnDisable()
+		{
+			if (_www != null)
+			{
+				_www.Dispose();
+				_www = null;
+			}
+			if (_flagWww != null)
+			{
+				_flagWww.Dispose();
+				_flagWww = null;
 			}
 		}
 
@@ -103,7 +120,17 @@ namespace TALNETRO
 				endLocation				= _winner.FBImageLocation;
 			}
 
-			StartCoroutine(WaitForLoading(endLocation));
+			if (_loadingRoutine != null)
+			{
+				StopCoroutine(_loadingRoutine);
+			}
+			if (_www != null)
+			{
+				_www.Dispose();
+				_www = null;
+			}
+
+			_loadingRoutine = StartCoroutine(WaitForLoading(endLocation));
 
 			_prize				= _winner.Prize;
 
@@ -126,16 +153,19 @@ namespace TALNETRO
 		IEnumerator WaitForLoadingFlag(string url) 
 		{
 			WWW www						= new WWW(url);
+			_flagWww					= www;
 
 			yield return www;
+
+			Texture2D texture;
 
 			if(!string.IsNullOrEmpty(www.error))
 			{
 				flag.gameObject.SetActive(false);
 			}
-			else if (www.texture != null) 
+			else if ((texture = www.texture) != null) 
 			{
-				_winner.Flag			= Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f), 100f);
+				_winner.Flag			= Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100f);
 				flag.sprite				= _winner.Flag;
 				flag.gameObject.SetActive(true);
 			}
@@ -145,24 +175,28 @@ namespace TALNETRO
 			}
 
 			www.Dispose();
+			_flagWww = null;
 		}
 
 		IEnumerator WaitForLoading (string url) 
 		{
 			WWW www						= new WWW(url);
+			_www						= www;
 
 			yield return www;
+
+			Texture2D texture;
 
 			if(!string.IsNullOrEmpty(www.error))
 			{
 				ShowDefault();
 			}
-			else if (www.texture != null) 
+			else if ((texture = www.texture) != null) 
 			{
-				_winner.Picture			= Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f), 100f);
+				_winner.Picture			= Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100f);
 
-				float width				= www.texture.width;
-				float height			= www.texture.height;
+				float width				= texture.width;
+				float height			= texture.height;
 				float scale;
 
 				if(width < height)
@@ -188,6 +222,7 @@ namespace TALNETRO
 			}
 
 			www.Dispose();
+			_www = null;
 		}
 	}
 }
