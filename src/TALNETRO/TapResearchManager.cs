@@ -52,7 +52,7 @@ namespace TALNETRO
                 TapResearch.OnSurveyModalOpened = OnSurveyModalOpened;
                 TapResearch.OnSurveyModalDismissed = OnSurveyModalDismissed;
                 TapResearch.OnSurveyAvailable = OnSurveyAvailable;
-                TapResearch.OnSurveyAvailable = OnSurveyNotAvailable;
+                TapResearch.OnSurveyNotAvailable = OnSurveyNotAvailable;
                 TapResearch.Configure(apiToken);
 
                 DontDestroyOnLoad(this.gameObject);

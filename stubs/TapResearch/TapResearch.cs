@@ -8,6 +8,7 @@ public class TapResearch
 	public static Action OnSurveyModalOpened;
 	public static Action OnSurveyModalDismissed;
 	public static Action OnSurveyAvailable;
+	public static Action OnSurveyNotAvailable;
 
 	private static bool _configured;
 
