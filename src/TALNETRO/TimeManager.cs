@@ -7,6 +7,8 @@ namespace TALNETRO
     public class TimeManager : MonoBehaviour
     {
         private static TimeManager _instance;
+        private int _scheduleVersion;
+        private Coroutine _pingRoutine;
         public static TimeManager Instance
         {
             get
@@ -42,6 +44,7 @@ namespace TALNETRO
         public void StopTimer()
         {
             this.StopCoroutine("Schedule");
+            _scheduleVersion++;
         }
 
         public void AddTimer(IEnumerator routine)
@@ -106,8 +109,9 @@ namespace TALNETRO
         /// <param name="waitTime">Wait time.(sec)</param>
         IEnumerator Schedule(float waitTime, Action callback)
         {
+            int version = _scheduleVersion;
             yield return new WaitForSeconds(waitTime);
-            if (callback != null)
+            if (callback != null && version == _scheduleVersion)
             {
                 callback();
             }
@@ -123,8 +127,9 @@ namespace TALNETRO
         /// <typeparam name="T">The 1st type parameter.</typeparam>
         IEnumerator Schedule<T>(float waitTime, Action<T> callback, T param)
         {
+            int version = _scheduleVersion;
             yield return new WaitForSeconds(waitTime);
-            if (callback != null)
+            if (callback != null && version == _scheduleVersion)
             {
                 callback(param);
             }
@@ -142,12 +147,16 @@ namespace TALNETRO
             {
                 url = "www.google.com";
             }
-            StartCoroutine(WaitForPing(callback, timeout, url));
+            _pingRoutine = StartCoroutine(WaitForPing(callback, timeout, url));
         }
 
         public void StopPing()
         {
-            this.StopCoroutine(WaitForPing(null, 3f, "8.8.8.8"));
+            if (_pingRoutine != null)
+            {
+                this.StopCoroutine(_pingRoutine);
+                _pingRoutine = null;
+            }
         }
 
         IEnumerator WaitForPing(Action<bool> callback = null, float timeout = 3f, string url = "8.8.8.8")
