@@ -36,6 +36,7 @@ namespace TALNETRO
         /// the player out of the game.
         /// </summary>
         private bool _appInBackground = false;
+        private bool _pausedSinceFollow = false;
         private static TwitterManager _instance;
         #endregion
 
@@ -69,6 +70,10 @@ namespace TALNETRO
         private void OnApplicationPause(bool pause)
         {
             _appInBackground = pause;
+            if (pause)
+            {
+                _pausedSinceFollow = true;
+            }
 
             if (!pause)
             {
@@ -118,9 +123,10 @@ namespace TALNETRO
         /// </summary>
         IEnumerator OpenBigTimeTwitter()
         {
+            _pausedSinceFollow = false;
             Application.OpenURL("twitter:///user?screen_name=SampleGameApp");
             yield return new WaitForSeconds(1);
-            if (!_appInBackground)
+            if (!_appInBackground && !_pausedSinceFollow)
             {
                 Application.OpenURL("https://www.twitter.com/SampleGameApp");
             }
@@ -163,6 +169,7 @@ namespace TALNETRO
 				while (!temp.isDone) {}
                 string cachePath = Application.persistentDataPath + "/" + "fb_share.png";
 				File.WriteAllBytes(cachePath, temp.bytes);
+				temp.Dispose();
 				outputPath = cachePath;
 				imageUri = "file://" + outputPath;
 				PlatformDebugConsole.Print("imageUri = " + imageUri);
@@ -219,6 +226,11 @@ namespace TALNETRO
         {
             PlatformDebugConsole.Print("TwitterManager LoginFailure");
             Debug.Log("code=" + error.code + " msg=" + error.message);
+            if (_tweetCallback != null)
+            {
+                _tweetCallback(false);
+            }
+            _tweetCallback = null;
         }
         #endregion
     }
