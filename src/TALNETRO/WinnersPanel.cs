@@ -158,12 +158,20 @@ namespace TALNETRO
 					this._isEnd							= false;
 				}
 			}
+			else if(this._isRefresh == true)
+			{
+				this._currentPage						= Mathf.Max(this._currentPage - 1, 1);
+			}
 
 			this._isRefresh								= false;
 		}
 
 		private void OnWinnersFailed()
 		{
+			if(this._isRefresh == true)
+			{
+				this._currentPage						= Mathf.Max(this._currentPage - 1, 1);
+			}
 			this._isRefresh								= false;
 
 			this.scorllRect.vertical 					= false;
