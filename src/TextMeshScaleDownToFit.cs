@@ -37,10 +37,12 @@ public class TextMeshScaleDownToFit : MonoBehaviour {
 					float charRatio = (float) maxChars/(float) textStr.Length;
 					if (charRatio < 1) {
 						// maxChars 10 and 20 characters give a ratio of 0.5, half of
-						// originalCharSize; shorter text leaves the size unchanged.
+						// originalCharSize; shorter text keeps originalCharSize.
 						float newTextMeshCharSize = originalCharSize * charRatio;
 						_textField.characterSize = newTextMeshCharSize;
 					}
+				} else {
+					_textField.characterSize = originalCharSize;
 				}
 				_needsScaling = false;
 			}
