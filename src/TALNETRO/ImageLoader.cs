@@ -257,17 +257,19 @@ namespace TALNETRO
             {
                 yield return _www;
 
+                Texture2D texture;
+
                 if (_www != null && !string.IsNullOrEmpty(_www.error))
                 {
                     _www.Dispose();
                     _www = null;
                     ShowDefault();
                 }
-                else if (_www != null && _www.texture != null)
+                else if (_www != null && (texture = _www.texture) != null)
                 {
-                    _sprite = Sprite.Create(_www.texture, new Rect(0, 0, _www.texture.width, _www.texture.height), new Vector2(0.5f, 0.5f), 100);
-                    float widthItem = _www.texture.width;
-                    float heightItem = _www.texture.height;
+                    _sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100);
+                    float widthItem = texture.width;
+                    float heightItem = texture.height;
                     
                     if (userImage != null)
                     {
