@@ -1,4 +1,4 @@
-// Jobs 21-29 run through the panels as the user does: the daily bonus, the bank, the wallet, referral and bonus codes,
+// The economy runs through the panels as the user does: the daily bonus, the bank, the wallet, referral and bonus codes,
 // invites, the winners and their likes, the draw; the strip's tickets and its tutorial masks as the game drives them.
 using System;
 using System.Diagnostics;
@@ -63,7 +63,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job21_TheDailyMachineCreditsTheDaysTicketsAndTheButtonThenCountsDown()
+		public void TheDailyMachineCreditsTheDaysTicketsAndTheButtonThenCountsDown()
 		{
 			using (var f = new Flows())
 			{
@@ -72,7 +72,7 @@ namespace Game.Tests
 				TakeDailyBonus(f, 4);
 				Assert.Equal((50L, "50"), (f.Me.Credit, Strip(f)));
 				Assert.Equal(1, PlayerPrefs.GetInt("BigTimeDailyBonusMultiply"));
-				// Job 29: the charity is off here, so the lobby shows no charity button.
+				// The charity is off here, so the lobby shows no charity button.
 				Assert.DoesNotContain("charityButton", f.Device.Screen());
 
 				// The daily button, tapped when the day's bonus is taken, counts down to the next one.
@@ -86,7 +86,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job22_TheBankTakesAndGivesBackTicketsWithItsAmountButtons()
+		public void TheBankTakesAndGivesBackTicketsWithItsAmountButtons()
 		{
 			using (var f = new Flows())
 			{
@@ -114,7 +114,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job23_TheWalletConvertsTicketsToCashAndCashesItOut()
+		public void TheWalletConvertsTicketsToCashAndCashesItOut()
 		{
 			using (var f = new Flows())
 			{
@@ -156,7 +156,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job24_TheAccountPanelTakesAFriendsReferralCodeButNotTheUsersOwn()
+		public void TheAccountPanelTakesAFriendsReferralCodeButNotTheUsersOwn()
 		{
 			using (var f = new Flows())
 			{
@@ -184,7 +184,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job24_ABonusCodeEndingInAnExclamationMarkAddsItsTicketsOnce()
+		public void ABonusCodeEndingInAnExclamationMarkAddsItsTicketsOnce()
 		{
 			using (var f = new Flows())
 			{
@@ -200,7 +200,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job25_InviteFriendsSharesTheCodeAndTextsTheContactsTheDeviceHandsOver()
+		public void InviteFriendsSharesTheCodeAndTextsTheContactsTheDeviceHandsOver()
 		{
 			using (var f = new Flows())
 			{
@@ -234,7 +234,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job26_27_TheWinnersListOpensAWinnerWhomTheUserCanLikeOnce()
+		public void TheWinnersListOpensAWinnerWhomTheUserCanLikeOnce()
 		{
 			using (var f = new Flows())
 			{
@@ -264,7 +264,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Job28_EachDrawOfALaunchRevealsItsWinnerThenTheLobbyComesBack()
+		public void EachDrawOfALaunchRevealsItsWinnerThenTheLobbyComesBack()
 		{
 			// The server announces each draw's result for 10 seconds (a 24th of its 240-second pot); the app starts just
 			// after a draw, during the announcement, and the next draw comes 50 seconds later.

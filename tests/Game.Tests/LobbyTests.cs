@@ -1,4 +1,4 @@
-// Jobs 30-42 run from the lobby as the user does: language, settings, free stuff (video, social, offer walls, cross-promotion),
+// The lobby as the user runs it: language, settings, free stuff (video, social, offer walls, cross-promotion),
 // rating, contest rules, server messages, tutorials and the permission and push prompts.
 using System.Linq;
 using System.Reflection;

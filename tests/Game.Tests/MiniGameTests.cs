@@ -1,4 +1,4 @@
-// The mini-game (jobs 11-20 and issue 7): picked from the lobby, played in the tower scene the start builds, and its end on the platform.
+// The mini-game: picked from the lobby, played in the tower scene the start builds, and its end on the platform.
 using System;
 using GameServerStandIn;
 using SmartLocalization;
