@@ -131,9 +131,9 @@ public class Cheese_Spawner : MonoBehaviour
         else if (Input.GetMouseButton(0))
         {
             actualPos = Input.mousePosition;
-            float X = actualPos.x - pressedPos.x;
-            X *= ANGLE_MODIFIER;
-            transform.Rotate(new Vector3(0, -X, 0));
+            float deltaX = actualPos.x - pressedPos.x;
+            deltaX *= ANGLE_MODIFIER;
+            transform.Rotate(new Vector3(0, -deltaX, 0));
             pressedPos = actualPos;
         }
         else if (Input.GetMouseButtonUp(0))
@@ -145,30 +145,30 @@ public class Cheese_Spawner : MonoBehaviour
     private void SpawnCheese()
     {
         float rndAngle = Random.Range(0f, 360f);
-        Cheese_Behavior go;
+        Cheese_Behavior floor;
         if (currentSpawnIndex <= SPAWN_ENEMIES_AT && cheesePool.Count > 0)
         {
             if (currentSpawnIndex == 1)
             {
-                go = firstFloor;
-                go.transform.position = new Vector3(0, currentSpawnPos, 0);
-                go.transform.localEulerAngles = new Vector3(0, 30, 0);
+                floor = firstFloor;
+                floor.transform.position = new Vector3(0, currentSpawnPos, 0);
+                floor.transform.localEulerAngles = new Vector3(0, 30, 0);
             }
             else
             {
                 List<Cheese_Behavior> pool = cheesePool.OrderBy(c => c.Tier).ToList();
                 float percentToLevel = (float)Singleton<DDGameManager>.Instance.playerController.CurrentFloor / Singleton<DDGameManager>.Instance.LevelScore;
                 int cheeseIndex = (int)(pool.Count * percentToLevel);
-                go = pool[cheeseIndex];
-                go.transform.position = new Vector3(0, currentSpawnPos, 0);
-                go.transform.localEulerAngles = new Vector3(0, rndAngle, 0);
+                floor = pool[cheeseIndex];
+                floor.transform.position = new Vector3(0, currentSpawnPos, 0);
+                floor.transform.localEulerAngles = new Vector3(0, rndAngle, 0);
             }
-            cheesePool.Remove(go);
+            cheesePool.Remove(floor);
         }
         else if (currentSpawnIndex == Singleton<DDGameManager>.Instance.LevelScore)
         {
-            go = lastFloor;
-            go.transform.position = new Vector3(0, currentSpawnPos, 0);
+            floor = lastFloor;
+            floor.transform.position = new Vector3(0, currentSpawnPos, 0);
         }
         else
         {
@@ -205,22 +205,22 @@ public class Cheese_Spawner : MonoBehaviour
             }
 
             int rndEnemy = Random.Range(0, pool.Count);
-            go = pool[rndEnemy];
-            go.transform.position = new Vector3(0, currentSpawnPos, 0);
-            go.transform.localEulerAngles = new Vector3(0, rndAngle, 0);
-            enemyPool.Remove(go);
+            floor = pool[rndEnemy];
+            floor.transform.position = new Vector3(0, currentSpawnPos, 0);
+            floor.transform.localEulerAngles = new Vector3(0, rndAngle, 0);
+            enemyPool.Remove(floor);
 
-            if (go.Ticket != null && Random.value < 0.15f)
+            if (floor.Ticket != null && Random.value < 0.15f)
             {
-                Vector3 offset = (go.transform.position + (new Vector3(go.Ticket.transform.position.x, 0, go.Ticket.transform.position.z) - new Vector3(go.transform.position.x, 0, go.transform.position.z)).normalized * 1.75f) - go.transform.position;
-                go.Ticket.transform.position = go.transform.position + offset;
-                go.Ticket.transform.localPosition += new Vector3(0, 0.75f, 0);
-                go.Ticket.gameObject.SetActive(true);
+                Vector3 offset = (floor.transform.position + (new Vector3(floor.Ticket.transform.position.x, 0, floor.Ticket.transform.position.z) - new Vector3(floor.transform.position.x, 0, floor.transform.position.z)).normalized * 1.75f) - floor.transform.position;
+                floor.Ticket.transform.position = floor.transform.position + offset;
+                floor.Ticket.transform.localPosition += new Vector3(0, 0.75f, 0);
+                floor.Ticket.gameObject.SetActive(true);
             }
         }
 
-        activePool.Add(go);
-        go.gameObject.SetActive(true);
+        activePool.Add(floor);
+        floor.gameObject.SetActive(true);
 
         currentSpawnPos -= DISTANCE_BETWEEN_CHEESES;
         currentSpawnIndex++;
