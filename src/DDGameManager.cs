@@ -160,8 +160,8 @@ public class DDGameManager : Singleton<DDGameManager>
 
     public void AddScore()
     {
-        int mod = playerController.cheeseCombo * Level.GetDecryptedInt;
-        Score.EncryptedVariable = (Score.GetDecryptedInt + mod).ToString();
+        int points = playerController.cheeseCombo * Level.GetDecryptedInt;
+        Score.EncryptedVariable = (Score.GetDecryptedInt + points).ToString();
 
         if (scoreThisLevel <= Mathf.Min((Level.GetDecryptedInt + SCORE_BASE) * playerController.percentDone, Level.GetDecryptedInt + SCORE_BASE))
         {
@@ -171,13 +171,13 @@ public class DDGameManager : Singleton<DDGameManager>
 
         UpdateScore();
 
-        float rdmSpeed = (1 - (Mathf.Abs(playerController.GetComponent<Rigidbody>().velocity.y) / 30f));
+        float riseDuration = (1 - (Mathf.Abs(playerController.GetComponent<Rigidbody>().velocity.y) / 30f));
         ScoreText text = ScoreTexts.First();
         ScoreTexts.Remove(text);
         text.transform.localPosition = new Vector3(0, (GameCanvas.GetComponent<RectTransform>().sizeDelta + GamePanel.GetComponent<RectTransform>().sizeDelta).y * .3f, 0);
         text.GetComponent<TextMeshProUGUI>().color = enemyColors[(Level.GetDecryptedInt - 1) % enemyColors.Count];
         text.gameObject.SetActive(true);
-        text.Rise(mod, (GameCanvas.GetComponent<RectTransform>().sizeDelta + GamePanel.GetComponent<RectTransform>().sizeDelta).y * 0.1f, rdmSpeed);
+        text.Rise(points, (GameCanvas.GetComponent<RectTransform>().sizeDelta + GamePanel.GetComponent<RectTransform>().sizeDelta).y * 0.1f, riseDuration);
     }
 
     private void PrepareGame()
