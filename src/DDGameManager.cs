@@ -220,7 +220,7 @@ public class DDGameManager : Singleton<DDGameManager>
     private void UpdateScore()
     {
         scoreText.text = Score.GetDecryptedInt.ToString();
-        progressBarFill.fillAmount = Mathf.Min(1, ((float)(playerController.CurrentFloor - 1) / (float)(LevelScore - 1)));
+        progressBarFill.fillAmount = Mathf.Min(1, ((float)(playerController.CurrentFloor - 1) / (LevelScore - 1)));
     }
     
     public void StartTutorial()
