@@ -102,19 +102,19 @@ public class Paint_Management : MonoBehaviour
             usedPool.Add(decal);
         } 
         decal.transform.position = pos;
-        var scaler1 = Random.Range(-5f, 5f);
-        var scaler2 = Random.Range(-10f, 10f);
-        var scaler3 = Random.Range(0.95f, 1.05f);
+        var tiltJitter = Random.Range(-5f, 5f);
+        var yawJitter = Random.Range(-10f, 10f);
+        var scale = Random.Range(0.95f, 1.05f);
 
         var hitChild = t.GetComponent<Cheese_Child>();
         var xVal = hitChild != null ? t.TransformPoint(hitChild.localCentre).x : pos.x;
         if (xVal < 0)
         {
-            decal.transform.eulerAngles = new Vector3(45f + scaler1, -90f + scaler2, Random.Range(0f, 360f));
+            decal.transform.eulerAngles = new Vector3(45f + tiltJitter, -90f + yawJitter, Random.Range(0f, 360f));
         }
         else
         {
-            decal.transform.eulerAngles = new Vector3(45f + scaler1, 90f + scaler2, Random.Range(0f, 360f));
+            decal.transform.eulerAngles = new Vector3(45f + tiltJitter, 90f + yawJitter, Random.Range(0f, 360f));
         }
 
         var charIndex = DDGameManager.Instance.CurrentCharacterIndex;
@@ -130,7 +130,7 @@ public class Paint_Management : MonoBehaviour
         sortingOrder++;
         decal.sprite = DDGameManager.Instance.SplashSprites[randIndex * 11 + charIndex];
         decal.pushDistance = 0.001f;
-        decal.transform.localScale = new Vector3(scaler3, scaler3, 2f);
+        decal.transform.localScale = new Vector3(scale, scale, 2f);
         decal.transform.SetParent(t, true);
         decal.BuildDecal(decal, false, true);
 
@@ -185,20 +185,20 @@ public class Paint_Management : MonoBehaviour
 
             newSplat.transform.position = hitPositions[i];
           
-            var scaler1 = Random.Range(-5f, 5f);
-            var scaler2 = Random.Range(-5f, 5f);
-            var scaler3 = Random.Range(0.95f, 1.05f);
+            var tiltJitter = Random.Range(-5f, 5f);
+            var yawJitter = Random.Range(-5f, 5f);
+            var scale = Random.Range(0.95f, 1.05f);
 
             var hitChild = hitTransforms[i].GetComponent<Cheese_Child>();
             var xVal = hitChild != null ? hitTransforms[i].TransformPoint(hitChild.localCentre).x : hitPositions[i].x;
             if (xVal < 0)
             {
                 newSplat.transform.eulerAngles =
-                    new Vector3(35f + scaler1, -10f + scaler2, Random.Range(0f, 360f));
+                    new Vector3(35f + tiltJitter, -10f + yawJitter, Random.Range(0f, 360f));
             }
             else
             {
-                newSplat.transform.eulerAngles = new Vector3(35f + scaler1, 10f + scaler2, Random.Range(0f, 360f));
+                newSplat.transform.eulerAngles = new Vector3(35f + tiltJitter, 10f + yawJitter, Random.Range(0f, 360f));
             }
 
             var charIndex = DDGameManager.Instance.CurrentCharacterIndex;
@@ -214,7 +214,7 @@ public class Paint_Management : MonoBehaviour
             sortingOrder++;
             newSplat.sprite = DDGameManager.Instance.SplashSprites[randIndex * 11 + charIndex];
             newSplat.pushDistance = 0.001f;
-            newSplat.transform.localScale = new Vector3(scaler3, scaler3, 2f);
+            newSplat.transform.localScale = new Vector3(scale, scale, 2f);
             newSplat.transform.SetParent(hitTransforms[i], true);
             newSplat.BuildDecal(newSplat, false, true);
             newSplat.gameObject.SetActive(true);
@@ -269,9 +269,9 @@ public class Paint_Management : MonoBehaviour
 
             newSplat.transform.position = hits[i].point;
 
-            var scaler1 = Random.Range(-5f, 5f);
-            var scaler2 = Random.Range(-5f, 5f);
-            var scaler3 = Random.Range(1.05f, 1.15f);
+            var tiltJitter = Random.Range(-5f, 5f);
+            var yawJitter = Random.Range(-5f, 5f);
+            var scale = Random.Range(1.05f, 1.15f);
             bool isCylinder = hits[i].transform == DDGameManager.Instance.cheeseSpawner.cylinder.transform;
 
             var xVal = 0f;
@@ -287,11 +287,11 @@ public class Paint_Management : MonoBehaviour
             if (xVal < 0)
             {
                 newSplat.transform.eulerAngles =
-                    new Vector3(hits[i].point.y - startPos.y < 1f? 30f : -15f, -10f + scaler2, Random.Range(0f, 360f));
+                    new Vector3(hits[i].point.y - startPos.y < 1f? 30f : -15f, -10f + yawJitter, Random.Range(0f, 360f));
             }
             else
             {
-                newSplat.transform.eulerAngles = new Vector3(hits[i].point.y - startPos.y < 1f ? 30f : -15f, 10f + scaler2, Random.Range(0f, 360f));
+                newSplat.transform.eulerAngles = new Vector3(hits[i].point.y - startPos.y < 1f ? 30f : -15f, 10f + yawJitter, Random.Range(0f, 360f));
             }
 
             var charIndex = DDGameManager.Instance.CurrentCharacterIndex;
@@ -307,7 +307,7 @@ public class Paint_Management : MonoBehaviour
             sortingOrder++;
             newSplat.sprite = DDGameManager.Instance.SplashSprites[randIndex * 11 + charIndex];
             newSplat.pushDistance = 0.02f;
-            newSplat.transform.localScale = new Vector3(scaler3, scaler3, 2f);
+            newSplat.transform.localScale = new Vector3(scale, scale, 2f);
             if (!isCylinder)
             {
                 newSplat.transform.SetParent(hits[i].transform, true);
@@ -360,9 +360,9 @@ public class Paint_Management : MonoBehaviour
                 }
 
                 newSplat.transform.position = hit.point;
-                var scaler1 = Random.Range(-5f, 5f);
-                var scaler2 = Random.Range(-10f, 10f);
-                var scaler3 = Random.Range(0.95f, 1.05f);
+                var tiltJitter = Random.Range(-5f, 5f);
+                var yawJitter = Random.Range(-10f, 10f);
+                var scale = Random.Range(0.95f, 1.05f);
                 newSplat.transform.eulerAngles =
                     new Vector3(0f, 0f, Random.Range(0f, 360f));
 
@@ -379,7 +379,7 @@ public class Paint_Management : MonoBehaviour
                 sortingOrder++;
                 newSplat.sprite = DDGameManager.Instance.SplashSprites[randIndex * 11 + charIndex];
                 newSplat.pushDistance = 0.02f;
-                newSplat.transform.localScale = new Vector3(scaler3, scaler3, 2f);
+                newSplat.transform.localScale = new Vector3(scale, scale, 2f);
                 newSplat.BuildDecal(newSplat, true, false);
                 newSplat.gameObject.SetActive(true);
             }
