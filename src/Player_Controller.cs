@@ -223,10 +223,10 @@ public class Player_Controller : MonoBehaviour
     /// Bounces and explodes the platform only if nothing else started a bounce, the platform
     /// survived, play continues and the ball is alive.
     /// </summary>
-    private IEnumerator EndOfFrameCheck(Cheese_Behavior cb, Vector3 pos, Transform t)
+    private IEnumerator EndOfFrameCheck(Cheese_Behavior floor, Vector3 pos, Transform t)
     {
         yield return new WaitForEndOfFrame();
-        if (bounceRoutine == null && !cb.DidExplode &&
+        if (bounceRoutine == null && !floor.DidExplode &&
             Singleton<DDGameManager>.Instance.GameState == DDGameManager.GameStates.Playing && !Dead)
         {
             cheeseCombo++;
