@@ -12,18 +12,18 @@ public class ParticleSelector : MonoBehaviour
     void OnGUI()
     {
         scrollPosition = GUILayout.BeginScrollView(scrollPosition);
-        foreach (GameObject GO in splineParticleSystems)
+        foreach (GameObject chosen in splineParticleSystems)
         {
-            if (GUILayout.Button(GO.name))
+            if (GUILayout.Button(chosen.name))
             {
-                foreach (GameObject GO2 in splineParticleSystems)
+                foreach (GameObject system in splineParticleSystems)
                 {
-                    GO2.SetActive(false);
+                    system.SetActive(false);
                     // Clear removes live particles, so a system that is switched on again starts
                     // empty.
-                    GO2.GetComponent<ParticleSystem>().Clear();
+                    system.GetComponent<ParticleSystem>().Clear();
                 }
-                GO.SetActive(true);
+                chosen.SetActive(true);
             }
         }
         GUILayout.EndScrollView();
