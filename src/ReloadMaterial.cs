@@ -11,40 +11,40 @@ public class ReloadMaterial : MonoBehaviour {
 
 	private void Reload()
 	{
-		Renderer[] renders = GetComponents<Renderer>();
+		Renderer[] renderers = GetComponents<Renderer>();
 
-		foreach (Renderer r in renders)
+		foreach (Renderer r in renderers)
 		{
-			Material[] materials2 = r.sharedMaterials;
+			Material[] materials = r.sharedMaterials;
 
-			string[] shaders = new string[materials2.Length];
+			string[] shaders = new string[materials.Length];
 
-			for (int i = 0; i < materials2.Length; i++)
+			for (int i = 0; i < materials.Length; i++)
 			{
 				// Nulling entries only in the local copy of sharedMaterials leaves Mobile/Diffuse
 				// materials out of the reassignment below.
-				if (materials2[i] != null && materials2[i].shader != null && materials2[i].shader.name.Equals("Mobile/Diffuse"))
+				if (materials[i] != null && materials[i].shader != null && materials[i].shader.name.Equals("Mobile/Diffuse"))
 				{
-					materials2[i] = null;
+					materials[i] = null;
 				}
 			}
 
-			for (int i = 0; i < materials2.Length; i++)
+			for (int i = 0; i < materials.Length; i++)
 			{
-				if (materials2[i] != null && materials2[i].shader != null)
+				if (materials[i] != null && materials[i].shader != null)
 				{
 
-					shaders[i] = materials2[i].shader.name;
+					shaders[i] = materials[i].shader.name;
 				}
 			}
 		
-			for (int i = 0; i < materials2.Length; i++)
+			for (int i = 0; i < materials.Length; i++)
 			{
-				if (materials2[i] != null && materials2[i].shader != null)
+				if (materials[i] != null && materials[i].shader != null)
 				{
 					// Shared materials are changed in place, so every renderer using them gets the
 					// new shader.
-					materials2[i].shader = Shader.Find(shaders[i]);
+					materials[i].shader = Shader.Find(shaders[i]);
 				}
 			}
 		}
