@@ -505,7 +505,7 @@ public class AudioManager : MonoBehaviour {
 
         //Removes up all until last / char from the current string to give us exact file name.
         string[] arr = fileName.Split('/');
-        string filename = arr.Last();
+        string clipName = arr.Last();
 
         //If there is already a sound file existing with the same name, in that case we shouldn't
         //Start playing the sound. Just reset its play position back to zero.
@@ -514,7 +514,7 @@ public class AudioManager : MonoBehaviour {
                 if (sound.audioSource == null || sound.audioSource.clip == null) {
                     continue;
                 }
-                if (sound.audioSource.clip.name == filename && sound.soundType == soundType) {
+                if (sound.audioSource.clip.name == clipName && sound.soundType == soundType) {
                     if (sound.audioSource.isPlaying && soundType == SoundType.MUSIC) {
                         sound.onDonePlaying = onDonePlaying;
                         Instance.StartCoroutine(Instance.WaitForDonePlaying(sound, ignoreTimescaleForCallback));
@@ -601,13 +601,13 @@ public class AudioManager : MonoBehaviour {
         }
 
         string[] arr = fileName.Split('/');
-        string filename = arr.Last();
+        string clipName = arr.Last();
         if (Instance.soundPools.Count > 0) {
             foreach (Sound sound in Instance.soundPools) {
                 if (sound.audioSource == null || sound.audioSource.clip == null) {
                     continue;
                 }
-                if (sound.audioSource.clip.name == filename && sound.soundType == soundType) {
+                if (sound.audioSource.clip.name == clipName && sound.soundType == soundType) {
                     if (sound.audioSource.isPlaying && soundType == SoundType.MUSIC) {
                         sound.audioSource.loop = true;
                         return sound.audioSource.clip.length;
