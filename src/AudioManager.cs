@@ -573,19 +573,19 @@ public class AudioManager : MonoBehaviour {
                 break;
         }
 
-        Sound sounds = new Sound(audioSource, soundType, audioSource.volume, onDonePlaying);
-        Instance.soundPools.Add(sounds);
+        Sound newSound = new Sound(audioSource, soundType, audioSource.volume, onDonePlaying);
+        Instance.soundPools.Add(newSound);
 
         Instance.StartCoroutine(Instance.WaitForDonePlaying(Instance.soundPools.Last(), ignoreTimescaleForCallback));
 
         if (fadeIn) {
-            sounds.volumeModifier = 0f;
-            sounds.UpdateVolume();
-            Instance.StartCoroutine(Instance.FadeInSound(sounds, fadeInTime));
+            newSound.volumeModifier = 0f;
+            newSound.UpdateVolume();
+            Instance.StartCoroutine(Instance.FadeInSound(newSound, fadeInTime));
         }
 
         if (fadeOut) {
-            Instance.StartCoroutine(Instance.FadeOutSound(sounds, fadeOutTime));
+            Instance.StartCoroutine(Instance.FadeOutSound(newSound, fadeOutTime));
         }
 
         if (audioSource != null && audioSource.clip != null) {
@@ -660,13 +660,13 @@ public class AudioManager : MonoBehaviour {
                 break;
         }
 
-        Sound sounds = new Sound(audioSource, soundType, audioSource.volume, null);
-        Instance.soundPools.Add(sounds);
+        Sound newSound = new Sound(audioSource, soundType, audioSource.volume, null);
+        Instance.soundPools.Add(newSound);
 
         if (fadeIn) {
-            sounds.volumeModifier = 0f;
-            sounds.UpdateVolume();
-            Instance.StartCoroutine(Instance.FadeInSound(sounds, fadeInTime));
+            newSound.volumeModifier = 0f;
+            newSound.UpdateVolume();
+            Instance.StartCoroutine(Instance.FadeInSound(newSound, fadeInTime));
         }
 
         if (audioSource != null && audioSource.clip != null) {
