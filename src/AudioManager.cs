@@ -493,10 +493,10 @@ public class AudioManager : MonoBehaviour {
         return -1;
     }
 
-    // castToAuto false plays the sound on a source of its own, outside the pool that Pause, Resume and the volumes manage.
+    // usePool false plays the sound on a source of its own, outside the pool that Pause, Resume and the volumes manage.
     public static float Play(string fileName, SoundType soundType = SoundType.SFX, float volumeModifier = 1, OnDonePlaying onDonePlaying = null, bool ignoreTimescaleForCallback = false,
-                bool fadeIn = false, bool fadeOut = false, float fadeInTime = 2f, float fadeOutTime = 2f, float pitch = 1, bool castToAuto = true) {
-        if (!castToAuto) {
+                bool fadeIn = false, bool fadeOut = false, float fadeInTime = 2f, float fadeOutTime = 2f, float pitch = 1, bool usePool = true) {
+        if (!usePool) {
             return PlayAndAddSound(fileName, soundType, volumeModifier, onDonePlaying, ignoreTimescaleForCallback, fadeIn, fadeOut, fadeInTime, fadeOutTime);
         }
         if (isAudioOFF) {

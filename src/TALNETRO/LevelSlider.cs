@@ -125,7 +125,7 @@ namespace TALNETRO
                 _oldExperience = _currentExperience;
                 _startAnimate = false;
                 if(particle!=null){
-                    AudioManager.Play("Audio/SFX/Shell/LevelSlider", SoundType.SFX, 0.5f, castToAuto: false);
+                    AudioManager.Play("Audio/SFX/Shell/LevelSlider", SoundType.SFX, 0.5f, usePool: false);
                     particle.gameObject.SetActive(true);
                     particle.Play(true);
                     StartCoroutine(WaitForParticle());
