@@ -9,10 +9,10 @@ using System.Text;
 
 public static class MD5Wrapper
 {
-	public static string Md5Sum(string strToEncrypt)
+	public static string Md5Sum(string input)
 	{
-        System.Text.UTF8Encoding ue = new System.Text.UTF8Encoding();
-        byte[] bytes = ue.GetBytes(strToEncrypt);
+        System.Text.UTF8Encoding utf8 = new System.Text.UTF8Encoding();
+        byte[] bytes = utf8.GetBytes(input);
 
         // hash bytes
         byte[] hashBytes;
