@@ -62,11 +62,11 @@ namespace LanlaTix
 			}
 		}
 
-		private void CheckPopup(MessageTextInfo[] msgInfos, int count)
+		private void CheckPopup(MessageTextInfo[] msgInfos, int index)
 		{
-			if (msgInfos[count].popup == true)
+			if (msgInfos[index].popup == true)
 			{
-				long tickets = msgInfos[count].reward;
+				long tickets = msgInfos[index].reward;
 
 				if (tickets > 0)
 				{
@@ -74,39 +74,39 @@ namespace LanlaTix
 					{
 						ScoreManager.Instance.AddCredit("Rewards", "rewards", (int)tickets, 0);
 
-						count++;
+						index++;
 
-						if (count < msgInfos.Length)
+						if (index < msgInfos.Length)
 						{
-							CheckPopup(msgInfos, count);
+							CheckPopup(msgInfos, index);
 						}
 					}, null, UnityEngine.TextAnchor.UpperCenter, BUTTON_NUM.ONE);
 				}
 				else
 				{
-					UnityEngine.Debug.Log("msgInfos[count].buttonText = " + msgInfos[count].buttonText);
-					ForegroundManager.Instance.OpenPopup1Btn(POPUP.SIMPLE_DIALOG, msgInfos[count].message, msgInfos[count].subject, msgInfos[count].buttonText, (obj) =>
+					UnityEngine.Debug.Log("msgInfos[count].buttonText = " + msgInfos[index].buttonText);
+					ForegroundManager.Instance.OpenPopup1Btn(POPUP.SIMPLE_DIALOG, msgInfos[index].message, msgInfos[index].subject, msgInfos[index].buttonText, (obj) =>
 					{
-						if (!String.IsNullOrEmpty(msgInfos[count].buttonLink))
+						if (!String.IsNullOrEmpty(msgInfos[index].buttonLink))
 						{
-							UnityEngine.Application.OpenURL(msgInfos[count].buttonLink);
+							UnityEngine.Application.OpenURL(msgInfos[index].buttonLink);
 						}
-						count++;
+						index++;
 
-						if (count < msgInfos.Length)
+						if (index < msgInfos.Length)
 						{
-							CheckPopup(msgInfos, count);
+							CheckPopup(msgInfos, index);
 						}
 					}, UnityEngine.TextAnchor.UpperCenter);
 				}
 			}
 			else
 			{
-				count++;
+				index++;
 
-				if (count < msgInfos.Length)
+				if (index < msgInfos.Length)
 				{
-					CheckPopup(msgInfos, count);
+					CheckPopup(msgInfos, index);
 				}
 			}
 		}
