@@ -37,8 +37,7 @@ namespace LanlaTix
 
 					if (texts.umessages != null && texts.umessages.Length > 0)
 					{
-						int count = 0;
-						CheckPopup(texts.umessages, count);
+						CheckPopup(texts.umessages, 0);
 					}
 				}
 				catch (JsonException)
