@@ -44,12 +44,12 @@ namespace LanlaTix
 				}
 				// for analytics tracking of age for Facebook datediff against birthyear
 				int age = 0;
-				string[] birthday = this._birthday.Split ('-');
-				string year = birthday.First ();
-				int itemYear;
+				string[] dateParts = this._birthday.Split ('-');
+				string year = dateParts.First ();
+				int birthYear;
 				int presentYear = System.DateTime.Now.Year;
-				if (int.TryParse (year, out itemYear)) {
-					age = presentYear - itemYear;
+				if (int.TryParse (year, out birthYear)) {
+					age = presentYear - birthYear;
 				}
 
 				Analytics.CustomEvent("Verify Age",
