@@ -34,9 +34,9 @@ namespace LanlaTix
             if (this._responseCode == 0)
             {
 				string charityDisplayName;
-				string[] temp = this._charityName.Split ('|');
-				if (temp.Length > 1) {
-					charityDisplayName = temp [0].Trim ();
+				string[] nameParts = this._charityName.Split ('|');
+				if (nameParts.Length > 1) {
+					charityDisplayName = nameParts [0].Trim ();
 				} else {
 					charityDisplayName = this._charityName;
 				}
@@ -48,8 +48,8 @@ namespace LanlaTix
 				}, (string type_) => {
 					PlayerProfile.CharityID = this._charityID;
 					PlayerPrefs.SetString("BigTimeCharitySupport", this._charityName.ToLower());
-					string chatterItUp = "I just helped support " + charityDisplayName + " by playing free games! Help make a difference and win some money by downloading Big Time!";
-					FacebookManager.Instance.ShareUsOnFacebook("https://media.example/s/img/game_BT.jpg", chatterItUp, "Big Time - Play. Earn. Win!", "https://share.example/wgw/rO");
+					string shareText = "I just helped support " + charityDisplayName + " by playing free games! Help make a difference and win some money by downloading Big Time!";
+					FacebookManager.Instance.ShareUsOnFacebook("https://media.example/s/img/game_BT.jpg", shareText, "Big Time - Play. Earn. Win!", "https://share.example/wgw/rO");
 					PanelManager.Instance.OpenPanel(PANEL.GAME_SELECTION);
 				}, TextAnchor.UpperCenter, BUTTON_NUM.NONE);
             }
