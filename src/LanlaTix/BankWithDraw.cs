@@ -22,13 +22,13 @@ namespace LanlaTix
 
         override protected void Initialize()
         {
-            string unlockAmount = Encryption.DecryptLong("ENCRYPTION_KEY_PLACEHOLDER", "ENCRYPTION_SALT_PLACEHOLDER",  this._amount).ToString();
-            string key = MD5Core.GetHashString("Bank_Withdraw" + this._md5Salt + NetworkID.UserID + "Bank" + unlockAmount).ToLower();
+            string decryptedAmount = Encryption.DecryptLong("ENCRYPTION_KEY_PLACEHOLDER", "ENCRYPTION_SALT_PLACEHOLDER",  this._amount).ToString();
+            string key = MD5Core.GetHashString("Bank_Withdraw" + this._md5Salt + NetworkID.UserID + "Bank" + decryptedAmount).ToLower();
 			if (string.IsNullOrEmpty(NetworkID.UserAccessToken)) {
 				NetworkID.RecordAnyIncorrectEmptyKey();
 			}
 			AddField("token", NetworkID.UserAccessToken);
-            AddField("amount", unlockAmount);
+            AddField("amount", decryptedAmount);
             AddField("eventName", "Bank_Withdraw");
             AddField("productName", "talnetro-games-36");
             AddField("gameName", "Bank");
