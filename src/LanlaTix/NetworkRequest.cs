@@ -48,7 +48,7 @@ namespace LanlaTix
 
         float _timeout = 2.5f;
 
-        public string issue500
+        public string issueReport
         {
             get
             {
@@ -310,7 +310,7 @@ namespace LanlaTix
 
                     if(_restType != REST.BACKUP)
                     {
-                        NetworkCommunication.Instance.SecondaryBackup(issue500);
+                        NetworkCommunication.Instance.SecondaryBackup(issueReport);
                     }else
                     {
                         ResponseStatusFailed();
@@ -333,7 +333,7 @@ namespace LanlaTix
                 case 12:
                     if(_restType != REST.BACKUP)
                     {
-                        NetworkCommunication.Instance.SecondaryBackup(issue500);
+                        NetworkCommunication.Instance.SecondaryBackup(issueReport);
                     }else
                     {
                         ResponseStatusFailed();
