@@ -360,7 +360,7 @@ namespace LanlaTix
 
         protected virtual void ResponseStatusNoInternet()
         {
-            //#BT-2293          We'll now show NO_INTERNET to show we're offline
+            // Shows NO_INTERNET to show we're offline
             ForegroundManager.Instance.OpenPopupSpecial(POPUP.NO_INTERNET,
                               Constants.GetSpecialInfo("no_internet"), null, null,
                               (string type) => 
@@ -411,7 +411,7 @@ namespace LanlaTix
 
                                    NetworkCommunication.Instance.ResetAllData(true);
 
-                                   //#BT-2181  have to switch scene to main before loginChoice can popup
+                                   //have to switch scene to main before loginChoice can popup
                                    if ((ExclusiveConstants.SINGLE_GAME_PLATFORM && PlatformPanelManager.Instance.currentScene == SCENE.MAIN) ||
                                    (!ExclusiveConstants.SINGLE_GAME_PLATFORM && SceneManager.Instance.currentScene == SCENE.MAIN) )
                                    {
@@ -457,7 +457,7 @@ namespace LanlaTix
 
         protected void LoginEmailFailed()
         {
-            //NOTE:     #BT-1760    Have to first delete keys on the device        
+            // Have to first delete keys on the device        
             NetworkID.DeleteID("SelleLinUserID");
             NetworkID.DeleteID("SelleLinUserAccessToken");
 
