@@ -5,7 +5,7 @@ using UnityEngine;
 
 public class TextMeshWithShadow : MonoBehaviour {
 	private TextMesh _shadow;
-	private TextMesh _info;
+	private TextMesh _foreground;
 
 	void Awake () {
 		CheckText();
@@ -18,14 +18,14 @@ public class TextMeshWithShadow : MonoBehaviour {
 		if (_shadow == null)
 			_shadow = GetComponentsInChildren<TextMesh>(true)[0];
 
-		if (_info == null)
-			_info = GetComponentsInChildren<TextMesh>(true)[1];
+		if (_foreground == null)
+			_foreground = GetComponentsInChildren<TextMesh>(true)[1];
 	}
 
 	public void SetText(string txt)
 	{
 		CheckText();
 		_shadow.text = txt;
-		_info.text = txt;
+		_foreground.text = txt;
 	}
 }
