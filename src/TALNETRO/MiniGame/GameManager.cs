@@ -215,8 +215,8 @@ namespace TALNETRO.MiniGame
 
         public string GetSaveKey()
         {
-            string s = PlayerPrefs.GetString("SelleLinUserID");
-            return string.Format("ddsd_{0}", s);
+            string userId = PlayerPrefs.GetString("SelleLinUserID");
+            return string.Format("ddsd_{0}", userId);
         }
 
         public string SaveData()
