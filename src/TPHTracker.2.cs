@@ -9,10 +9,10 @@ public class tphTracker : MonoBehaviour
     public void AddTicketsToTracker(long amount)
     {
         totalTicketsTracked += amount;
-        float current = (60f * 60f) * (float)totalTicketsTracked / totalTimePassed;
+        float tph = (60f * 60f) * (float)totalTicketsTracked / totalTimePassed;
         if (display != null)
         {
-            display.text = "TPH: " + current;
+            display.text = "TPH: " + tph;
         }
         currentTimePassed = 0;
     }
