@@ -9,7 +9,7 @@ public class tphTracker : MonoBehaviour
     public void AddTicketsToTracker(long amount)
     {
         totalTicketsTracked += amount;
-        float tph = (60f * 60f) * (float)totalTicketsTracked / totalTimePassed;
+        float tph = (60f * 60f) * totalTicketsTracked / totalTimePassed;
         if (display != null)
         {
             display.text = "TPH: " + tph;
