@@ -33,7 +33,7 @@ public class TphTracker : MonoBehaviour {
 		totalTicketsTracked += amount;
 		if (totalTimePassed > 0){
 			// E.g. 50 tickets over 120 seconds gives 3600*50/120 = 1500.
-			float tph = (float)((3600f * totalTicketsTracked) / totalTimePassed);
+			float tph = (3600f * totalTicketsTracked) / totalTimePassed;
 			if (display != null && display.IsActive()) {
 				display.text = "TPH: " + tph;
 			}
