@@ -173,9 +173,9 @@ namespace TALNETRO
                     return;
             }
 
-            AdImplementation vungle = GetAdById(_bannerPriorities[_bannerIndex].Providers);
+            AdImplementation adImplementation = GetAdById(_bannerPriorities[_bannerIndex].Providers);
 
-            if ((vungle != null && !vungle.ShowBanner()) || vungle == null)
+            if ((adImplementation != null && !adImplementation.ShowBanner()) || adImplementation == null)
             {
                 ReTryBanner();
             }
@@ -214,9 +214,9 @@ namespace TALNETRO
         {
             if (_interstitialPriorities == null || _interstitialPriorities.Count == 0) return;
 
-            AdImplementation vungle = GetAdById(_interstitialPriorities[_interstitialIndex].Providers);
+            AdImplementation adImplementation = GetAdById(_interstitialPriorities[_interstitialIndex].Providers);
 
-            if ((vungle != null && !vungle.ShowInterstitial()) || vungle == null)
+            if ((adImplementation != null && !adImplementation.ShowInterstitial()) || adImplementation == null)
             {
                 ReTryInterstitial();
             }
@@ -253,9 +253,9 @@ namespace TALNETRO
 
             _inGameInterstitial = true;
 
-            AdImplementation vungle = GetAdById(_interstitialPriorities[_interstitialIndex].Providers);
+            AdImplementation adImplementation = GetAdById(_interstitialPriorities[_interstitialIndex].Providers);
 
-            if ((vungle != null && !vungle.ShowInterstitial()) || vungle == null)
+            if ((adImplementation != null && !adImplementation.ShowInterstitial()) || adImplementation == null)
             {
                 ReTryInterstitial();
             }
@@ -271,9 +271,9 @@ namespace TALNETRO
 
             _videoReward = reward;
 
-            AdImplementation vungle = GetAdById(_videoPriorities[_videoIndex].Providers);
+            AdImplementation adImplementation = GetAdById(_videoPriorities[_videoIndex].Providers);
 
-            if ((vungle != null && !vungle.ShowVideo(_videoReward)) || vungle == null)
+            if ((adImplementation != null && !adImplementation.ShowVideo(_videoReward)) || adImplementation == null)
             {
                 ReTryVideo(_videoReward);
             }
@@ -314,9 +314,9 @@ namespace TALNETRO
             _videoReward = reward;
             _specialInGameVideo = true;
 
-            AdImplementation vungle = GetAdById(_videoPriorities[_videoIndex].Providers);
+            AdImplementation adImplementation = GetAdById(_videoPriorities[_videoIndex].Providers);
 
-            if ((vungle != null && !vungle.ShowVideo(_videoReward)) || vungle == null)
+            if ((adImplementation != null && !adImplementation.ShowVideo(_videoReward)) || adImplementation == null)
             {
                 ReTrySpecialGameCurrencyVideo(_videoReward);
             }
@@ -518,9 +518,9 @@ namespace TALNETRO
                 if (!ExclusiveConstants.SINGLE_GAME_PLATFORM && SceneManager.Instance.IsSlot && ForegroundManager.Instance.isLoading)
                     return false;
 
-                AdImplementation vungle = GetAdById(AdProviders.AdMob);
+                AdImplementation adImplementation = GetAdById(AdProviders.AdMob);
 
-                if (vungle != null && vungle.ShowBanner())
+                if (adImplementation != null && adImplementation.ShowBanner())
                 {
                     return true;
                 }
