@@ -224,15 +224,15 @@ namespace TALNETRO
 			  "</color>"};
 
 			ForegroundManager.Instance.OpenPopupSpecial(POPUP.REF_WELCOME, Constants.GetSpecialInfo("ref_welcome"), 
-				new long[]{ Constants.INVITE_TICKET_AMOUNT }, values, delegate(string data1)
+				new long[]{ Constants.INVITE_TICKET_AMOUNT }, values, delegate(string referralCode)
 				{
-					if(string.IsNullOrEmpty(data1))
+					if(string.IsNullOrEmpty(referralCode))
 					{
 						ForegroundManager.Instance.OpenPopupSimple(POPUP.SIMPLE_DIALOG, Constants.GetSimpleInfo("ref_blank_code"));
 					}
 					else
 					{
-						NetworkCommunication.Instance.EnterReferralCode(data1.ToLower(), string.Empty);
+						NetworkCommunication.Instance.EnterReferralCode(referralCode.ToLower(), string.Empty);
 					}
 				});
 		}
@@ -357,7 +357,7 @@ namespace TALNETRO
 				_layoutGroup		= content.GetComponent<VerticalLayoutGroup>();
 			}
 
-			float width;
+			float contentHeight;
 			int numButtonNotDisplayed		= 0;
 			bool isGuest					= false;
 
@@ -416,8 +416,8 @@ namespace TALNETRO
 				numButtonNotDisplayed++;
 			}
 
-			width							= (MAX_BUTTON - numButtonNotDisplayed) * BUTTON_SIZE + (MAX_BUTTON - numButtonNotDisplayed) * _layoutGroup.spacing;
-			content.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, width);
+			contentHeight							= (MAX_BUTTON - numButtonNotDisplayed) * BUTTON_SIZE + (MAX_BUTTON - numButtonNotDisplayed) * _layoutGroup.spacing;
+			content.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, contentHeight);
 			scorllRect.normalizedPosition	= Vector2.one;
 		}
 
