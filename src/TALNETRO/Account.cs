@@ -260,16 +260,12 @@ namespace TALNETRO
 
 		private string FormatRules(string rules)
 		{
-			string formattedRules;
-
 			if(!MiniGameProperties.Instance.FormatContestRules())
 			{
 				return rules;
 			}
 
-			formattedRules		= rules;
-
-			return formattedRules;
+			return rules;
 		}
 
 		IEnumerator WaitForHtml(string url)
