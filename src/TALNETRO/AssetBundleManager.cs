@@ -104,14 +104,14 @@ namespace TALNETRO
 		
 		public static void Unload (AssetInfo assetInfo, int version, bool allObjects = true)
 	    {
-	        string bundleName = GetURL(assetInfo.Id.ToString());
-			Unload (bundleName, version, allObjects);
+	        string url = GetURL(assetInfo.Id.ToString());
+			Unload (url, version, allObjects);
 		}
 		
 		public static IEnumerator LoadObject<T> (AssetInfo assetInfo, int version, string assetName) where T : Object
 		{
-	        string bundleName = GetURL(assetInfo.Id.ToString());
-	        return LoadObject<T>(bundleName, version, assetName);
+	        string url = GetURL(assetInfo.Id.ToString());
+	        return LoadObject<T>(url, version, assetName);
 		}
 		
 		public static AssetBundle GetAssetBundle (GameInfo gameInfo, int version)
