@@ -48,8 +48,7 @@ namespace TALNETRO
 
 	    private static string GetURL(string fileName)
 	    {
-	        string bundleName = fileName.ToLower() + GAME_SUFFIX;
-	        bundleName = "a_" + fileName.ToLower() + GAME_SUFFIX;
+	        string bundleName = "a_" + fileName.ToLower() + GAME_SUFFIX;
 	        string fullUrl;
 	        int bundleNetworkVersion = PlayerPrefs.GetInt("BigTimeBundleVersion", 16);
 	        if (bundleNetworkVersion == 0)
