@@ -50,7 +50,7 @@ namespace TALNETRO
 	    {
 	        string bundleName = "a_" + fileName.ToLower() + GAME_SUFFIX;
 	        string fullUrl;
-	        int bundleNetworkVersion = PlayerPrefs.GetInt("BigTimeBundleVersion", 16);
+	        int bundleNetworkVersion = PlayerPrefs.GetInt("BigTimeBundleVersion", Constants.BUNDLE_VERSION);
 	        if (bundleNetworkVersion == 0)
 	        {
 	            fullUrl = AssetBundleManager.URL + bundleName;
@@ -62,7 +62,7 @@ namespace TALNETRO
 	        PlatformDebugConsole.Print("url = " + fullUrl, false);
 
 	        if (IS_LOCAL)
-	            fullUrl = "file://" + Application.dataPath.Replace("Assets", "AssetBundles/" + 16 + "/Android/rename/" + bundleName);
+	            fullUrl = "file://" + Application.dataPath.Replace("Assets", "AssetBundles/" + Constants.BUNDLE_VERSION + "/Android/rename/" + bundleName);
 
 	        return fullUrl;
 	    }
