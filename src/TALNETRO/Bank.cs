@@ -91,8 +91,8 @@ namespace TALNETRO
 						long amount = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, _amount);
 						ForegroundManager.Instance.stripPanel.AddVisualTicketDisplayNoParticle(-amount, true);
 						BankContent.UpdateBankTickets(true, _amount, false);
-						long ticket2 = ticket - amount;
-						PlayerProfile.DrawPoints = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, ticket2);
+						long newTickets = ticket - amount;
+						PlayerProfile.DrawPoints = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, newTickets);
 
 						// write ticket to cache
 						OfflineCache.Instance.Data.DrawPoints = PlayerProfile.DrawPoints;
@@ -118,8 +118,8 @@ namespace TALNETRO
 						long amount = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, _amount);
 						ForegroundManager.Instance.stripPanel.AddVisualTicketDisplay(amount, true);
 						BankContent.UpdateBankTickets(false, _amount, true);
-						long ticket2 = ticket + amount;
-						PlayerProfile.DrawPoints = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, ticket2);
+						long newTickets = ticket + amount;
+						PlayerProfile.DrawPoints = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, newTickets);
 
 						// write ticket to cache
 						OfflineCache.Instance.Data.DrawPoints = PlayerProfile.DrawPoints;
