@@ -294,16 +294,16 @@ namespace TALNETRO
 				{
 					if(_isWithdraw)
 					{
-						string msg1 = LanguageManager.Instance.GetTextValue("TALNETRO.Text.NoTicketInBank");
-						ForegroundManager.Instance.OpenPopup1Btn(POPUP.SIMPLE_DIALOG, msg1, "Info", "Ok", (string obj) =>
+						string message = LanguageManager.Instance.GetTextValue("TALNETRO.Text.NoTicketInBank");
+						ForegroundManager.Instance.OpenPopup1Btn(POPUP.SIMPLE_DIALOG, message, "Info", "Ok", (string obj) =>
 						{
 							FinishClick();
 						});
 					}
 					else
 					{
-						string msg1 = LanguageManager.Instance.GetTextValue("TALNETRO.Text.NotEnoughTicketInBank");
-						ForegroundManager.Instance.OpenPopup1Btn(POPUP.SIMPLE_DIALOG, msg1, "Info", "Ok", (string obj) =>
+						string message = LanguageManager.Instance.GetTextValue("TALNETRO.Text.NotEnoughTicketInBank");
+						ForegroundManager.Instance.OpenPopup1Btn(POPUP.SIMPLE_DIALOG, message, "Info", "Ok", (string obj) =>
 						{
 							FinishClick();
 						});
@@ -341,8 +341,8 @@ namespace TALNETRO
 					}
 					else
 					{
-						string msg1 = LanguageManager.Instance.GetTextValue("TALNETRO.Text.NotEnoughTicketInBank");
-						ForegroundManager.Instance.OpenPopup1Btn(POPUP.SIMPLE_DIALOG, msg1, "Info", "Ok", (string obj) =>
+						string message = LanguageManager.Instance.GetTextValue("TALNETRO.Text.NotEnoughTicketInBank");
+						ForegroundManager.Instance.OpenPopup1Btn(POPUP.SIMPLE_DIALOG, message, "Info", "Ok", (string obj) =>
 						{
 							FinishClick();
 						});
