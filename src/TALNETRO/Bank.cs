@@ -237,7 +237,7 @@ namespace TALNETRO
 				DeemphasizedUIManager.Instance.SlideInCurrentUIs(1.0f);
 			}
 
-			string encrypted = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, (int)100);
+			string encrypted = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, 100);
 			ClickSendingData(encrypted);
 		}
 
@@ -248,7 +248,7 @@ namespace TALNETRO
 				DeemphasizedUIManager.Instance.SlideInCurrentUIs(1.0f);
 			}
 
-			string encrypted = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, (int)1000);
+			string encrypted = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, 1000);
 			ClickSendingData(encrypted);
 		}
 
@@ -259,7 +259,7 @@ namespace TALNETRO
 				DeemphasizedUIManager.Instance.SlideInCurrentUIs(1.0f);
 			}
 
-			string encrypted = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, (int)10000);
+			string encrypted = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, 10000);
 			ClickSendingData(encrypted);
 		}
 
