@@ -9,18 +9,18 @@ namespace TALNETRO
 		public string ticketsScore;
 		public string ticketsIngame;
 		public string unlockedLV;
-		private int _uLV;
-		private float _tScore;
-		private float _tInGame;
+		private int _unlockLevel;
+		private float _ticketScore;
+		private float _ticketInGame;
 		public int GetUnLockLV
 		{
 			get{
-				if (_uLV > 0) {
-					return _uLV;
+				if (_unlockLevel > 0) {
+					return _unlockLevel;
 				}
 				if (unlockedLV != null) {
-					_uLV = Encryption.DecryptInt ("CHARACTER_SALT_PLACEHOLDER", "SECRET_KEY_PLACEHOLDER", unlockedLV);
-					return _uLV;
+					_unlockLevel = Encryption.DecryptInt ("CHARACTER_SALT_PLACEHOLDER", "SECRET_KEY_PLACEHOLDER", unlockedLV);
+					return _unlockLevel;
 				}
 				return 0;
 			}
@@ -29,12 +29,12 @@ namespace TALNETRO
 		public float GetTicketScore
 		{
 			get{
-				if (_tScore > 0) {
-					return _tScore;
+				if (_ticketScore > 0) {
+					return _ticketScore;
 				}
 				if (ticketsScore != null) {
-					_tScore = Encryption.DecryptFloat ("CHARACTER_SALT_PLACEHOLDER", "SECRET_KEY_PLACEHOLDER", ticketsScore);
-					return _tScore;
+					_ticketScore = Encryption.DecryptFloat ("CHARACTER_SALT_PLACEHOLDER", "SECRET_KEY_PLACEHOLDER", ticketsScore);
+					return _ticketScore;
 				}
 				return 1;
 			}
@@ -43,12 +43,12 @@ namespace TALNETRO
 		public float GetTicketInGame
 		{
 			get{
-				if (_tInGame > 0) {
-					return _tInGame;
+				if (_ticketInGame > 0) {
+					return _ticketInGame;
 				}
 				if (ticketsIngame != null) {
-					_tInGame = Encryption.DecryptFloat ("CHARACTER_SALT_PLACEHOLDER", "SECRET_KEY_PLACEHOLDER", ticketsIngame);
-					return _tInGame;
+					_ticketInGame = Encryption.DecryptFloat ("CHARACTER_SALT_PLACEHOLDER", "SECRET_KEY_PLACEHOLDER", ticketsIngame);
+					return _ticketInGame;
 				}
 				return 1;
 			}
