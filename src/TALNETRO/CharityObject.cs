@@ -17,7 +17,7 @@ namespace TALNETRO
         private string _charityId;
         private CharityPick _charityPick;
 
-        public void SetupInfo(string name, string url, long charity, string charityId, bool updatePickOnly)
+        public void SetupInfo(string name, string url, long tickets, string charityId, bool updatePickOnly)
         {
             _name = name;
             _charityId = charityId;
@@ -26,7 +26,7 @@ namespace TALNETRO
             if (!updatePickOnly)
             {
                 CheckingName(name);
-                ticketText.text = Conversion.AddCommas(charity);
+                ticketText.text = Conversion.AddCommas(tickets);
                 CheckingLoadImage(url);
             }
         }

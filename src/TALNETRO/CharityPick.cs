@@ -43,10 +43,10 @@ namespace TALNETRO
 					{
 						string name = Constants.CHARITY_DATA[i].name;
 						string url = "https://www.gameportal.example" + Constants.CHARITY_DATA[i].logo;
-						long charity = Constants.CHARITY_DATA[i].currentCredit;
+						long tickets = Constants.CHARITY_DATA[i].currentCredit;
 						string charityID = Constants.CHARITY_DATA[i].charityId;
 						_charObjects[i].gameObject.SetActive(true);
-						_charObjects[i].SetupInfo(name, url, charity, charityID, updatePickOnly);
+						_charObjects[i].SetupInfo(name, url, tickets, charityID, updatePickOnly);
 					}
 					else
 					{
