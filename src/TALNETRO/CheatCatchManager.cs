@@ -242,7 +242,7 @@ namespace TALNETRO
         {
             if (_advanceTimeCheater && _deltaSessionTimeGap > 0)
             {
-                DateTime newSet = currentCountDown.AddSeconds((double)_deltaSessionTimeGap);
+                DateTime newSet = currentCountDown.AddSeconds(_deltaSessionTimeGap);
                 PlayerPrefs.SetString(countdownKey, newSet.Ticks.ToString());
                 if (countdownKey.Contains("SHARE_FB"))
                 {
