@@ -170,8 +170,7 @@ namespace TALNETRO
         {
             string noScoreYet = Encryption.Encrypt(kGameKey, kAwesomeKey, 0);
             string gameScore = PlayerPrefs.GetString(string.Empty + gameName + kLastSubmittedScore, noScoreYet);
-            long val = Encryption.DecryptLong(kGameKey, kAwesomeKey, gameScore);
-            return val;
+            return Encryption.DecryptLong(kGameKey, kAwesomeKey, gameScore);
         }
 
         public void SetLastSubmittedOfflineScoreForGame(string gameName, long score)
