@@ -177,7 +177,7 @@ namespace TALNETRO
                 }
                 else if (UnlockLVFlora != null)
                 {
-                    _unlockLVFloraInt = (int)Encryption.DecryptInt(CHARACTER_KEY_1, CHARACTER_KEY_2, UnlockLVFlora);
+                    _unlockLVFloraInt = Encryption.DecryptInt(CHARACTER_KEY_1, CHARACTER_KEY_2, UnlockLVFlora);
                     return _unlockLVFloraInt;
                 }
                 return 5;
@@ -194,7 +194,7 @@ namespace TALNETRO
                 }
                 else if (UnlockLVBoady != null)
                 {
-                    _unlockLVBoadyInt = (int)Encryption.DecryptInt(CHARACTER_KEY_1, CHARACTER_KEY_2, UnlockLVBoady);
+                    _unlockLVBoadyInt = Encryption.DecryptInt(CHARACTER_KEY_1, CHARACTER_KEY_2, UnlockLVBoady);
                     return _unlockLVBoadyInt;
                 }
                 return 15;
@@ -211,7 +211,7 @@ namespace TALNETRO
                 }
                 else if (UnlockLVGeorge != null)
                 {
-                    _unlockLVGeorgeInt = (int)Encryption.DecryptInt(CHARACTER_KEY_1, CHARACTER_KEY_2, UnlockLVGeorge);
+                    _unlockLVGeorgeInt = Encryption.DecryptInt(CHARACTER_KEY_1, CHARACTER_KEY_2, UnlockLVGeorge);
                     return _unlockLVGeorgeInt;
                 }
                 return 30;
@@ -231,7 +231,7 @@ namespace TALNETRO
                 }
                 else if (UnlockLVAyce != null)
                 {
-                    _unlockLVAyceInt = (int)Encryption.DecryptInt(CHARACTER_KEY_1, CHARACTER_KEY_2, UnlockLVAyce);
+                    _unlockLVAyceInt = Encryption.DecryptInt(CHARACTER_KEY_1, CHARACTER_KEY_2, UnlockLVAyce);
                     return _unlockLVAyceInt;
                 }
                 return 50;
@@ -248,7 +248,7 @@ namespace TALNETRO
                 }
                 else if (UnlockLVLuna != null)
                 {
-                    _unlockLVLunaInt = (int)Encryption.DecryptInt(CHARACTER_KEY_1, CHARACTER_KEY_2, UnlockLVLuna);
+                    _unlockLVLunaInt = Encryption.DecryptInt(CHARACTER_KEY_1, CHARACTER_KEY_2, UnlockLVLuna);
                     return _unlockLVLunaInt;
                 }
                 return 75;
@@ -265,7 +265,7 @@ namespace TALNETRO
                 }
                 else if (UnlockLVPops != null)
                 {
-                    _unlockLVPopsInt = (int)Encryption.DecryptInt(CHARACTER_KEY_1, CHARACTER_KEY_2, UnlockLVPops);
+                    _unlockLVPopsInt = Encryption.DecryptInt(CHARACTER_KEY_1, CHARACTER_KEY_2, UnlockLVPops);
                     return _unlockLVPopsInt;
                 }
                 return 100;
@@ -282,7 +282,7 @@ namespace TALNETRO
                 }
                 else if (UnlockLVCeleste != null)
                 {
-                    _unlockLVCelesteInt = (int)Encryption.DecryptInt(CHARACTER_KEY_1, CHARACTER_KEY_2, UnlockLVCeleste);
+                    _unlockLVCelesteInt = Encryption.DecryptInt(CHARACTER_KEY_1, CHARACTER_KEY_2, UnlockLVCeleste);
                     return _unlockLVCelesteInt;
                 }
                 return 125;
@@ -299,7 +299,7 @@ namespace TALNETRO
                 }
                 else if (UnlockLVPhil != null)
                 {
-                    _unlockLVPhilInt = (int)Encryption.DecryptInt(CHARACTER_KEY_1, CHARACTER_KEY_2, UnlockLVPhil);
+                    _unlockLVPhilInt = Encryption.DecryptInt(CHARACTER_KEY_1, CHARACTER_KEY_2, UnlockLVPhil);
                     return _unlockLVPhilInt;
                 }
                 return 150;
@@ -316,7 +316,7 @@ namespace TALNETRO
                 }
                 else if (UnlockLVNolyc != null)
                 {
-                    _unlockLVNolycInt = (int)Encryption.DecryptInt(CHARACTER_KEY_1, CHARACTER_KEY_2, UnlockLVNolyc);
+                    _unlockLVNolycInt = Encryption.DecryptInt(CHARACTER_KEY_1, CHARACTER_KEY_2, UnlockLVNolyc);
                     return _unlockLVNolycInt;
                 }
                 return 175;
@@ -333,7 +333,7 @@ namespace TALNETRO
                 }
                 else if (UnlockLVDoge != null)
                 {
-                    _unlockLVDogeInt = (int)Encryption.DecryptInt(CHARACTER_KEY_1, CHARACTER_KEY_2, UnlockLVDoge);
+                    _unlockLVDogeInt = Encryption.DecryptInt(CHARACTER_KEY_1, CHARACTER_KEY_2, UnlockLVDoge);
                     return _unlockLVDogeInt;
                 }
                 return 200;
