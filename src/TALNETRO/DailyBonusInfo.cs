@@ -68,8 +68,8 @@ namespace TALNETRO
                     }
                     bonusText.text = "5 mins";
                     multiplyText.text = dailyInfo.multiplier.ToString() + "x";
-                    var sec = prizes == 1 ? " min" : " mins";
-                    prizeText.text = prizes.ToString() + sec;
+                    var unit = prizes == 1 ? " min" : " mins";
+                    prizeText.text = prizes.ToString() + unit;
                 }
             }
         }
