@@ -44,8 +44,8 @@ namespace TALNETRO
 
 			if (ExclusiveConstants.SINGLE_GAME_PLATFORM)
 			{
-				var newColor = 21f / 255f;
-				RenderSettings.ambientLight = new Color(newColor, newColor, newColor);
+				var ambientLevel = 21f / 255f;
+				RenderSettings.ambientLight = new Color(ambientLevel, ambientLevel, ambientLevel);
 			}
 		}
 

@@ -158,13 +158,13 @@ namespace TALNETRO
 
 			if (SceneManager.Instance.gameInfo.Id == GameId.BeamingBoxes)
 			{
-				var newColor = 212f / 255f;
-				RenderSettings.ambientLight = new Color(newColor, newColor, newColor);
+				var ambientLevel = 212f / 255f;
+				RenderSettings.ambientLight = new Color(ambientLevel, ambientLevel, ambientLevel);
 			}
 			else
 			{
-				var newColor = 21f / 255f;
-				RenderSettings.ambientLight = new Color(newColor, newColor, newColor);
+				var ambientLevel = 21f / 255f;
+				RenderSettings.ambientLight = new Color(ambientLevel, ambientLevel, ambientLevel);
 			}
 		}
 
