@@ -449,18 +449,18 @@ namespace TALNETRO
 		#region Facebook Share
 
 		private bool checkPackageAppIsPresent(string package) {
-			AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject ca = up.GetStatic<AndroidJavaObject>("currentActivity");
-			AndroidJavaObject packageManager = ca.Call<AndroidJavaObject>("getPackageManager");
+			AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+			AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+			AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
 
 			AndroidJavaObject installedPackages = packageManager.Call<AndroidJavaObject>("getInstalledPackages",0);
 			int size = installedPackages.Call<int>("size");
 
 			for(int i=0;i< size; i++) {
 				AndroidJavaObject appInfo = installedPackages.Call<AndroidJavaObject>("get",i);
-				string pName = appInfo.Get<string>("packageName");
+				string packageName = appInfo.Get<string>("packageName");
 				appInfo.Dispose();
-				if(pName.CompareTo(package) == 0) {
+				if(packageName.CompareTo(package) == 0) {
 					return true;
 				}
 			}
