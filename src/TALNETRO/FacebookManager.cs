@@ -658,10 +658,10 @@ namespace TALNETRO
 				try
 				{
 					Dictionary<string, object> jsonData = Json.Deserialize (result.RawResult) as Dictionary<string, object>;
-					object profile = 0;
-					if (jsonData.TryGetValue ("data", out profile))
+					object friendsData = 0;
+					if (jsonData.TryGetValue ("data", out friendsData))
 					{
-						List<object> list = (List<object>)profile;
+						List<object> list = (List<object>)friendsData;
 
 						for (int i = 0; i < list.Count; i++)
 						{
@@ -765,10 +765,10 @@ namespace TALNETRO
 				try
 				{
 					Dictionary<string, object> jsonData = Json.Deserialize (result.RawResult) as Dictionary<string, object>;
-					object profile = 0;
-					if (jsonData.TryGetValue ("data", out profile))
+					object friendsData = 0;
+					if (jsonData.TryGetValue ("data", out friendsData))
 					{
-						List<object> list = (List<object>)profile;
+						List<object> list = (List<object>)friendsData;
 						PopupInvite.Friends = new List<LanlaTix.FacebookFriend>();
 						for (int i = 0; i < list.Count; i++)
 						{
