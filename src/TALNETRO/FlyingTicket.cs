@@ -2,7 +2,7 @@
  * Moves a ticket sprite from a start point to a target in local space, then grows and fades it and
  * calls back. Play sets up the run and FixedUpdate does the work in two phases: moving while
  * _isMoving is set, then fading while _isAlpha is set. In curve mode, GetCurveLine fills
- * _curvePoints with waypoints that FixedUpdate follows by _count. _index is kept from the first
+ * _curvePoints with waypoints that FixedUpdate follows by _waypointIndex. _index is kept from the first
  * Play until the fade ends, and it picks both the curve's bend and the gizmo colour.
  */
 using System;
@@ -35,7 +35,7 @@ namespace TALNETRO
         private Vector3 _maxScale, _startScale;
 
         private List<Vector3> _curvePoints;
-        private int _count = 1, _index = -1;
+        private int _waypointIndex = 1, _index = -1;
 
 
         private void Awake()
@@ -57,7 +57,7 @@ namespace TALNETRO
             _isAlpha = false;
             _useCurve = false;
 
-            _count = 1;
+            _waypointIndex = 1;
             // -1 means no index is held, so the next Play may store its own.
             _index = -1;
             _timeScale = 1.0f;
@@ -74,13 +74,13 @@ namespace TALNETRO
                 {
                     // Squared distance 0.01 means within 0.1 units; then it moves on to the next
                     // waypoint, clamped to the last one so the index never runs past the list.
-                    float pointDistance = Vector3.SqrMagnitude(_curvePoints[_count] - transform.localPosition);
+                    float pointDistance = Vector3.SqrMagnitude(_curvePoints[_waypointIndex] - transform.localPosition);
                     if (pointDistance <= 0.01f)
-                        _count = Mathf.Min(_count + 1, _curvePoints.Count - 1);
+                        _waypointIndex = Mathf.Min(_waypointIndex + 1, _curvePoints.Count - 1);
 
                     // Step length is fixedDeltaTime * segment * SPEED * _timeScale; with a
                     // step of 0.02, segment 10 and _timeScale 1 that is 1.4 units per step.
-                    transform.localPosition = Vector3.MoveTowards(transform.localPosition, _curvePoints[_count], Time.fixedDeltaTime * segment * SPEED * _timeScale);
+                    transform.localPosition = Vector3.MoveTowards(transform.localPosition, _curvePoints[_waypointIndex], Time.fixedDeltaTime * segment * SPEED * _timeScale);
                 }
                 else    // Straight line
                 {
@@ -156,7 +156,7 @@ namespace TALNETRO
             if (_useCurve)
             {
                 // The index is already set here, so GetCurveLine can use it to choose the bend.
-                _count = 1;
+                _waypointIndex = 1;
                 GetCurveLine(fromPosition, toPosition);
             }
 
