@@ -54,8 +54,8 @@ namespace TALNETRO
                     // If instance is still null, load prefab in Resource and instantiate
                     if(_instance == null)
                     {
-                        var pre = Resources.Load<GameObject>("TALNETRO/UI/Foreground");
-                        _instance = Instantiate(pre).GetComponent<ForegroundManager>();
+                        var prefab = Resources.Load<GameObject>("TALNETRO/UI/Foreground");
+                        _instance = Instantiate(prefab).GetComponent<ForegroundManager>();
                         _instance.name = "Foreground";
                         _instance.Init();
                     }
@@ -93,8 +93,8 @@ namespace TALNETRO
         {
             if (_particleCamera == null)
             {
-                var pre = Resources.Load<GameObject>("TALNETRO/UI/ParticleCamera");
-                _particleCamera = Instantiate(pre);
+                var prefab = Resources.Load<GameObject>("TALNETRO/UI/ParticleCamera");
+                _particleCamera = Instantiate(prefab);
                 _particleCamera.name = "ParticleCamera";
                 _particleCamera.transform.position = new Vector3(0, 0, -100);
                 _particleCameraCanvas = _particleCamera.GetComponentInChildren<ParticleCameraCanvas>();
@@ -113,11 +113,11 @@ namespace TALNETRO
                     }
                 }
 
-                var pre2 = Resources.Load<GameObject>("TALNETRO/Particle/Touch_Ring");
+                var touchPrefab = Resources.Load<GameObject>("TALNETRO/Particle/Touch_Ring");
                 _touchParticlesPool = new AutoActiveParticle[10];
                 for(int i = 0; i < MAX_TOUCH; i++)
                 {
-                    var obj = Instantiate(pre2) as GameObject;
+                    var obj = Instantiate(touchPrefab) as GameObject;
                     obj.name = "Touch" + i;
                     obj.transform.SetParent(_particleCamera.transform);
                     obj.transform.localPosition = new Vector3(0, 0, 50);
@@ -125,11 +125,11 @@ namespace TALNETRO
                     _touchParticlesPool[i] = obj.GetComponent<AutoActiveParticle>();
                 }
 
-                var pre3 = Resources.Load<GameObject>("TALNETRO/Particle/FlyingTicket");
+                var flyingTicketPrefab = Resources.Load<GameObject>("TALNETRO/Particle/FlyingTicket");
                 _flyingTickets = new FlyingTicket[10];
                 for(int i = 0; i < MAX_FLY; i++)
                 {
-                    var obj = Instantiate(pre3) as GameObject;
+                    var obj = Instantiate(flyingTicketPrefab) as GameObject;
                     obj.name = "FlyingTicket" + i;
                     obj.transform.SetParent(_particleCamera.transform);
                     obj.transform.localPosition = new Vector3(0, 0, 50);
@@ -208,8 +208,8 @@ namespace TALNETRO
             {
                 if (_tutorialParticle == null)
                 {
-                    var pre3 = Resources.Load<GameObject>("TALNETRO/Particle/Tutorial_Sparkle");
-                    var obj = Instantiate(pre3) as GameObject;
+                    var prefab = Resources.Load<GameObject>("TALNETRO/Particle/Tutorial_Sparkle");
+                    var obj = Instantiate(prefab) as GameObject;
                     obj.transform.SetParent(_particleCamera.transform);
                     obj.transform.localPosition = new Vector3(0, 0.75f, 50);
                     obj.transform.localEulerAngles = new Vector3(-90, 0, 0);
@@ -1172,8 +1172,8 @@ namespace TALNETRO
                         _stripPanel.ShowMasking(TUTORIAL_MASK.NONE);
                         StartCoroutine(WaitForPanelReady(mask));
 
-                        var pre = Resources.Load<GameObject>("TALNETRO/UI/PopupFirstTutorial");
-                        var obj = Instantiate(pre);
+                        var prefab = Resources.Load<GameObject>("TALNETRO/UI/PopupFirstTutorial");
+                        var obj = Instantiate(prefab);
                         obj.transform.SetParent(_canvasTransform);
                         obj.transform.localPosition = Vector3.zero + offset;
                         obj.transform.localRotation = Quaternion.identity;
@@ -1255,17 +1255,17 @@ namespace TALNETRO
                     {
                         if(_tutorialParticle_Rect == null)
                         {
-                            GameObject pre3;
+                            GameObject prefab;
                             if(Constants.HAS_CHARITY)
                             {
-                                pre3 = Resources.Load<GameObject>("TALNETRO/Particle/Tutorial_Small_Rect");
+                                prefab = Resources.Load<GameObject>("TALNETRO/Particle/Tutorial_Small_Rect");
                             }
                             else
                             {
-                                pre3 = Resources.Load<GameObject>("TALNETRO/Particle/Tutorial_Small_Rect_Long");
+                                prefab = Resources.Load<GameObject>("TALNETRO/Particle/Tutorial_Small_Rect_Long");
                             }
 
-                            var obj = Instantiate(pre3) as GameObject;
+                            var obj = Instantiate(prefab) as GameObject;
                             obj.transform.SetParent(_particleCamera.transform);
                             obj.transform.localPosition = new Vector3(0, 0, 50);
                             obj.transform.localEulerAngles = new Vector3(-90, 0, 0);
@@ -1279,8 +1279,8 @@ namespace TALNETRO
                     {
                         if(_tutorialParticle_Circle == null)
                         {
-                            var pre3 = Resources.Load<GameObject>("TALNETRO/Particle/Tutorial_Small_Circle");
-                            var obj = Instantiate(pre3) as GameObject;
+                            var prefab = Resources.Load<GameObject>("TALNETRO/Particle/Tutorial_Small_Circle");
+                            var obj = Instantiate(prefab) as GameObject;
                             obj.transform.SetParent(_particleCamera.transform);
                             obj.transform.localPosition = new Vector3(0, 0, 50);
                             obj.transform.localEulerAngles = new Vector3(-90, 0, 0);
@@ -1299,8 +1299,8 @@ namespace TALNETRO
             if(!_isShow)
             {
                 _isShow = true;
-                var pre = Resources.Load<GameObject>("TALNETRO/UI/PopupTabulating");
-                var obj = Instantiate(pre);
+                var prefab = Resources.Load<GameObject>("TALNETRO/UI/PopupTabulating");
+                var obj = Instantiate(prefab);
                 obj.transform.SetParent(_particleCamera.transform);
                 obj.transform.localPosition = new Vector3(0, 0, 50);
                 obj.transform.localRotation = Quaternion.identity;
@@ -1320,26 +1320,26 @@ namespace TALNETRO
         public void OpenStaticPopup(POPUP type, Action callback = null)
         {
             _isShow = true;
-            GameObject pre;
+            GameObject prefab;
             switch(type)
             {
                 case POPUP.DAILY:
-                    pre = Resources.Load<GameObject>("TALNETRO/UI/PopupDaily");
+                    prefab = Resources.Load<GameObject>("TALNETRO/UI/PopupDaily");
                     break;
                 case POPUP.NEW_TUTORIAL:
-                    pre = Resources.Load<GameObject>("TALNETRO/UI/PopupTutorial");
+                    prefab = Resources.Load<GameObject>("TALNETRO/UI/PopupTutorial");
                     break;
                 case POPUP.INVITE_FRIENDS:
-                    pre = Resources.Load<GameObject>("TALNETRO/UI/PopupInviteFriends");
+                    prefab = Resources.Load<GameObject>("TALNETRO/UI/PopupInviteFriends");
                     break;
                 case POPUP.CHARACTER_INFO:
-                    pre = Resources.Load<GameObject>("TALNETRO/UI/PopupCharacterInfo");
+                    prefab = Resources.Load<GameObject>("TALNETRO/UI/PopupCharacterInfo");
                     break;
                 default :
                     _isShow = false;
                     return;
             }
-            var obj = Instantiate(pre);
+            var obj = Instantiate(prefab);
             obj.transform.SetParent(_canvasTransform);
             obj.transform.localPosition = Vector3.zero;
             obj.transform.localRotation = Quaternion.identity;
@@ -1360,19 +1360,19 @@ namespace TALNETRO
         {
             _isShow = true;
 
-            GameObject pre;
+            GameObject prefab;
 
             switch(type)
             {
                 case POPUP.DAILY:
-                    pre = Resources.Load<GameObject>("TALNETRO/UI/PopupDaily");
+                    prefab = Resources.Load<GameObject>("TALNETRO/UI/PopupDaily");
                     break;
                 default :
                     _isShow = false;
                     return;
             }
 
-            var obj = Instantiate(pre);
+            var obj = Instantiate(prefab);
             obj.transform.SetParent(_canvasTransform);
             obj.transform.localPosition = Vector3.zero;
             obj.transform.localRotation = Quaternion.identity;
