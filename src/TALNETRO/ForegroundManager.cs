@@ -440,12 +440,12 @@ namespace TALNETRO
 
         public void PlayTouchEffectAtPosition(Vector3 touchPosition)
         {
-            AutoActiveParticle temp = GetParticle();
-            if (temp != null)
+            AutoActiveParticle touchParticle = GetParticle();
+            if (touchParticle != null)
             {
                 Vector3 pos = _particleCamera.GetComponent<Camera>().ScreenToWorldPoint(touchPosition);
-                temp.transform.position = new Vector3(pos.x, pos.y, temp.transform.position.z);
-                temp.ToggleParticle(true);
+                touchParticle.transform.position = new Vector3(pos.x, pos.y, touchParticle.transform.position.z);
+                touchParticle.ToggleParticle(true);
             }
         }
 
