@@ -727,9 +727,8 @@ namespace TALNETRO
                 _canvasReadyList.Add(canvasName);
             }
 
-            var temp = false;
-            temp = _canvasReadyList.Contains("MidgroundCanvas") && _canvasReadyList.Contains("ForegroundCanvas");
-            if(temp)
+            var allCanvasesReady = _canvasReadyList.Contains("MidgroundCanvas") && _canvasReadyList.Contains("ForegroundCanvas");
+            if(allCanvasesReady)
             {
                 HideUIOverlay();
             }
