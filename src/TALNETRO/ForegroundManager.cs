@@ -74,8 +74,7 @@ namespace TALNETRO
 
         public Vector3 GetScreenPosFromParticleCamera(Vector3 pos)
         {
-            var screenPos = _particleCamera.GetComponent<Camera>().WorldToScreenPoint(pos);
-            return screenPos;
+            return _particleCamera.GetComponent<Camera>().WorldToScreenPoint(pos);
         }
 
         void Awake()
