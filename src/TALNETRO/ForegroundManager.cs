@@ -116,7 +116,7 @@ namespace TALNETRO
                 _touchParticlesPool = new AutoActiveParticle[10];
                 for(int i = 0; i < MAX_TOUCH; i++)
                 {
-                    var obj = Instantiate(touchPrefab) as GameObject;
+                    var obj = Instantiate(touchPrefab);
                     obj.name = "Touch" + i;
                     obj.transform.SetParent(_particleCamera.transform);
                     obj.transform.localPosition = new Vector3(0, 0, 50);
@@ -128,7 +128,7 @@ namespace TALNETRO
                 _flyingTickets = new FlyingTicket[10];
                 for(int i = 0; i < MAX_FLY; i++)
                 {
-                    var obj = Instantiate(flyingTicketPrefab) as GameObject;
+                    var obj = Instantiate(flyingTicketPrefab);
                     obj.name = "FlyingTicket" + i;
                     obj.transform.SetParent(_particleCamera.transform);
                     obj.transform.localPosition = new Vector3(0, 0, 50);
@@ -208,7 +208,7 @@ namespace TALNETRO
                 if (_tutorialParticle == null)
                 {
                     var prefab = Resources.Load<GameObject>("TALNETRO/Particle/Tutorial_Sparkle");
-                    var obj = Instantiate(prefab) as GameObject;
+                    var obj = Instantiate(prefab);
                     obj.transform.SetParent(_particleCamera.transform);
                     obj.transform.localPosition = new Vector3(0, 0.75f, 50);
                     obj.transform.localEulerAngles = new Vector3(-90, 0, 0);
@@ -1263,7 +1263,7 @@ namespace TALNETRO
                                 prefab = Resources.Load<GameObject>("TALNETRO/Particle/Tutorial_Small_Rect_Long");
                             }
 
-                            var obj = Instantiate(prefab) as GameObject;
+                            var obj = Instantiate(prefab);
                             obj.transform.SetParent(_particleCamera.transform);
                             obj.transform.localPosition = new Vector3(0, 0, 50);
                             obj.transform.localEulerAngles = new Vector3(-90, 0, 0);
@@ -1278,7 +1278,7 @@ namespace TALNETRO
                         if(_tutorialParticle_Circle == null)
                         {
                             var prefab = Resources.Load<GameObject>("TALNETRO/Particle/Tutorial_Small_Circle");
-                            var obj = Instantiate(prefab) as GameObject;
+                            var obj = Instantiate(prefab);
                             obj.transform.SetParent(_particleCamera.transform);
                             obj.transform.localPosition = new Vector3(0, 0, 50);
                             obj.transform.localEulerAngles = new Vector3(-90, 0, 0);

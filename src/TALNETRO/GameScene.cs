@@ -194,7 +194,7 @@ namespace TALNETRO
 				if (bTutorial)
 				{
 					var tutorialGo = Resources.Load<GameObject>("TALNETRO/UI/FingerTutorial");
-					var tutorialGoInst = GameObject.Instantiate(tutorialGo) as GameObject;
+					var tutorialGoInst = GameObject.Instantiate(tutorialGo);
 					tutorialGoInst.transform.SetParent(_middleCanvasPanel.transform);
 					tutorialGoInst.transform.localPosition = Vector3.zero;
 					tutorialGoInst.transform.localScale = Vector3.one;
@@ -215,14 +215,14 @@ namespace TALNETRO
 			if (isSlot == false)
 			{
 				var challengeGo = Resources.Load<GameObject>("TALNETRO/UI/ChallengeBar");
-				var challengeGoInst = Instantiate(challengeGo) as GameObject;
+				var challengeGoInst = Instantiate(challengeGo);
 				challengeGoInst.transform.SetParent(_middleCanvas.transform);
 				challengeGoInst.transform.localPosition = Vector3.zero;
 				challengeGoInst.transform.localScale = Vector3.one;
 				_ingameChallenge = challengeGoInst.GetComponent<InGameChallenge>();
 
 				var tutorialBarGo = Resources.Load<GameObject>("TALNETRO/UI/TutorialBar");
-				var tutorialBarGoInst = Instantiate(tutorialBarGo) as GameObject;
+				var tutorialBarGoInst = Instantiate(tutorialBarGo);
 				tutorialBarGoInst.transform.SetParent(_middleCanvas.transform);
 				tutorialBarGoInst.transform.localPosition = Vector3.zero;
 				tutorialBarGoInst.transform.localScale = Vector3.one;
