@@ -113,7 +113,7 @@ namespace TALNETRO
                 }
 
                 var touchPrefab = Resources.Load<GameObject>("TALNETRO/Particle/Touch_Ring");
-                _touchParticlesPool = new AutoActiveParticle[10];
+                _touchParticlesPool = new AutoActiveParticle[MAX_TOUCH];
                 for(int i = 0; i < MAX_TOUCH; i++)
                 {
                     var obj = Instantiate(touchPrefab);
@@ -125,7 +125,7 @@ namespace TALNETRO
                 }
 
                 var flyingTicketPrefab = Resources.Load<GameObject>("TALNETRO/Particle/FlyingTicket");
-                _flyingTickets = new FlyingTicket[10];
+                _flyingTickets = new FlyingTicket[MAX_FLY];
                 for(int i = 0; i < MAX_FLY; i++)
                 {
                     var obj = Instantiate(flyingTicketPrefab);
