@@ -62,18 +62,18 @@ namespace TALNETRO
                         freeButtons[i].gameObject.SetActive(false);
                   break;
                   case OFFER_TYPE.FOLLOW_TWEET:
-                  string encr7 = Encryption.Encrypt(Constants.MASTER_STRING_KEY, "follTwit", 0);
-                  string hideTwitter = PlayerPrefs.GetString("BigTimePlayerFollowedUsOnTwitter", encr7);
+                  string defaultFollowed = Encryption.Encrypt(Constants.MASTER_STRING_KEY, "follTwit", 0);
+                  string hideTwitter = PlayerPrefs.GetString("BigTimePlayerFollowedUsOnTwitter", defaultFollowed);
 
-                  string encr9 = Encryption.Encrypt(Constants.MASTER_STRING_KEY, "foll1Twit", 0);
-                  string twit = PlayerPrefs.GetString("btfut", encr9);
+                  string defaultFollowUs = Encryption.Encrypt(Constants.MASTER_STRING_KEY, "foll1Twit", 0);
+                  string twit = PlayerPrefs.GetString("btfut", defaultFollowUs);
 
 
-                  string encr11 = Encryption.Encrypt(Constants.MASTER_STRING_KEY, "foll2Twet", 0);
-                  string follTwt = PlayerPrefs.GetString("pft", encr11);
+                  string defaultPermFollow = Encryption.Encrypt(Constants.MASTER_STRING_KEY, "foll2Twet", 0);
+                  string follTwt = PlayerPrefs.GetString("pft", defaultPermFollow);
 
                     int hideTwit = PlayerPrefs.GetInt("BigTimePlayerFollowedUsOnTwitter", 0);
-                  int encr11Check = Encryption.DecryptInt(Constants.MASTER_STRING_KEY, "follTwit", hideTwitter);
+                  int followedCheck = Encryption.DecryptInt(Constants.MASTER_STRING_KEY, "follTwit", hideTwitter);
 
 
                     int twitCheck = Encryption.DecryptInt(Constants.MASTER_STRING_KEY, "foll1Twit", twit);
@@ -83,7 +83,7 @@ namespace TALNETRO
                     {
                         PlayerPrefs.DeleteKey("BigTimePlayerFollowedUsOnTwitter");
 
-                        if (hideTwit == 1 || encr11Check == 1)
+                        if (hideTwit == 1 || followedCheck == 1)
                         {
                             //follow us
                             string follUs = Encryption.Encrypt(Constants.MASTER_STRING_KEY, "foll1Twit", 1);
