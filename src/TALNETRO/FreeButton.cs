@@ -180,23 +180,23 @@ namespace TALNETRO
         {
             if (success)
             {
-                string rankTwitKey = Encryption.Encrypt("YOUR_GAME_KEY", "foll1Twit", 0);
-                string rankTwitEncrypted = PlayerPrefs.GetString("btfut", rankTwitKey);
-                string rankTwetKey = Encryption.Encrypt("YOUR_GAME_KEY", "foll2Twet", 0);
-                string rankTwetEncrypted = PlayerPrefs.GetString("pft", rankTwetKey);
+                string defaultFollowUs = Encryption.Encrypt("YOUR_GAME_KEY", "foll1Twit", 0);
+                string followUsEncrypted = PlayerPrefs.GetString("btfut", defaultFollowUs);
+                string defaultPermFollow = Encryption.Encrypt("YOUR_GAME_KEY", "foll2Twet", 0);
+                string permFollowEncrypted = PlayerPrefs.GetString("pft", defaultPermFollow);
 
-                int rankTwit = Encryption.DecryptInt("YOUR_GAME_KEY", "foll1Twit", rankTwitEncrypted);
-                int rankTwet = Encryption.DecryptInt("YOUR_GAME_KEY", "foll2Twet", rankTwetEncrypted);
+                int followUs = Encryption.DecryptInt("YOUR_GAME_KEY", "foll1Twit", followUsEncrypted);
+                int permFollow = Encryption.DecryptInt("YOUR_GAME_KEY", "foll2Twet", permFollowEncrypted);
 
-                if (rankTwit == 0 && rankTwet == 0)
+                if (followUs == 0 && permFollow == 0)
                 {
                     ScoreManager.Instance.AddCredit("AdMediation", "AdMediation-FollowUsOnTwitter", 1);
 
-                    string rankSetTwitKey = Encryption.Encrypt("YOUR_GAME_KEY", "foll1Twit", 1);
-                    string rankSetTwetKey = Encryption.Encrypt("YOUR_GAME_KEY", "foll2Twet", 1);
+                    string followUsSet = Encryption.Encrypt("YOUR_GAME_KEY", "foll1Twit", 1);
+                    string permFollowSet = Encryption.Encrypt("YOUR_GAME_KEY", "foll2Twet", 1);
 
-                    PlayerPrefs.SetString("btfut", rankSetTwitKey);
-                    PlayerPrefs.SetString("pft", rankSetTwetKey);
+                    PlayerPrefs.SetString("btfut", followUsSet);
+                    PlayerPrefs.SetString("pft", permFollowSet);
                 }
                 Refresh(false);
 
