@@ -327,8 +327,8 @@ namespace TALNETRO
                 }
                 else
                 {
-                    Transform trans = this.transform.Find("Bar2");
-                    trans.gameObject.SetActive(false);
+                    Transform bar2 = this.transform.Find("Bar2");
+                    bar2.gameObject.SetActive(false);
                 }
             }
             if (!string.IsNullOrEmpty(offerData.androidID)) { this._androidID = offerData.androidID; }
@@ -336,13 +336,13 @@ namespace TALNETRO
             if (!string.IsNullOrEmpty(offerData.gameRewardType)) { this._gameRewardType = offerData.gameRewardType; }
             if (ButtonType == OFFER_TYPE.VIDEO)
             {
-                Transform t1 = this.transform.Find("Bar2/TextInfo");
+                Transform textInfoTransform = this.transform.Find("Bar2/TextInfo");
                
-                if (t1 != null) { this._textVideo = t1.GetComponent<LocalizedTextUI>();  }                
+                if (textInfoTransform != null) { this._textVideo = textInfoTransform.GetComponent<LocalizedTextUI>();  }                
             } else if(ButtonType == OFFER_TYPE.INVITE || ButtonType == OFFER_TYPE.INVITE_50)
             {
-                Transform t1 = this.transform.Find("Bar2/TextInfo");
-                if (t1 != null) { this._textCashInfo = t1.GetComponent<Text>() ; }
+                Transform textInfoTransform = this.transform.Find("Bar2/TextInfo");
+                if (textInfoTransform != null) { this._textCashInfo = textInfoTransform.GetComponent<Text>() ; }
             }        
         }
         private void Awake()
@@ -351,16 +351,16 @@ namespace TALNETRO
             _button = GetComponent<Button>();
             if (ButtonType == OFFER_TYPE.VIDEO)
             {
-                Transform t1 = this.transform.Find("Bar2/TextInfo");
-                if (t1 != null) { this._textVideo = t1.GetComponent<LocalizedTextUI>(); }
+                Transform textInfoTransform = this.transform.Find("Bar2/TextInfo");
+                if (textInfoTransform != null) { this._textVideo = textInfoTransform.GetComponent<LocalizedTextUI>(); }
             }
             else if (ButtonType == OFFER_TYPE.INVITE || ButtonType == OFFER_TYPE.INVITE_50)
             {
-                Transform t1 = this.transform.Find("Bar2/TextInfo");
-                if (t1 != null) { this._textCashInfo = t1.GetComponent<Text>(); }
+                Transform textInfoTransform = this.transform.Find("Bar2/TextInfo");
+                if (textInfoTransform != null) { this._textCashInfo = textInfoTransform.GetComponent<Text>(); }
             }
-            Transform t = this.transform.Find("Bar/BackgroundTickets/TextInfo");
-            if (t != null) { this._textInfo = t.GetComponent<Text>(); }
+            Transform ticketInfoTransform = this.transform.Find("Bar/BackgroundTickets/TextInfo");
+            if (ticketInfoTransform != null) { this._textInfo = ticketInfoTransform.GetComponent<Text>(); }
 
             _ticketImage = this.transform.Find("Bar/BackgroundTickets/TKImage");
 
