@@ -893,16 +893,16 @@ namespace TALNETRO
         {
             int count = 0;
 
-            bool isAvailiable = AdMediator.Instance.ShowOffers(provider);
+            bool offersShown = AdMediator.Instance.ShowOffers(provider);
 
-            while (!isAvailiable && count < 3)
+            while (!offersShown && count < 3)
             {
                 yield return new WaitForSeconds(1f);
-                isAvailiable = AdMediator.Instance.ShowOffers(provider);
+                offersShown = AdMediator.Instance.ShowOffers(provider);
                 count++;
             }
 
-            if (!isAvailiable)
+            if (!offersShown)
             {
                 string message = LanguageManager.Instance.GetTextValue("TALNETRO.Text.NoOffers");
                 ForegroundManager.Instance.OpenPopup1Btn(POPUP.SIMPLE_DIALOG, message, "Info", "Ok", null, TextAnchor.UpperCenter);
