@@ -86,8 +86,8 @@ namespace TALNETRO
 
                     if (this._deemphasizedButtonHolder != null)
 					{
-                        var GetSelfdeemphasizedH = this._deemphasizedButtonHolder.transform;
-                        GetSelfdeemphasizedH.localScale = Vector3.one;
+                        var holderTransform = this._deemphasizedButtonHolder.transform;
+                        holderTransform.localScale = Vector3.one;
                         this._deemphasizedButtonHolder.SetActive(true);
                         this.OrganizeDeempahsizedButtons();
                     }
@@ -105,14 +105,14 @@ namespace TALNETRO
                         if (MiniGameProperties.Instance.DeemphasizedUI() && this._deemphasizedButtonHolder != null)
 						{
                             result.transform.SetParent(this._deemphasizedButtonHolder.transform);
-                            var GetFBS = result.GetComponent<RectTransform>();
-                            GetFBS.anchoredPosition3D = new Vector3(145, 105f, 90f);
+                            var tutorialRect = result.GetComponent<RectTransform>();
+                            tutorialRect.anchoredPosition3D = new Vector3(145, 105f, 90f);
                         }
                         else
 						{
                             result.transform.SetParent(base.transform);
-                            var GetTR = result.GetComponent<RectTransform>();
-                            GetTR.anchoredPosition3D = new Vector3(145, 125f, 90f);
+                            var tutorialRect = result.GetComponent<RectTransform>();
+                            tutorialRect.anchoredPosition3D = new Vector3(145, 125f, 90f);
                         }
                     }
 
