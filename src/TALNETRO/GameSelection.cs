@@ -122,9 +122,9 @@ namespace TALNETRO
 
         private void OnEnable()
         {
-            int appLoad = PlayerPrefs.GetInt("gsvc", 0);
-            appLoad++;
-            PlayerPrefs.SetInt("gsvc", appLoad);
+            int viewCount = PlayerPrefs.GetInt("gsvc", 0);
+            viewCount++;
+            PlayerPrefs.SetInt("gsvc", viewCount);
 
             this.OnEnabled();
 
@@ -146,7 +146,7 @@ namespace TALNETRO
 
             NetworkCommunication.OnDaily += new Action<string>(this.OnDaily);
 
-            if (appLoad > 1)
+            if (viewCount > 1)
             {
                 PermissionsManager.Instance.ShowReadAndWritePermissions();
                 PermissionsManager.Instance.ShowLocationPermission();
