@@ -372,7 +372,7 @@ namespace TALNETRO
             {
                 if (Constants.HAS_CHARITY)
                 {
-                    Vector3 _charityButtonOffset = new Vector3(0f, 40f, 0f);
+                    Vector3 _bankButtonOffset = new Vector3(0f, 40f, 0f);
 
                     ForegroundManager.Instance.OpenFirstTutorial(TUTORIAL_MASK.CHARITY, ROBOT_POS.BOTTOM_LEFT, delegate
                     {
@@ -393,13 +393,13 @@ namespace TALNETRO
 
                                     ForegroundManager.Instance.HideLoader();
                                 }, default(Vector3));
-                            }, _charityButtonOffset);
+                            }, _bankButtonOffset);
                         }, default(Vector3));
                     }, default(Vector3));
                 }
                 else
                 {
-                    Vector3 _charityButtonOffset = new Vector3(0f, 40f, 0f);
+                    Vector3 _bankButtonOffset = new Vector3(0f, 40f, 0f);
                     ForegroundManager.Instance.OpenFirstTutorial(TUTORIAL_MASK.BANK_BTN, ROBOT_POS.BOTTOM_LEFT, delegate
                     {
                         ForegroundManager.Instance.OpenFirstTutorial(TUTORIAL_MASK.WINRS_BTN, ROBOT_POS.BOTTOM_LEFT, delegate
@@ -415,7 +415,7 @@ namespace TALNETRO
 
                             ForegroundManager.Instance.HideLoader();
                         }, default(Vector3));
-                    }, _charityButtonOffset);
+                    }, _bankButtonOffset);
                 }
             }
             else
