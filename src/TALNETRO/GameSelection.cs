@@ -796,10 +796,10 @@ namespace TALNETRO
 
                 if (accountLevel >= 5)
                 {
-                    string surveyKey = PlayerPrefs.GetString("bclcsc3.0", Encryption.Encrypt(ENCRYPTION_PREFIX,
+                    string surveyValue = PlayerPrefs.GetString("bclcsc3.0", Encryption.Encrypt(ENCRYPTION_PREFIX,
                         ENCRYPTION_SUFFIX, 0));
 
-                    int sawSurvay = Encryption.DecryptInt(ENCRYPTION_PREFIX, ENCRYPTION_SUFFIX, surveyKey);
+                    int sawSurvay = Encryption.DecryptInt(ENCRYPTION_PREFIX, ENCRYPTION_SUFFIX, surveyValue);
 
                     if (sawSurvay == 0 && !ForegroundManager.Instance.isPopupShow)
                     {
@@ -912,10 +912,10 @@ namespace TALNETRO
 
                 if (accountLevel >= 5)
                 {
-                    string surveyKey = PlayerPrefs.GetString("pre_n_ad5", Encryption.Encrypt(ENCRYPTION_PREFIX,
+                    string surveyValue = PlayerPrefs.GetString("pre_n_ad5", Encryption.Encrypt(ENCRYPTION_PREFIX,
                         ENCRYPTION_SUFFIX, 0));
 
-                    int sawSurvay = Encryption.DecryptInt(ENCRYPTION_PREFIX, ENCRYPTION_SUFFIX, surveyKey);
+                    int sawSurvay = Encryption.DecryptInt(ENCRYPTION_PREFIX, ENCRYPTION_SUFFIX, surveyValue);
 
                     if (sawSurvay == 0 && !ForegroundManager.Instance.isPopupShow)
                     {
