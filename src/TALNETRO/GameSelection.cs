@@ -447,7 +447,7 @@ namespace TALNETRO
             else
             {
                 Constants.COUNT_SOCIALTEXT++;
-                if (Constants.COUNT_SOCIALTEXT >= 15)
+                if (Constants.COUNT_SOCIALTEXT >= Constants.UPDATE_SOCIALTEXT_LIMIT)
                 {
                     Constants.COUNT_SOCIALTEXT = 0;
                 }
