@@ -263,12 +263,12 @@ namespace TALNETRO
 			if (isLevelup && !Constants.IS_FIRST_TIME_TUTORIAL)
 			{
 				AudioManager.Play("Audio/SFX/Shell/Level Up");
-				long levelUp = Encryption.DecryptLong("ENCRYPTION_KEY_PLACEHOLDER", "ENCRYPTION_SALT_PLACEHOLDER", PlayerProfile.Level.Number);
-				if (levelUp == 2)
+				long level = Encryption.DecryptLong("ENCRYPTION_KEY_PLACEHOLDER", "ENCRYPTION_SALT_PLACEHOLDER", PlayerProfile.Level.Number);
+				if (level == 2)
 				{
-					Analytics.CustomEvent("Level Up", new Dictionary<string, object> { { "Level", levelUp } });
+					Analytics.CustomEvent("Level Up", new Dictionary<string, object> { { "Level", level } });
 				}
-				levelup.ShowPopup(Conversion.AddCommas(levelUp));
+				levelup.ShowPopup(Conversion.AddCommas(level));
 				ShowEndGamePopup.onPopupClosed += CheckUnlockedGame;
 			}
 			else
@@ -282,8 +282,8 @@ namespace TALNETRO
 			ShowEndGamePopup.onPopupClosed -= CheckUnlockedGame;
 			ForegroundManager.Instance.CheckUnlockedGame(() =>
 			{
-				long levelUp = Encryption.DecryptLong("ENCRYPTION_KEY_PLACEHOLDER", "ENCRYPTION_SALT_PLACEHOLDER", PlayerProfile.Level.Number);
-				if (levelUp >= 2)
+				long level = Encryption.DecryptLong("ENCRYPTION_KEY_PLACEHOLDER", "ENCRYPTION_SALT_PLACEHOLDER", PlayerProfile.Level.Number);
+				if (level >= 2)
 					Kiip.saveMoment("level_1k"); // player leveled up after Level 1 which means we should fire kiip event
 			});
 		}
