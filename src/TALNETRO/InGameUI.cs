@@ -46,7 +46,7 @@ namespace TALNETRO
         /// <summary>
         /// A reference to current tickets in string
         /// </summary>
-        private string _debugInGameTicket;
+        private string _inGameTicketCopy;
         /// <summary>
         /// A reference to scene status
         /// </summary>
@@ -64,7 +64,7 @@ namespace TALNETRO
         {
             get
             {
-                return Convert.ToInt32(_debugInGameTicket) < _inGameTicket ? Convert.ToInt32(_debugInGameTicket) : _inGameTicket;
+                return Convert.ToInt32(_inGameTicketCopy) < _inGameTicket ? Convert.ToInt32(_inGameTicketCopy) : _inGameTicket;
             }
         }
 
@@ -86,7 +86,7 @@ namespace TALNETRO
 
         private long GetInGameTicket()
         {
-            return Convert.ToInt32(_debugInGameTicket) < _inGameTicket ? Convert.ToInt32(_debugInGameTicket) : _inGameTicket;
+            return Convert.ToInt32(_inGameTicketCopy) < _inGameTicket ? Convert.ToInt32(_inGameTicketCopy) : _inGameTicket;
         }
 
         public void RemoveBooseterParticle()
@@ -252,7 +252,7 @@ namespace TALNETRO
         public void ResetTicket(bool updateBooster=true)
         {
             _inGameTicket = 0;
-            _debugInGameTicket = "0";
+            _inGameTicketCopy = "0";
             ticketText.text = Conversion.AddCommas(_inGameTicket);
             if (updateBooster)
             {
@@ -305,7 +305,7 @@ namespace TALNETRO
                 amt *= _boosterInfluence;
             }
             _inGameTicket += amt;
-            _debugInGameTicket = string.Empty + (Convert.ToInt32(_debugInGameTicket) + amt);
+            _inGameTicketCopy = string.Empty + (Convert.ToInt32(_inGameTicketCopy) + amt);
         }
 
         private IEnumerator WaitForParticle(AutoActiveParticle particle, Action<bool> callback = null, bool value = false)
