@@ -56,29 +56,29 @@ namespace TALNETRO
 				_allButtons = new List<Button>();
 				if (LocalizationManager.Instance.GetAvailableLanguage != null) {
 					for (var i = 0; i < LocalizationManager.Instance.GetAvailableLanguage.Count; i++) {
-						var buttonPrefab = Instantiate(ButtonLanguage);
-						buttonPrefab.transform.SetParent(content.transform);
-						buttonPrefab.transform.localPosition = Vector3.zero;
-						buttonPrefab.transform.localScale = Vector3.one;
-						buttonPrefab.transform.localRotation = Quaternion.identity;
-						var buttonText = buttonPrefab.GetComponentsInChildren<Text>(true)[0];
+						var buttonObject = Instantiate(ButtonLanguage);
+						buttonObject.transform.SetParent(content.transform);
+						buttonObject.transform.localPosition = Vector3.zero;
+						buttonObject.transform.localScale = Vector3.one;
+						buttonObject.transform.localRotation = Quaternion.identity;
+						var buttonText = buttonObject.GetComponentsInChildren<Text>(true)[0];
 						buttonText.text = LocalizationManager.Instance.GetAvailableLanguage[i].nativeName;
-						var buttonImage = buttonPrefab.GetComponent<Image>();
+						var buttonImage = buttonObject.GetComponent<Image>();
 						var color = (5.0f + (COLOR_INCREASE * i)) / 255;
 						buttonImage.color = new Color(color, color, color);
-						var button = buttonPrefab.GetComponent<Button>();
+						var button = buttonObject.GetComponent<Button>();
 						_allButtons.Add(button);
 					}
 				} else {
 					var info = SmartLocalization.LanguageManager.Instance.GetSupportedSystemLanguage();
-					var buttonPrefab = Instantiate(ButtonLanguage);
-					buttonPrefab.transform.SetParent(content.transform);
-					buttonPrefab.transform.localPosition = Vector3.zero;
-					buttonPrefab.transform.localScale = Vector3.one;
-					buttonPrefab.transform.localRotation = Quaternion.identity;
-					var buttonText = buttonPrefab.GetComponentsInChildren<Text>(true)[0];
+					var buttonObject = Instantiate(ButtonLanguage);
+					buttonObject.transform.SetParent(content.transform);
+					buttonObject.transform.localPosition = Vector3.zero;
+					buttonObject.transform.localScale = Vector3.one;
+					buttonObject.transform.localRotation = Quaternion.identity;
+					var buttonText = buttonObject.GetComponentsInChildren<Text>(true)[0];
 					buttonText.text = info.nativeName;
-					var button = buttonPrefab.GetComponent<Button>();
+					var button = buttonObject.GetComponent<Button>();
 					_allButtons.Add(button);
 				}
 				UpdateButtons();
