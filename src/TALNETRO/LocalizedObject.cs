@@ -48,29 +48,29 @@ namespace TALNETRO
 
 		public static string GetNewString(string str, string[] strParams, string[] colorCode = null)
 		{
-			string newS = str;
-			if (!string.IsNullOrEmpty (newS)) {
+			string result = str;
+			if (!string.IsNullOrEmpty (result)) {
 				for (int i = 0; i < strParams.Length; i++) {
 					string substr = LocalizedObject.ReplaceStr.Replace ("0", i.ToString ());
-					if (newS.IndexOf (substr) != -1) {
+					if (result.IndexOf (substr) != -1) {
 						if (colorCode != null) {
 							if (colorCode.Length <= strParams.Length && i < colorCode.Length) {
 								if (colorCode [i] != null) {
-									newS = newS.Replace (substr, "<color=#" + colorCode [i] + ">" + strParams[i] + "</color>");
+									result = result.Replace (substr, "<color=#" + colorCode [i] + ">" + strParams[i] + "</color>");
 								} else {
-									newS = newS.Replace (substr, strParams [i]);
+									result = result.Replace (substr, strParams [i]);
 								}
 							} else {
-								newS = newS.Replace (substr, strParams [i]);	
+								result = result.Replace (substr, strParams [i]);	
 							}
 						} else {
-							newS = newS.Replace (substr, strParams [i]);
+							result = result.Replace (substr, strParams [i]);
 						}
 
 					}
 				}
 			}
-			return newS;
+			return result;
 		}
 		
 		private void Start ()
