@@ -34,7 +34,7 @@ public class TextMeshScaleDownToFit : MonoBehaviour {
 			{
 				textStr = _textField.text;
 				if (textStr.Length > maxChars) {
-					float charRatio = (float) maxChars/(float) textStr.Length;
+					float charRatio = (float) maxChars/textStr.Length;
 					if (charRatio < 1) {
 						// maxChars 10 and 20 characters give a ratio of 0.5, half of
 						// originalCharSize; shorter text keeps originalCharSize.
