@@ -38,8 +38,7 @@ public class TextMeshScaleDownToFit : MonoBehaviour {
 					if (charRatio < 1) {
 						// maxChars 10 and 20 characters give a ratio of 0.5, half of
 						// originalCharSize; shorter text keeps originalCharSize.
-						float newTextMeshCharSize = originalCharSize * charRatio;
-						_textField.characterSize = newTextMeshCharSize;
+						_textField.characterSize = originalCharSize * charRatio;
 					}
 				} else {
 					_textField.characterSize = originalCharSize;
