@@ -97,10 +97,8 @@ namespace LanlaTix
                 AddField("gamePlayId", _gamePlayID);
                 AddField("characterId", _gameCharacterID);
 
-                string device_Id = SystemInfo.deviceUniqueIdentifier; //device unique key for each device
-                string app_Version = "1.0.9-3.2.3-1.0.9";
-                AddField("deviceId", device_Id);
-                AddField("appVersion", app_Version);
+                AddField("deviceId", SystemInfo.deviceUniqueIdentifier); //device unique key for each device
+                AddField("appVersion", "1.0.9-3.2.3-1.0.9");
             }
         }
 
