@@ -24,8 +24,7 @@ namespace LanlaTix {
 		/// <value>The full name.</value>
 		public string fullName {
 			get {
-				string fullName = name + " " + lastName;
-				return fullName;
+				return name + " " + lastName;
 			}
 		}
 	}
