@@ -43,20 +43,20 @@ public class Cheese_Spawner : MonoBehaviour
 
         for (int i = 0; i <= 7; i++)
         {
-            GameObject cheese = Instantiate(Resources.Load("Cheese/Cheese" + i), transform) as GameObject;
+            Instantiate(Resources.Load("Cheese/Cheese" + i), transform);
         }
 
         for (int i = 0; i <= 20; i++)
         {
-            GameObject cheese = Instantiate(Resources.Load("Enemy/Enemy1." + i), transform) as GameObject;
+            Instantiate(Resources.Load("Enemy/Enemy1." + i), transform);
         }
         for (int i = 0; i <= 20; i++)
         {
-            GameObject cheese = Instantiate(Resources.Load("Enemy/Enemy2." + i), transform) as GameObject;
+            Instantiate(Resources.Load("Enemy/Enemy2." + i), transform);
         }
         for (int i = 0; i <= 20; i++)
         {
-            GameObject cheese = Instantiate(Resources.Load("Enemy/Enemy3." + i), transform) as GameObject;
+            Instantiate(Resources.Load("Enemy/Enemy3." + i), transform);
         }
 
         List<Cheese_Behavior> allFloors = GetComponentsInChildren<Cheese_Behavior>(true).ToList();
