@@ -39,7 +39,7 @@ namespace TALNETRO
 				float parentWidth = 0;
 				if(transform.parent != null)
 				{
-					RectTransform parentRect = transform.parent.GetComponent<RectTransform>() as RectTransform;
+					RectTransform parentRect = transform.parent.GetComponent<RectTransform>();
 					if(parentRect != null)
 					{
 						parentWidth = parentRect.rect.width;
@@ -52,13 +52,13 @@ namespace TALNETRO
 					GameObject tmpObj = tmpTrans.gameObject;
 					if(tmpObj != null)
 					{
-						RectTransform tmpRect = tmpObj.GetComponent<RectTransform>() as RectTransform;
+						RectTransform tmpRect = tmpObj.GetComponent<RectTransform>();
 						if(tmpRect != null)
 						{
 							tmpRect.sizeDelta = new Vector2(parentWidth * 0.95f, tmpRect.sizeDelta.y);
 						}
 
-						Text tmpText = tmpObj.GetComponent<Text>() as Text;
+						Text tmpText = tmpObj.GetComponent<Text>();
 						if(tmpText != null)
 						{
 							string tempSpecialName = MiniGameProperties.Instance.SpecialiOSName();
