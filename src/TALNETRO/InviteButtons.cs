@@ -134,11 +134,7 @@ namespace TALNETRO
 			ForegroundManager.Instance.PlayTouchEffectForwardSound (); 
 
 			if (facebookButton.gameObject.activeSelf) {
-				bool temporary = false;
-
-				temporary = true;
-
-				string msg = Constants.REFERRAL_MSG (Constants.INVITE_TICKET_AMOUNT, Pots.Instance.CurrentPot.EndSize, temporary, true);
+				string msg = Constants.REFERRAL_MSG (Constants.INVITE_TICKET_AMOUNT, Pots.Instance.CurrentPot.EndSize, true, true);
 				NativeManager.Instance.SendFBMessage (Constants.LINK_CODE, msg, string.Empty, "https://media.example/img/game_BT.jpg", msg);
 			}
 		}
