@@ -44,8 +44,7 @@ namespace TALNETRO
 						float _y = float.Parse(_posStr[1]);
 						float _z = float.Parse(_posStr[2]);
 
-						Vector3 _pos = new Vector3(_x, _y, _z);
-						_positions[i] = _pos;
+						_positions[i] = new Vector3(_x, _y, _z);
 					}
 				}
 
