@@ -155,7 +155,7 @@ namespace TALNETRO
                     else
                     {
                         Debug.Log("Failed password need more than 3 chars");
-                        ForegroundManager.Instance.OpenPopupSpecial(POPUP.EMAIL_FAIL, Constants.GetSpecialInfo("email_password_invalid"), new long[] { 3 }, new string[] { Conversion.AddCommas(3) }, null, null, TextAnchor.UpperCenter, BUTTON_NUM.NONE);
+                        ForegroundManager.Instance.OpenPopupSpecial(POPUP.EMAIL_FAIL, Constants.GetSpecialInfo("email_password_invalid"), new long[] { PASSWORD_MIN_CHAR }, new string[] { Conversion.AddCommas(PASSWORD_MIN_CHAR) }, null, null, TextAnchor.UpperCenter, BUTTON_NUM.NONE);
                     }
                 }
                 else

@@ -88,9 +88,9 @@ namespace TALNETRO
 					} else {
 						Debug.Log ("Failed password need more than 3 chars");
 						ForegroundManager.Instance.OpenPopupSpecial (POPUP.EMAIL_FAIL, Constants.GetSpecialInfo ("email_password_invalid"), new long[] {
-							3
+							PASSWORD_MIN_CHAR
 						}, new string[] {
-							Conversion.AddCommas (3)
+							Conversion.AddCommas (PASSWORD_MIN_CHAR)
 						});
 					}	
 				} else {
