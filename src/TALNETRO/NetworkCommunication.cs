@@ -2387,37 +2387,37 @@ namespace TALNETRO
 
             var winners = JsonConvert.DeserializeObject<List<WinnerData>>(responseData);
             var winnerLists = new List<Winner>();
-            foreach (var winner in winners)
+            foreach (var winnerData in winners)
             {
-                var winner1 = new Winner();
+                var winner = new Winner();
 
-                winner1.WinnerId = winner.winnerId;
-                winner1.WinnerUserId = winner.winnerUserId;
-                winner1.WinnerType = winner.winnerType;
-                winner1.NumLikes = winner.likes;
-                winner1.Level = winner.levelName;
-                winner1.Tickets = winner.winnerTotalCreditAtDraw;
-                winner1.Prize = winner.drawActualAmount;
-                winner1.Blurb = winner.blurb;
-                DateTime dtTemp;
-                if (!DateTime.TryParseExact(winner.created, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out dtTemp))
+                winner.WinnerId = winnerData.winnerId;
+                winner.WinnerUserId = winnerData.winnerUserId;
+                winner.WinnerType = winnerData.winnerType;
+                winner.NumLikes = winnerData.likes;
+                winner.Level = winnerData.levelName;
+                winner.Tickets = winnerData.winnerTotalCreditAtDraw;
+                winner.Prize = winnerData.drawActualAmount;
+                winner.Blurb = winnerData.blurb;
+                DateTime drawTime;
+                if (!DateTime.TryParseExact(winnerData.created, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out drawTime))
                 {
-                    dtTemp = new DateTime();
+                    drawTime = new DateTime();
                 }
-                winner1.DrawTime = dtTemp;
-                if (winner.fbId == string.Empty)
+                winner.DrawTime = drawTime;
+                if (winnerData.fbId == string.Empty)
                 {
-                    winner1.FBImageLocation = WINNERS_DOMAIN + winner.winnerImage;
+                    winner.FBImageLocation = WINNERS_DOMAIN + winnerData.winnerImage;
                 }
                 else
                 {
-                    winner1.FBImageLocation = "https://graph.facebook.com/" + winner.fbId + "/picture?type=large";
+                    winner.FBImageLocation = "https://graph.facebook.com/" + winnerData.fbId + "/picture?type=large";
                 }
-                winner1.ImageLocation = WINNERS_DOMAIN + winner.winnerImage;
-                winner1.FirstName = winner.winnerName;
-                winner1.LastName = winner.winnerLastName;
-                winner1.FlagLocation = string.IsNullOrEmpty(winner.country) ? string.Empty : "https://www.draw-service.example/wgw/resources/img/flags/" + winner.country + ".png";
-                winnerLists.Add(winner1);
+                winner.ImageLocation = WINNERS_DOMAIN + winnerData.winnerImage;
+                winner.FirstName = winnerData.winnerName;
+                winner.LastName = winnerData.winnerLastName;
+                winner.FlagLocation = string.IsNullOrEmpty(winnerData.country) ? string.Empty : "https://www.draw-service.example/wgw/resources/img/flags/" + winnerData.country + ".png";
+                winnerLists.Add(winner);
             }
             winners.Clear();
             winners = null;
