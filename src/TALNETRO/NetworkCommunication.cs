@@ -1653,12 +1653,12 @@ namespace TALNETRO
 
         void OnCallSucceed(REST type, string data)
         {
-            var isAppBonus = false;
-            var isNumber = false;
+            var hadRefCode = false;
+            var isAppBonusCode = false;
             if (_refCode != string.Empty)
             {
-                isAppBonus = true;
-                isNumber = _refCode.LastIndexOf('!') == (_refCode.Length - 1);
+                hadRefCode = true;
+                isAppBonusCode = _refCode.LastIndexOf('!') == (_refCode.Length - 1);
             }
 
             _refCode = string.Empty;
@@ -1766,7 +1766,7 @@ namespace TALNETRO
                     break;
 
                 case REST.ENTER_REF_CODE:
-                    if (isAppBonus == true)
+                    if (hadRefCode == true)
                     {
                         if (string.IsNullOrEmpty(_refFbId) == true)
                         {
@@ -1850,7 +1850,7 @@ namespace TALNETRO
                     break;
 
                 case REST.ADD_CREDIT:
-                    if (isAppBonus == true && isNumber == true)
+                    if (hadRefCode == true && isAppBonusCode == true)
                     {
                         UpdateRefTicket();
                     }
@@ -1862,7 +1862,7 @@ namespace TALNETRO
                     break;
 
                 case REST.ADD_APP_BONUS_CREDIT:
-                    if (isAppBonus == true && isNumber == true)
+                    if (hadRefCode == true && isAppBonusCode == true)
                     {
                         UpdateRefTicket();
                     }
