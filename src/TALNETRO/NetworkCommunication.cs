@@ -1560,9 +1560,9 @@ namespace TALNETRO
                     else
                     {
                         url = restDomain + "/tran/pconv/" + NetworkID.UserID;
-                        var numbersToWriteLong = Encryption.DecryptLong(Constants.ENCRYPT_FILENAME, Constants.ENCRYPT_FILEPASS, _transferAmount);
+                        var transferTickets = Encryption.DecryptLong(Constants.ENCRYPT_FILENAME, Constants.ENCRYPT_FILEPASS, _transferAmount);
 
-						netRequest = new TransferTicket(restType, url, MD5_SALT, numbersToWriteLong.ToString(), true);
+						netRequest = new TransferTicket(restType, url, MD5_SALT, transferTickets.ToString(), true);
                     }
                     break;
 
@@ -2530,10 +2530,10 @@ namespace TALNETRO
                 case "user":
                     try
                     {
-                        var prepareObjs = JsonConvert.DeserializeObject<object[]>(data);
-                        var userInfo = JsonConvert.DeserializeObject<UserInfo>(prepareObjs[0].ToString());
-                        var userRefInfo = JsonConvert.DeserializeObject<UserRefInfo>(prepareObjs[1].ToString());
-                        var userDailyInfo = JsonConvert.DeserializeObject<UserDailyInfo>(prepareObjs[2].ToString());
+                        var userParts = JsonConvert.DeserializeObject<object[]>(data);
+                        var userInfo = JsonConvert.DeserializeObject<UserInfo>(userParts[0].ToString());
+                        var userRefInfo = JsonConvert.DeserializeObject<UserRefInfo>(userParts[1].ToString());
+                        var userDailyInfo = JsonConvert.DeserializeObject<UserDailyInfo>(userParts[2].ToString());
                         var serverTimestamp = userInfo.lastUpdate;
                         PlayerPrefs.SetString("bt-lst", Encryption.Encrypt(Constants.ENCRYPT_FILENAME, Constants.ENCRYPT_FILEPASS, serverTimestamp));
                         var assignClass = PlatformSharedDataManager.Instance.SyncCurrentUserInfo(userInfo, userRefInfo, userDailyInfo);
@@ -2721,12 +2721,12 @@ namespace TALNETRO
                     
                     break;
                 case "charities":
-                    var myObj = JsonConvert.DeserializeObject<object[]>(data);
+                    var charityParts = JsonConvert.DeserializeObject<object[]>(data);
 
-                    if (myObj.Length == 2)
+                    if (charityParts.Length == 2)
                     {
-                        Constants.CHARITY_STATUS = JsonConvert.DeserializeObject<CharityStatus>(myObj[0].ToString());
-                        var charityItems = JsonConvert.DeserializeObject<CharityInfoData[]>(myObj[1].ToString());
+                        Constants.CHARITY_STATUS = JsonConvert.DeserializeObject<CharityStatus>(charityParts[0].ToString());
+                        var charityItems = JsonConvert.DeserializeObject<CharityInfoData[]>(charityParts[1].ToString());
 
                         var count = charityItems.Length;
 
@@ -2767,8 +2767,8 @@ namespace TALNETRO
             }
 
             PlatformDebugConsole.Print("**** SetProductInformation = " + data);
-            var myObj = JsonConvert.DeserializeObject<object>(data);
-            var productInfo = JsonConvert.DeserializeObject<ProductInfo>(myObj.ToString());
+            var productObject = JsonConvert.DeserializeObject<object>(data);
+            var productInfo = JsonConvert.DeserializeObject<ProductInfo>(productObject.ToString());
 
             ScoreManager.Instance.SetScoreEventFactorFromDB(productInfo.scoreEventFactor);
             CheatCatchManager.Instance.SetLastKnownDBTime(productInfo.time);
