@@ -248,7 +248,6 @@ namespace TALNETRO
 
         private string GetMacAddress()
         {
-            var hex = string.Empty;
             var allNetworkInterfaces = NetworkInterface.GetAllNetworkInterfaces();
 
             foreach (var ni in allNetworkInterfaces)
@@ -257,8 +256,7 @@ namespace TALNETRO
 
                 if (physicalAddress.ToString() != string.Empty)
                 {
-                    hex = physicalAddress.ToString();
-                    return hex;
+                    return physicalAddress.ToString();
                 }
             }
 
@@ -2536,9 +2534,7 @@ namespace TALNETRO
                         var userDailyInfo = JsonConvert.DeserializeObject<UserDailyInfo>(userParts[2].ToString());
                         var serverTimestamp = userInfo.lastUpdate;
                         PlayerPrefs.SetString("bt-lst", Encryption.Encrypt(Constants.ENCRYPT_FILENAME, Constants.ENCRYPT_FILEPASS, serverTimestamp));
-                        var assignClass = PlatformSharedDataManager.Instance.SyncCurrentUserInfo(userInfo, userRefInfo, userDailyInfo);
-
-                        userInfo = assignClass;
+                        userInfo = PlatformSharedDataManager.Instance.SyncCurrentUserInfo(userInfo, userRefInfo, userDailyInfo);
 
                         if (OnUserInfoSucceed != null)
                         {
