@@ -1954,7 +1954,7 @@ namespace TALNETRO
                 case REST.GET_BUNDLE:
                     if (OnGetBundleVersion != null)
                     {
-                        OnGetBundleVersion(16.ToString());
+                        OnGetBundleVersion(Constants.BUNDLE_VERSION.ToString());
                     }
                     break;
                 case REST.CHECK_APP_VERSION:

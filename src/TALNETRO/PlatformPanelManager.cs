@@ -252,7 +252,7 @@ namespace TALNETRO
             var parameters = new Dictionary<string, object>();
             parameters.Add("Version", "3.2.3");
             parameters.Add("Language", LocalizationManager.Instance.LanguageCode);
-            parameters.Add("Bundle Version", 16);
+            parameters.Add("Bundle Version", Constants.BUNDLE_VERSION);
             parameters.Add("Platform", Constants.PLATFORM);
             UnityEngine.Analytics.Analytics.CustomEvent(eventName, parameters);
 
@@ -262,7 +262,7 @@ namespace TALNETRO
                 parameters = new Dictionary<string, object>();
                 parameters.Add("Version", "3.2.3");
                 parameters.Add("Language", LocalizationManager.Instance.LanguageCode);
-                parameters.Add("Bundle Version", 16);
+                parameters.Add("Bundle Version", Constants.BUNDLE_VERSION);
                 parameters.Add("Platform", Constants.PLATFORM);
                 UnityEngine.Analytics.Analytics.CustomEvent(eventNameF, parameters);
             }
@@ -271,7 +271,7 @@ namespace TALNETRO
 
             System.Environment.SetEnvironmentVariable("MONO_REFLECTION_SERIALIZER", "yes");
 
-            if (PlayerPrefs.GetInt("BigTimeBundleVersion", -1) != 16)
+            if (PlayerPrefs.GetInt("BigTimeBundleVersion", -1) != Constants.BUNDLE_VERSION)
             {
                 Caching.ClearCache();
             }
@@ -351,7 +351,7 @@ namespace TALNETRO
                 var parameters = new Dictionary<string, object>();
                 parameters.Add("Version", "3.2.3");
                 parameters.Add("Language", LocalizationManager.Instance.LanguageCode);
-                parameters.Add("Bundle Version", 16);
+                parameters.Add("Bundle Version", Constants.BUNDLE_VERSION);
                 parameters.Add("Platform", Constants.PLATFORM);
                 UnityEngine.Analytics.Analytics.CustomEvent(eventName, parameters);
             }
@@ -1294,13 +1294,13 @@ namespace TALNETRO
 
         public IEnumerator LoadBundleWithCache<T>(string name) where T : UnityEngine.Object
         {
-            int version = PlayerPrefs.GetInt("BigTimeBundleVersion", 16);
+            int version = PlayerPrefs.GetInt("BigTimeBundleVersion", Constants.BUNDLE_VERSION);
             yield return StartCoroutine(AssetBundleManager.LoadObject<T>(_currentGameInfo, version, name));
         }
 
         public void UnloadAssetBundle(bool allObjects = true)
         {
-            int version = PlayerPrefs.GetInt("BigTimeBundleVersion", 16);
+            int version = PlayerPrefs.GetInt("BigTimeBundleVersion", Constants.BUNDLE_VERSION);
 
             if (_assetBundle != null)
             {
@@ -1475,7 +1475,7 @@ namespace TALNETRO
                                                         (obj) =>
                                                         {
                                                             ForegroundManager.Instance.ShowLoader(true, false);
-                                                            int version = PlayerPrefs.GetInt("BigTimeBundleVersion", 16);
+                                                            int version = PlayerPrefs.GetInt("BigTimeBundleVersion", Constants.BUNDLE_VERSION);
                                                             _assetBundle = AssetBundleManager.GetAssetBundle(_currentGameInfo, version);
                                                             AssetBundleManager.OnFailed -= FailedLoadBundle;
                                                             AssetBundleManager.OnFailed += FailedLoadBundle;
@@ -1493,7 +1493,7 @@ namespace TALNETRO
 
         private IEnumerator DownloadProgress()
         {
-            int version = PlayerPrefs.GetInt("BigTimeBundleVersion", 16);
+            int version = PlayerPrefs.GetInt("BigTimeBundleVersion", Constants.BUNDLE_VERSION);
             yield return StartCoroutine(AssetBundleManager.DownloadAssetBundle(_currentGameInfo, version));
             _assetBundle = AssetBundleManager.GetAssetBundle(_currentGameInfo, version);
             PlayerPrefs.SetInt("BigTimeGameUnlock" + _currentGameInfo.IdAsString, 1);

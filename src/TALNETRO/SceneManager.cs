@@ -239,7 +239,7 @@ namespace TALNETRO
             { 
                 { "Version", "3.2.3"},
                 { "Language", LocalizationManager.Instance.LanguageCode},
-                { "Bundle Version", 16},
+                { "Bundle Version", Constants.BUNDLE_VERSION},
                 { "Platform", Constants.PLATFORM}
             });
             
@@ -248,14 +248,14 @@ namespace TALNETRO
                 { 
                     { "Version", "3.2.3"},
                     { "Language", LocalizationManager.Instance.LanguageCode},
-                    { "Bundle Version", 16},
+                    { "Bundle Version", Constants.BUNDLE_VERSION},
                     { "Platform", Constants.PLATFORM}
                 });
             
             yield return new WaitForEndOfFrame();
             Environment.SetEnvironmentVariable ("MONO_REFLECTION_SERIALIZER", "yes");
             
-            if (PlayerPrefs.GetInt("BigTimeBundleVersion", -1) != 16)
+            if (PlayerPrefs.GetInt("BigTimeBundleVersion", -1) != Constants.BUNDLE_VERSION)
             {
                 Caching.ClearCache();
             }
@@ -317,7 +317,7 @@ namespace TALNETRO
                 { 
                     { "Version", "3.2.3"},
                     { "Language", LocalizationManager.Instance.LanguageCode},
-                    { "Bundle Version", 16},
+                    { "Bundle Version", Constants.BUNDLE_VERSION},
                     { "Platform", Constants.PLATFORM}
                 });   
             }
@@ -1201,7 +1201,7 @@ namespace TALNETRO
         
          public IEnumerator LoadBundleWithCache<T>(string name) where T :UnityEngine.Object
          {
-             var version = PlayerPrefs.GetInt("BigTimeBundleVersion", 16);
+             var version = PlayerPrefs.GetInt("BigTimeBundleVersion", Constants.BUNDLE_VERSION);
              
              yield return StartCoroutine(AssetBundleManager.LoadObject<T>(_currentGameInfo, version, name));
          }
@@ -1209,7 +1209,7 @@ namespace TALNETRO
         // Unload in case of failed loading of asset bundle
         public void UnloadAssetBundle(bool allObjects = true)
         {
-            var version = PlayerPrefs.GetInt("BigTimeBundleVersion", 16);
+            var version = PlayerPrefs.GetInt("BigTimeBundleVersion", Constants.BUNDLE_VERSION);
             if (_assetBundle != null)
             {
                 AssetBundleManager.Unload(_currentGameInfo, version, true);
@@ -1274,7 +1274,7 @@ namespace TALNETRO
             {
                 UnloadIntroAssetBundle(true);
 
-                var version = PlayerPrefs.GetInt("BigTimeBundleVersion", 16);
+                var version = PlayerPrefs.GetInt("BigTimeBundleVersion", Constants.BUNDLE_VERSION);
                 _assetBundle = AssetBundleManager.GetAssetBundle(_currentGameInfo, version);
                 AssetBundleManager.OnFailed -= FailedLoadBundle;
                 AssetBundleManager.OnFailed += FailedLoadBundle;
@@ -1416,7 +1416,7 @@ namespace TALNETRO
             ForegroundManager.Instance.OpenPopup2Btn(POPUP.SIMPLE_DIALOG, text, header, retry, cancel, (indifier) =>
             {
                 ForegroundManager.Instance.ShowLoader(true, false);
-                var version = PlayerPrefs.GetInt("BigTimeBundleVersion", 16);
+                var version = PlayerPrefs.GetInt("BigTimeBundleVersion", Constants.BUNDLE_VERSION);
                 _assetBundle = AssetBundleManager.GetAssetBundle(_currentGameInfo, version);
                 AssetBundleManager.OnFailed -= FailedLoadBundle;
                 AssetBundleManager.OnFailed += FailedLoadBundle;
@@ -1433,7 +1433,7 @@ namespace TALNETRO
 
         IEnumerator DownloadProgress()
         {
-            var version = PlayerPrefs.GetInt("BigTimeBundleVersion", 16);
+            var version = PlayerPrefs.GetInt("BigTimeBundleVersion", Constants.BUNDLE_VERSION);
             yield return StartCoroutine(AssetBundleManager.DownloadAssetBundle(_currentGameInfo, version));
             _assetBundle = AssetBundleManager.GetAssetBundle(_currentGameInfo, version);
             PlayerPrefs.SetInt("BigTimeGameUnlock" + _currentGameInfo.Id.ToString(), 1);
