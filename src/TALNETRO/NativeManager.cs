@@ -420,8 +420,8 @@ namespace TALNETRO
         {
             if (alertEvent != null)
             {
-                bool test  = data == "0"? false : true;
-                alertEvent(test, _id);
+                bool accepted  = data == "0"? false : true;
+                alertEvent(accepted, _id);
             }
         }
         
