@@ -237,7 +237,7 @@ namespace TALNETRO
         {
             if (Application.platform != RuntimePlatform.WindowsEditor)
             {
-                _platformPlugin.Call("ShowVideoAdUrl", GetAndroidActitivy(), url, (float)1500);
+                _platformPlugin.Call("ShowVideoAdUrl", GetAndroidActitivy(), url, 1500f);
             }
             else
                 onTalnetroAdClose(string.Empty);
