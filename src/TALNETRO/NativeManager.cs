@@ -362,8 +362,7 @@ namespace TALNETRO
         public static AndroidJavaObject GetAndroidActitivy(){
             using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
             {
-                AndroidJavaObject _plugin = jc.GetStatic<AndroidJavaObject>("currentActivity");
-                return _plugin;
+                return jc.GetStatic<AndroidJavaObject>("currentActivity");
             }
         }
             
