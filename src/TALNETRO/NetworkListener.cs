@@ -140,13 +140,13 @@ namespace TALNETRO
                         if(_ticketTextLength != ForegroundManager.Instance.stripPanel.Online.ticketSize.text.Length)
                         {
 
-                            RectTransform rt = ForegroundManager.Instance.stripPanel.Online.ticketSize.GetComponent<RectTransform>();
+                            RectTransform ticketSizeRect = ForegroundManager.Instance.stripPanel.Online.ticketSize.GetComponent<RectTransform>();
 
-                            if(rt != null)
+                            if(ticketSizeRect != null)
                             {
-                                RectTransform rt2 = ForegroundManager.Instance.stripPanel.Online.ticketLock.GetComponent<RectTransform>();
+                                RectTransform ticketLockRect = ForegroundManager.Instance.stripPanel.Online.ticketLock.GetComponent<RectTransform>();
 
-                                if(rt2 != null)
+                                if(ticketLockRect != null)
                                 {
                                     
                                     int fontSize = ForegroundManager.Instance.stripPanel.Online.ticketSize.fontSize;
@@ -179,7 +179,7 @@ namespace TALNETRO
                                         sizeToMove = 330;
                                     }
 
-                                    rt2.anchoredPosition = new Vector2(-sizeToMove, rt2.anchoredPosition.y);
+                                    ticketLockRect.anchoredPosition = new Vector2(-sizeToMove, ticketLockRect.anchoredPosition.y);
                                 } 
                             }
                         }
