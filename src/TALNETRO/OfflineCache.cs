@@ -83,24 +83,24 @@ namespace TALNETRO
 		/// </summary>
 		public bool UpdateOfflineLevelData()
 		{
-			long _lvId = Encryption.DecryptLong (SALT, VECTOR, _offlineData.Lv);
-			if (_lvId - 1 > 6000) _lvId = 6001; //max level
+			long levelId = Encryption.DecryptLong (SALT, VECTOR, _offlineData.Lv);
+			if (levelId - 1 > 6000) levelId = 6001; //max level
 
-			LevelInfo currentLevel = _lvId == 0 ? _offlineLevelData[_lvId] : _offlineLevelData[_lvId - 1];
+			LevelInfo currentLevel = levelId == 0 ? _offlineLevelData[levelId] : _offlineLevelData[levelId - 1];
 			
-			long firstLevelXp = Encryption.DecryptLong (SALT, VECTOR, currentLevel.StartXp);
-			long secondLevelXp = Encryption.DecryptLong (SALT, VECTOR, currentLevel.EndXp);
+			long startXp = Encryption.DecryptLong (SALT, VECTOR, currentLevel.StartXp);
+			long endXp = Encryption.DecryptLong (SALT, VECTOR, currentLevel.EndXp);
 			
-			float xpDiff = secondLevelXp - firstLevelXp;
+			float xpDiff = endXp - startXp;
 			if (xpDiff > 0)
 			{
 				long xp = Encryption.DecryptLong (SALT, VECTOR, _offlineData.LifeTimePoints);
-				float xpPercent = ((float)(xp - firstLevelXp)) / xpDiff;
+				float xpPercent = ((float)(xp - startXp)) / xpDiff;
 				
 				if (xpPercent >= 1)
 				{
 					//next level
-					LevelInfo nextLevelInfo = _offlineLevelData[_lvId];
+					LevelInfo nextLevelInfo = _offlineLevelData[levelId];
 					_offlineData.Lv = nextLevelInfo.Number;
 					_offlineData.StartXp = nextLevelInfo.StartXp;
 					_offlineData.EndXp = nextLevelInfo.EndXp;
