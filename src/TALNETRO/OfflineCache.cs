@@ -84,7 +84,7 @@ namespace TALNETRO
 		public bool UpdateOfflineLevelData()
 		{
 			long levelId = Encryption.DecryptLong (SALT, VECTOR, _offlineData.Lv);
-			if (levelId - 1 > 6000) levelId = 6001; //max level
+			if (levelId - 1 > Constants.MAX_LOCAL_LEVEL) levelId = Constants.MAX_LOCAL_LEVEL + 1; //max level
 
 			LevelInfo currentLevel = levelId == 0 ? _offlineLevelData[levelId] : _offlineLevelData[levelId - 1];
 			
