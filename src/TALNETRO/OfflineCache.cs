@@ -95,7 +95,7 @@ namespace TALNETRO
 			if (xpDiff > 0)
 			{
 				long xp = Encryption.DecryptLong (SALT, VECTOR, _offlineData.LifeTimePoints);
-				float xpPercent = ((float)(xp - startXp)) / xpDiff;
+				float xpPercent = (xp - startXp) / xpDiff;
 				
 				if (xpPercent >= 1)
 				{
