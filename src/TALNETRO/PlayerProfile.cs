@@ -154,16 +154,16 @@ namespace TALNETRO
 
 		public static void ResetParams() {
 			_name = null;
-			string seed_str = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE,0);
-			_lifeTimePoints = seed_str;
-			_drawPoints = seed_str;
-			_bankTickets = seed_str;
+			string encryptedZero = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE,0);
+			_lifeTimePoints = encryptedZero;
+			_drawPoints = encryptedZero;
+			_bankTickets = encryptedZero;
 			_level = new LevelInfo();
-			_level.Number = seed_str;
-			_level.StartXp = seed_str;
-			_level.EndXp = seed_str;
+			_level.Number = encryptedZero;
+			_level.StartXp = encryptedZero;
+			_level.EndXp = encryptedZero;
 			_levelName = null;
-			_lastDrawCredit = seed_str;
+			_lastDrawCredit = encryptedZero;
 			_isDrawViewed = true;
 			_isDailyViewed = true;
 			_email = string.Empty;

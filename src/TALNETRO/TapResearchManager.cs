@@ -114,8 +114,8 @@ namespace TALNETRO
         {
             if (PlayerPrefs.GetInt("uvtr", 0) == 1)
             {
-                string uiprstr = Encryption.Encrypt("YOUR_ENCRYPTION_PASSWORD", "YOUR_ENCRYPTION_SALT", 0);
-                string pendingRewardStr = PlayerPrefs.GetString("trpr", uiprstr);
+                string encryptedZero = Encryption.Encrypt("YOUR_ENCRYPTION_PASSWORD", "YOUR_ENCRYPTION_SALT", 0);
+                string pendingRewardStr = PlayerPrefs.GetString("trpr", encryptedZero);
                 int reward = Encryption.DecryptInt("YOUR_ENCRYPTION_PASSWORD", "YOUR_ENCRYPTION_SALT", pendingRewardStr);
                 if (reward != 0)
                 {
