@@ -381,11 +381,11 @@ namespace TALNETRO
 
 		public static string DailyResetTime {
 			set {
-				DateTime dummyDateTime;
+				DateTime parsedResetTime;
 				if (DateTime.TryParseExact (value, "HH:mm:ss", CultureInfo.InvariantCulture, 
-					DateTimeStyles.None, out dummyDateTime)) {
+					DateTimeStyles.None, out parsedResetTime)) {
 					DateTime utcTime = DateTime.UtcNow;
-					_timeToReset = new DateTime (utcTime.Year, utcTime.Month, utcTime.Day, dummyDateTime.Hour, dummyDateTime.Minute, dummyDateTime.Second);
+					_timeToReset = new DateTime (utcTime.Year, utcTime.Month, utcTime.Day, parsedResetTime.Hour, parsedResetTime.Minute, parsedResetTime.Second);
 					_dailyResetTime = _timeToReset - utcTime;
 					if (_dailyResetTime.TotalSeconds < 0) {
 						_dailyResetTime = TimeSpan.FromDays (1) - (utcTime - _timeToReset);
