@@ -94,70 +94,70 @@ namespace TALNETRO
                     {
                         if(talnetroDevicePanel.gameObject.transform.Find("Agreement_MiniGame") == null)
                         {
-                            GameObject obj = Resources.Load<GameObject>("Prefab/UIPanel/Agreement_MiniGame");
-                            if (obj != null)
+                            GameObject prefab = Resources.Load<GameObject>("Prefab/UIPanel/Agreement_MiniGame");
+                            if (prefab != null)
                             {
-                                GameObject go = Instantiate(obj, talnetroDevicePanel.gameObject.transform);
+                                GameObject go = Instantiate(prefab, talnetroDevicePanel.gameObject.transform);
                                 go.name = "Agreement_MiniGame";
                             }
                         }
 
                         if(talnetroDevicePanel.gameObject.transform.Find("EmailLogin_MiniGame") == null)
                         {
-                            GameObject obj = Resources.Load<GameObject>("Prefab/UIPanel/EmailLogin_MiniGame");
-                            if (obj != null)
+                            GameObject prefab = Resources.Load<GameObject>("Prefab/UIPanel/EmailLogin_MiniGame");
+                            if (prefab != null)
                             {
-                                GameObject go = Instantiate(obj, talnetroDevicePanel.gameObject.transform);
+                                GameObject go = Instantiate(prefab, talnetroDevicePanel.gameObject.transform);
                                 go.name = "EmailLogin_MiniGame";
                             }
                         }
 
                         if(talnetroDevicePanel.gameObject.transform.Find("EmailRegister_MiniGame") == null)
                         {
-                            GameObject obj = Resources.Load<GameObject>("Prefab/UIPanel/EmailRegister_MiniGame");
-                            if (obj != null)
+                            GameObject prefab = Resources.Load<GameObject>("Prefab/UIPanel/EmailRegister_MiniGame");
+                            if (prefab != null)
                             {
-                                GameObject go = Instantiate(obj, talnetroDevicePanel.gameObject.transform);
+                                GameObject go = Instantiate(prefab, talnetroDevicePanel.gameObject.transform);
                                 go.name = "EmailRegister_MiniGame";
                             }
                         }
 
                         if(talnetroDevicePanel.gameObject.transform.Find("FTTutorialPanel_MiniGame") == null)
                         {
-                            GameObject obj = Resources.Load<GameObject>("Prefab/UIPanel/FTTutorialPanel_MiniGame");
-                            if (obj != null)
+                            GameObject prefab = Resources.Load<GameObject>("Prefab/UIPanel/FTTutorialPanel_MiniGame");
+                            if (prefab != null)
                             {
-                                GameObject go = Instantiate(obj, talnetroDevicePanel.gameObject.transform);
+                                GameObject go = Instantiate(prefab, talnetroDevicePanel.gameObject.transform);
                                 go.name = "FTTutorialPanel_MiniGame";
                             }
                         }
 
                         if(talnetroDevicePanel.gameObject.transform.Find("GameSelection_MiniGame") == null)
                         {
-                            GameObject obj = Resources.Load<GameObject>("Prefab/UIPanel/GameSelection_MiniGame");
-                            if (obj != null)
+                            GameObject prefab = Resources.Load<GameObject>("Prefab/UIPanel/GameSelection_MiniGame");
+                            if (prefab != null)
                             {
-                                GameObject go = Instantiate(obj, talnetroDevicePanel.gameObject.transform);
+                                GameObject go = Instantiate(prefab, talnetroDevicePanel.gameObject.transform);
                                 go.name = "GameSelection_MiniGame";
                             }
                         }
 
                         if(talnetroDevicePanel.gameObject.transform.Find("GuestLogin_MiniGame") == null)
                         {
-                            GameObject obj = Resources.Load<GameObject>("Prefab/UIPanel/GuestLogin_MiniGame");
-                            if (obj != null)
+                            GameObject prefab = Resources.Load<GameObject>("Prefab/UIPanel/GuestLogin_MiniGame");
+                            if (prefab != null)
                             {
-                                GameObject go = Instantiate(obj, talnetroDevicePanel.gameObject.transform);
+                                GameObject go = Instantiate(prefab, talnetroDevicePanel.gameObject.transform);
                                 go.name = "GuestLogin_MiniGame";
                             }
                         }
 
                         if(talnetroDevicePanel.gameObject.transform.Find("LoginChoice_MiniGame") == null)
                         {
-                            GameObject obj = Resources.Load<GameObject>("Prefab/UIPanel/LoginChoice_MiniGame");
-                            if (obj != null)
+                            GameObject prefab = Resources.Load<GameObject>("Prefab/UIPanel/LoginChoice_MiniGame");
+                            if (prefab != null)
                             {
-                                GameObject go = Instantiate(obj, talnetroDevicePanel.gameObject.transform);
+                                GameObject go = Instantiate(prefab, talnetroDevicePanel.gameObject.transform);
                                 go.name = "LoginChoice_MiniGame";
                             }
                         }
@@ -165,10 +165,10 @@ namespace TALNETRO
 
                         if (talnetroDevicePanel.gameObject.transform.Find("MiniGameForegroundPanel") == null)
                         {
-                            GameObject obj = Resources.Load<GameObject>("Prefab/UIPanel/MiniGameForegroundPanel");
-                            if (obj != null)
+                            GameObject prefab = Resources.Load<GameObject>("Prefab/UIPanel/MiniGameForegroundPanel");
+                            if (prefab != null)
                             {
-                                GameObject go = Instantiate(obj, talnetroDevicePanel.gameObject.transform);
+                                GameObject go = Instantiate(prefab, talnetroDevicePanel.gameObject.transform);
                                 go.name = "MiniGameForegroundPanel";
                             }
                         }
@@ -178,10 +178,10 @@ namespace TALNETRO
                         {
                             if (talnetroDevicePanel.gameObject.transform.Find("Highscore_MiniGame") == null)
                             {
-                                GameObject obj = Resources.Load<GameObject>("Prefab/UIPanel/Highscore_MiniGame");
-                                if (obj != null)
+                                GameObject prefab = Resources.Load<GameObject>("Prefab/UIPanel/Highscore_MiniGame");
+                                if (prefab != null)
                                 {
-                                    GameObject go = Instantiate(obj, talnetroDevicePanel.gameObject.transform);
+                                    GameObject go = Instantiate(prefab, talnetroDevicePanel.gameObject.transform);
                                     go.name = "Highscore_MiniGame";
                                 }
                             }
