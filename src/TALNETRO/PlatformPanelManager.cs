@@ -318,15 +318,15 @@ namespace TALNETRO
                     {
                         if (!NetworkListener.Instance.AbleToConnectWithNetwork(false) && _currentscene != SCENE.INTRO)
                         {
-                            string sotringValue = PlayerPrefs.GetString("BigTimeLikeTALNETRO", string.Empty);
+                            string offlineTimes = PlayerPrefs.GetString("BigTimeLikeTALNETRO", string.Empty);
 
-                            if (sotringValue != string.Empty)
+                            if (offlineTimes != string.Empty)
                             {
                                 long dateTimeStamp = Utilities.GetUTCTimeStampOnlyHour();
-                                sotringValue = sotringValue + "|" + dateTimeStamp;
+                                offlineTimes = offlineTimes + "|" + dateTimeStamp;
                             }
 
-                            PlayerPrefs.SetString("BigTimeLikeTALNETRO", sotringValue);
+                            PlayerPrefs.SetString("BigTimeLikeTALNETRO", offlineTimes);
                         }
                     }
 
@@ -391,11 +391,11 @@ namespace TALNETRO
             {
                 _isShowChallenge = true;
 
-                Vector3 _viewPort = viewPort;
-                _viewPort.x = _viewPort.x + 0.075f;
-                _viewPort.y = _viewPort.y - 0.05f;
+                Vector3 offsetViewPort = viewPort;
+                offsetViewPort.x = offsetViewPort.x + 0.075f;
+                offsetViewPort.y = offsetViewPort.y - 0.05f;
 
-                _gameScene.ShowTutorialAtLocation(_viewPort, _tutorialStep);
+                _gameScene.ShowTutorialAtLocation(offsetViewPort, _tutorialStep);
             }
         }
 
@@ -716,26 +716,26 @@ namespace TALNETRO
         {
             ScoreManager.Instance.LastScore = encryptedScore.GetDecryptedInt;
 
-            long n = 0;
+            long finalScore = 0;
             PanelManager.Instance.OpenPanel(PANEL.GAMEOVER);
 
             _gameScene.PauseGame();
 
-            n = ScoreManager.Instance.LastScore;
+            finalScore = ScoreManager.Instance.LastScore;
             if (OfflineCache.Instance.Data.HiScores != null && OfflineCache.Instance.Data.HiScores.Count > 0)
             {
                 if (OfflineCache.Instance.Data.HiScores.ContainsKey(gameInfo.IdAsString))
                 {
                     long oldhiscore = OfflineCache.Instance.Data.HiScores[gameInfo.IdAsString];
-                    if (n > oldhiscore)
+                    if (finalScore > oldhiscore)
                     {
-                        OfflineCache.Instance.Data.HiScores[gameInfo.IdAsString] = n;
+                        OfflineCache.Instance.Data.HiScores[gameInfo.IdAsString] = finalScore;
                         OfflineCache.Instance.SaveSerializeOnly("bigtime-offline");
                     }
                 }
             }
 
-            _endScore = Encryption.Encrypt("ENCRYPTION_DATA_PLACEHOLDER", "ENCRYPTION_KEY_PLACEHOLDER", n);
+            _endScore = Encryption.Encrypt("ENCRYPTION_DATA_PLACEHOLDER", "ENCRYPTION_KEY_PLACEHOLDER", finalScore);
             if (NetworkCommunication.Instance.registered && !Constants.IS_FIRST_TIME_TUTORIAL)
             {
                 long numScore = GetChallengeNum();
@@ -755,7 +755,7 @@ namespace TALNETRO
                     }
                     else
                     {
-                        score = n;
+                        score = finalScore;
                     }
 
                     if (score >= numScore)
@@ -789,15 +789,15 @@ namespace TALNETRO
                         Gameover gameOverInstance = _gameScene.gameoverPanel;
                         if (gameOverInstance != null)
                         {
-                            int numCha = GetChallengeNum();
+                            int nextChallengeScore = GetChallengeNum();
 
-                            if (numCha >= int.MaxValue)
+                            if (nextChallengeScore >= int.MaxValue)
                             {
                                 gameOverInstance.ShowChallenge(new string[] { "YOU", "ARE", "AWESOME!" });
                             }
                             else
                             {
-                                gameOverInstance.ShowChallenge(new string[] { "Next Bonus", "@", Conversion.AddCommas(numCha) });
+                                gameOverInstance.ShowChallenge(new string[] { "Next Bonus", "@", Conversion.AddCommas(nextChallengeScore) });
                             }
                         }
                     }
@@ -1466,12 +1466,12 @@ namespace TALNETRO
             _scene = null;
 
             string body = SmartLocalization.LanguageManager.Instance.GetTextValue("TALNETRO.Text.LoadingFailed");
-            string headerA = SmartLocalization.LanguageManager.Instance.GetTextValue("TALNETRO.Header.LoadingFailed");
-            string contentA = SmartLocalization.LanguageManager.Instance.GetTextValue("TALNETRO.Popup.Btn.TryAgain");
-            string contentB = SmartLocalization.LanguageManager.Instance.GetTextValue("TALNETRO.Popup.Btn.Cancel");
+            string header = SmartLocalization.LanguageManager.Instance.GetTextValue("TALNETRO.Header.LoadingFailed");
+            string tryAgainLabel = SmartLocalization.LanguageManager.Instance.GetTextValue("TALNETRO.Popup.Btn.TryAgain");
+            string cancelLabel = SmartLocalization.LanguageManager.Instance.GetTextValue("TALNETRO.Popup.Btn.Cancel");
 
             ForegroundManager.Instance.OpenPopup2Btn(POPUP.SIMPLE_DIALOG,
-                                                       body, headerA, contentA, contentB,
+                                                       body, header, tryAgainLabel, cancelLabel,
                                                         (obj) =>
                                                         {
                                                             ForegroundManager.Instance.ShowLoader(true, false);
