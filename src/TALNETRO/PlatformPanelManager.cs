@@ -479,8 +479,7 @@ namespace TALNETRO
 
         public bool CheckTutorial()
         {
-            bool pass = PlayerPrefs.GetInt("BigTimeInGameTutorial" + _currentGameInfo.IdAsString, 0) == 0;
-            return pass;
+            return PlayerPrefs.GetInt("BigTimeInGameTutorial" + _currentGameInfo.IdAsString, 0) == 0;
         }
 
         public bool IsTutorialComplete()
