@@ -921,7 +921,7 @@ namespace TALNETRO
                 case GameId.MiniGame: numTimes = _challenges["GameDaringDescent-Challenge"]; break;
             }
 
-            numTimes = Mathf.Min(numTimes, 5);
+            numTimes = Mathf.Min(numTimes, Constants.MAX_CHALLENGE);
 
             return numTimes;
         }
@@ -938,7 +938,7 @@ namespace TALNETRO
             switch (_currentGameInfo.Id)
             {
                 case GameId.RoverRanger:
-                    if (_challenges["RoverRanger-Challenge"] >= 5)
+                    if (_challenges["RoverRanger-Challenge"] >= Constants.MAX_CHALLENGE)
                     {
                         total = int.MaxValue;
                     }
@@ -948,7 +948,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.GustyGrove:
-                    if (_challenges["GustyGrove-Challenge"] >= 5)
+                    if (_challenges["GustyGrove-Challenge"] >= Constants.MAX_CHALLENGE)
                     {
                         total = int.MaxValue;
                     }
@@ -963,7 +963,7 @@ namespace TALNETRO
 
                     if (specialChallenges != null && specialChallenges.Length > 0)
                     {
-                        if (_challenges["GameDaringDescent-Challenge"] >= 5)
+                        if (_challenges["GameDaringDescent-Challenge"] >= Constants.MAX_CHALLENGE)
                         {
                             total = int.MaxValue;
                         }
@@ -990,7 +990,7 @@ namespace TALNETRO
                     }
                     else
                     {
-                        if (_challenges["GameDaringDescent-Challenge"] >= 5)
+                        if (_challenges["GameDaringDescent-Challenge"] >= Constants.MAX_CHALLENGE)
                         {
                             total = int.MaxValue;
                         }
@@ -1001,7 +1001,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.GalacticGateways:
-                    if (_challenges["GalacticGateways-Challenge"] >= 5)
+                    if (_challenges["GalacticGateways-Challenge"] >= Constants.MAX_CHALLENGE)
                     {
                         total = int.MaxValue;
                     }
@@ -1011,7 +1011,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.BeamingBoxes:
-                    if (_challenges["CrazyCrane-Challenge"] >= 5)
+                    if (_challenges["CrazyCrane-Challenge"] >= Constants.MAX_CHALLENGE)
                     {
                         total = int.MaxValue;
                     }
@@ -1021,7 +1021,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.KineticConsole:
-                    if (_challenges["PipeStripes-Challenge"] >= 5)
+                    if (_challenges["PipeStripes-Challenge"] >= Constants.MAX_CHALLENGE)
                     {
                         total = int.MaxValue;
                     }
@@ -1031,7 +1031,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.SimpleStrider:
-                    if (_challenges["SimpleStrider-Challenge"] >= 5)
+                    if (_challenges["SimpleStrider-Challenge"] >= Constants.MAX_CHALLENGE)
                     {
                         total = int.MaxValue;
                     }
@@ -1041,7 +1041,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.ChronoCombine:
-                    if (_challenges["ChronoCombine-Challenge"] >= 5)
+                    if (_challenges["ChronoCombine-Challenge"] >= Constants.MAX_CHALLENGE)
                     {
                         total = int.MaxValue;
                     }
@@ -1051,7 +1051,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.RalteVel:
-                    if (_challenges["RalteVel-Challenge"] >= 5)
+                    if (_challenges["RalteVel-Challenge"] >= Constants.MAX_CHALLENGE)
                     {
                         total = int.MaxValue;
                     }
@@ -1061,7 +1061,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.BubblingAbyss:
-                    if (_challenges["eid_1969-Challenge"] >= 5)
+                    if (_challenges["eid_1969-Challenge"] >= Constants.MAX_CHALLENGE)
                     {
                         total = int.MaxValue;
                     }
@@ -1071,7 +1071,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.CreationStation:
-                    if (_challenges["CreationStation-Challenge"] >= 5)
+                    if (_challenges["CreationStation-Challenge"] >= Constants.MAX_CHALLENGE)
                     {
                         total = int.MaxValue;
                     }
@@ -1082,7 +1082,7 @@ namespace TALNETRO
 
                     break;
                 case GameId.TerraRova:
-                    if (_challenges["TerraRova-Challenge"] >= 5)
+                    if (_challenges["TerraRova-Challenge"] >= Constants.MAX_CHALLENGE)
                     {
                         total = int.MaxValue;
                     }
@@ -1093,7 +1093,7 @@ namespace TALNETRO
 
                     break;
                 case GameId.OuterOrbit:
-                    if (_challenges["OuterOrbit-Challenge"] >= 5)
+                    if (_challenges["OuterOrbit-Challenge"] >= Constants.MAX_CHALLENGE)
                     {
                         total = int.MaxValue;
                     }
@@ -1105,7 +1105,7 @@ namespace TALNETRO
                     break;
 
                 case GameId.DepthDodge:
-                    if (_challenges["DepthDodge-Challenge"] >= 5)
+                    if (_challenges["DepthDodge-Challenge"] >= Constants.MAX_CHALLENGE)
                     {
                         total = int.MaxValue;
                     }
@@ -1115,7 +1115,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.TotalRecall:
-                    if (_challenges["TotalRecall-Challenge"] >= 5)
+                    if (_challenges["TotalRecall-Challenge"] >= Constants.MAX_CHALLENGE)
                     {
                         total = int.MaxValue;
                     }
@@ -1126,7 +1126,7 @@ namespace TALNETRO
                     break;
                 case GameId.ThrustVector:
 
-                    if (_challenges["ThrustVector-Challenge"] >= 5)
+                    if (_challenges["ThrustVector-Challenge"] >= Constants.MAX_CHALLENGE)
                     {
                         total = int.MaxValue;
                     }

@@ -823,7 +823,7 @@ namespace TALNETRO
                     break;
             }
 
-            num = Mathf.Min(num, 5);
+            num = Mathf.Min(num, Constants.MAX_CHALLENGE);
             
             return num;
         }
@@ -836,7 +836,7 @@ namespace TALNETRO
             switch (_currentGameInfo.Id)
             {
                 case GameId.RoverRanger:
-                    if (_challenges["RoverRanger-Challenge"] >= 5)
+                    if (_challenges["RoverRanger-Challenge"] >= Constants.MAX_CHALLENGE)
                         validationScorePercentage = 2147483647;
                     else
                     {
@@ -844,7 +844,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.GustyGrove:
-                    if (_challenges["GustyGrove-Challenge"] >= 5)
+                    if (_challenges["GustyGrove-Challenge"] >= Constants.MAX_CHALLENGE)
                         validationScorePercentage = 2147483647;
                     else
                     {
@@ -852,7 +852,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.GalacticGateways:
-                    if (_challenges["GalacticGateways-Challenge"] >= 5)
+                    if (_challenges["GalacticGateways-Challenge"] >= Constants.MAX_CHALLENGE)
                         validationScorePercentage = 2147483647;
                     else
                     {
@@ -860,7 +860,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.BeamingBoxes:
-                    if (_challenges["CrazyCrane-Challenge"] >= 5)
+                    if (_challenges["CrazyCrane-Challenge"] >= Constants.MAX_CHALLENGE)
                         validationScorePercentage = 2147483647;
                     else
                     {
@@ -868,7 +868,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.KineticConsole:
-                    if (_challenges["PipeStripes-Challenge"] >= 5)
+                    if (_challenges["PipeStripes-Challenge"] >= Constants.MAX_CHALLENGE)
                         validationScorePercentage = 2147483647;
                     else
                     {
@@ -876,7 +876,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.SimpleStrider:
-                    if (_challenges["SimpleStrider-Challenge"] >= 5)
+                    if (_challenges["SimpleStrider-Challenge"] >= Constants.MAX_CHALLENGE)
                         validationScorePercentage = 2147483647;
                     else
                     {
@@ -884,7 +884,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.ChronoCombine:
-                    if (_challenges["ChronoCombine-Challenge"] >= 5)
+                    if (_challenges["ChronoCombine-Challenge"] >= Constants.MAX_CHALLENGE)
                         validationScorePercentage = 2147483647;
                     else
                     {
@@ -892,7 +892,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.RalteVel:
-                    if (_challenges["RalteVel-Challenge"] >= 5)
+                    if (_challenges["RalteVel-Challenge"] >= Constants.MAX_CHALLENGE)
                         validationScorePercentage = 2147483647;
                     else
                     {
@@ -900,7 +900,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.BubblingAbyss:
-                    if (_challenges["eid_1969-Challenge"] >= 5)
+                    if (_challenges["eid_1969-Challenge"] >= Constants.MAX_CHALLENGE)
                         validationScorePercentage = 2147483647;
                     else
                     {
@@ -908,7 +908,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.CreationStation:
-                    if (_challenges["CreationStation-Challenge"] >= 5)
+                    if (_challenges["CreationStation-Challenge"] >= Constants.MAX_CHALLENGE)
                         validationScorePercentage = 2147483647;
                     else
                     {
@@ -916,7 +916,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.TerraRova:
-                    if (_challenges["TerraRova-Challenge"] >= 5)
+                    if (_challenges["TerraRova-Challenge"] >= Constants.MAX_CHALLENGE)
                         validationScorePercentage = 2147483647;
                     else
                     {
@@ -924,7 +924,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.OuterOrbit:
-                    if (_challenges["OuterOrbit-Challenge"] >= 5)
+                    if (_challenges["OuterOrbit-Challenge"] >= Constants.MAX_CHALLENGE)
                         validationScorePercentage = 2147483647;
                     else
                     {
@@ -932,7 +932,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.DepthDodge:
-                    if (_challenges["DepthDodge-Challenge"] >= 5)
+                    if (_challenges["DepthDodge-Challenge"] >= Constants.MAX_CHALLENGE)
                         validationScorePercentage = 2147483647;
                     else
                     {
@@ -940,7 +940,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.TotalRecall:
-                    if (_challenges["TotalRecall-Challenge"] >= 5)
+                    if (_challenges["TotalRecall-Challenge"] >= Constants.MAX_CHALLENGE)
                         validationScorePercentage = 2147483647;
                     else
                     {
@@ -948,7 +948,7 @@ namespace TALNETRO
                     }
                     break;
                 case GameId.ThrustVector:
-                    if (_challenges["ThrustVector-Challenge"] >= 5)
+                    if (_challenges["ThrustVector-Challenge"] >= Constants.MAX_CHALLENGE)
                         validationScorePercentage = 2147483647;
                     else
                     {
