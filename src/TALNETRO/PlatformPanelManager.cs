@@ -996,7 +996,7 @@ namespace TALNETRO
                         }
                         else
                         {
-                            total = 20 + (_challenges["GameDaringDescent-Challenge"] * 20);
+                            total = ExclusiveConstants.MINIGAME_FIRST_CHALLENGE + (_challenges["GameDaringDescent-Challenge"] * ExclusiveConstants.MINIGAME_CHALLENGE_INCREASE_BY);
                         }
                     }
                     break;
