@@ -133,7 +133,7 @@ namespace TALNETRO {
 
         public long GetReward()
         {
-            int cell = 27;
+            int cell = ExclusiveConstants.MINIGAME_REWARD_INDEX;
 
             if (_receivedTicketList.Contains(cell))
                 return -1;
@@ -175,7 +175,7 @@ namespace TALNETRO {
 
         public string GetBonusEventID()
         {
-            int cell = 27;
+            int cell = ExclusiveConstants.MINIGAME_REWARD_INDEX;
 
             if (_receivedTicketList.Contains(cell) || !NetworkListener.Instance.AbleToConnectWithNetwork(false))
                 return string.Empty;
@@ -187,7 +187,7 @@ namespace TALNETRO {
 
         public string GetBonusEventCode()
         {
-            int cell = 27;
+            int cell = ExclusiveConstants.MINIGAME_REWARD_INDEX;
 
             if (_receivedTicketList.Contains(cell) || !NetworkListener.Instance.AbleToConnectWithNetwork(false))
                 return string.Empty;
@@ -203,7 +203,7 @@ namespace TALNETRO {
 
             if (Constants.APP_BONUS_CREDIT > 0)
             {
-                int appReward = 27;
+                int appReward = ExclusiveConstants.MINIGAME_REWARD_INDEX;
 
                 dataChanged = updateReceivedTickets(appReward.ToString());
 
@@ -256,7 +256,7 @@ namespace TALNETRO {
 
         public void AddRewardToUserData()
         {
-            int cell = 27;
+            int cell = ExclusiveConstants.MINIGAME_REWARD_INDEX;
             updateReceivedTickets(cell.ToString());
         }
 
