@@ -161,11 +161,11 @@ namespace TALNETRO {
         {
             if (NetworkListener.Instance.AbleToConnectWithNetwork(false))
             {
-                string _bonusID = GetBonusEventID();
+                string bonusId = GetBonusEventID();
 
-                if (_bonusID != string.Empty)
+                if (bonusId != string.Empty)
                 {
-                    NetworkCommunication.Instance.AddAppBonusCredit("Bonus", _bonusID, 1, GetBonusEventCode());
+                    NetworkCommunication.Instance.AddAppBonusCredit("Bonus", bonusId, 1, GetBonusEventCode());
                 } else
                 {
                     AddRewardToUserData();
