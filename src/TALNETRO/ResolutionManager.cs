@@ -107,11 +107,11 @@ namespace TALNETRO
             //NOTE: Never simply set a resolution to something below current one; if device resolution is higher, buffer + pixelated UI
             //  Better lower Screen.dpi and less than ideal rendering, but looks consistent across devices
             float heightRatio = (float)Screen.height / (float)Screen.width;
-            int height = Mathf.RoundToInt(dynamicResolution.y);
-            int width = Mathf.RoundToInt(heightRatio * dynamicResolution.y);
-            if (height < Screen.width && width < Screen.height)
+            int targetWidth = Mathf.RoundToInt(dynamicResolution.y);
+            int targetHeight = Mathf.RoundToInt(heightRatio * dynamicResolution.y);
+            if (targetWidth < Screen.width && targetHeight < Screen.height)
             {
-                Screen.SetResolution(height, width, true);
+                Screen.SetResolution(targetWidth, targetHeight, true);
             }
         }
 
@@ -181,19 +181,19 @@ namespace TALNETRO
         /// <returns></returns>
         public float GetBorderHeightForDevice(RectTransform canvasRect, Vector2 referenceRes)
         {
-            float val = 0;
+            float borderHeight = 0;
             if (canvasRect != null && AppNeedsVerticalBars())
             {
                 if (MiniGameProperties.Instance.UseVerticalBars())
                 {
-                    val = Mathf.Abs((float)(canvasRect.sizeDelta.y - referenceRes.y) / 2);
+                    borderHeight = Mathf.Abs((float)(canvasRect.sizeDelta.y - referenceRes.y) / 2);
                 }
                 else if (DeviceHasUnsafeArea())
                 {//.049 calculated pixels vertical w iPhone X Black Bars on GalaxyS8K
-                    val = (float)canvasRect.sizeDelta.y * .0489f;//184.0071
+                    borderHeight = (float)canvasRect.sizeDelta.y * .0489f;//184.0071
                 }
             }
-            return val;
+            return borderHeight;
         }
 
         public bool WillEditScreenMatchMode()
