@@ -186,11 +186,11 @@ namespace TALNETRO
             {
                 if (MiniGameProperties.Instance.UseVerticalBars())
                 {
-                    borderHeight = Mathf.Abs((float)(canvasRect.sizeDelta.y - referenceRes.y) / 2);
+                    borderHeight = Mathf.Abs((canvasRect.sizeDelta.y - referenceRes.y) / 2);
                 }
                 else if (DeviceHasUnsafeArea())
                 {//.049 calculated pixels vertical w iPhone X Black Bars on GalaxyS8K
-                    borderHeight = (float)canvasRect.sizeDelta.y * .0489f;//184.0071
+                    borderHeight = canvasRect.sizeDelta.y * .0489f;//184.0071
                 }
             }
             return borderHeight;
