@@ -190,7 +190,7 @@ namespace TALNETRO
                 }
                 else if (DeviceHasUnsafeArea())
                 {//.049 calculated pixels vertical w iPhone X Black Bars on GalaxyS8K
-                    borderHeight = canvasRect.sizeDelta.y * .0489f;//184.0071
+                    borderHeight = canvasRect.sizeDelta.y * Constants.IPHONEX_UNSAFE_SCREEN_AREA;//184.0071
                 }
             }
             return borderHeight;
