@@ -119,8 +119,7 @@ namespace TALNETRO
         {
             float ScreenWidth = Screen.width;
             float ScreenHeight = Screen.height;
-            float currScreenRatio = ScreenWidth / ScreenHeight;
-            return currScreenRatio;
+            return ScreenWidth / ScreenHeight;
         }
 
         /// <summary>
