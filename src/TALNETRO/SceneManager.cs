@@ -583,14 +583,14 @@ namespace TALNETRO
             _endScore = Encryption.Encrypt("ENCRYPTION_KEY_PLACEHOLDER", "ENCRYPTION_SALT_PLACEHOLDER", score);
             if (NetworkCommunication.Instance.registered && !Constants.IS_FIRST_TIME_TUTORIAL)
             {
-                var chal = GetChallengeNum();
-                if (chal >= int.MaxValue)
+                var challengeScore = GetChallengeNum();
+                if (challengeScore >= int.MaxValue)
                 {
                     CallLeaderboard();
                     return;
                 }
 
-                if (score >= chal)
+                if (score >= challengeScore)
                 {
                     var scoreChallengeEvent = string.Empty;
                     switch (gameInfo.Id)
@@ -771,192 +771,192 @@ namespace TALNETRO
 
         public int GetChallengeTimes(GameId gameId)
         {
-            var num = 0;
+            var numTimes = 0;
             if (_challenges == null)
-                return num;
+                return numTimes;
             switch (gameId)
             {
                 case GameId.RoverRanger:
-                    num = _challenges["RoverRanger-Challenge"];
+                    numTimes = _challenges["RoverRanger-Challenge"];
                     break;
                 case GameId.GustyGrove:
-                    num = _challenges["GustyGrove-Challenge"];
+                    numTimes = _challenges["GustyGrove-Challenge"];
                     break;
                 case GameId.GalacticGateways:
-                    num = _challenges["GalacticGateways-Challenge"];
+                    numTimes = _challenges["GalacticGateways-Challenge"];
                     break;
                 case GameId.BeamingBoxes:
-                    num = _challenges["CrazyCrane-Challenge"];
+                    numTimes = _challenges["CrazyCrane-Challenge"];
                     break;
                 case GameId.KineticConsole:
-                    num = _challenges["PipeStripes-Challenge"];
+                    numTimes = _challenges["PipeStripes-Challenge"];
                     break;
                 case GameId.SimpleStrider:
-                    num = _challenges["SimpleStrider-Challenge"];
+                    numTimes = _challenges["SimpleStrider-Challenge"];
                     break;
                 case GameId.ChronoCombine:
-                    num = _challenges["ChronoCombine-Challenge"];
+                    numTimes = _challenges["ChronoCombine-Challenge"];
                     break;
                 case GameId.RalteVel:
-                    num = _challenges["RalteVel-Challenge"];
+                    numTimes = _challenges["RalteVel-Challenge"];
                     break;
                 case GameId.BubblingAbyss:
-                    num = _challenges["eid_1969-Challenge"];
+                    numTimes = _challenges["eid_1969-Challenge"];
                     break;
                 case GameId.CreationStation:
-                    num = _challenges["CreationStation-Challenge"];
+                    numTimes = _challenges["CreationStation-Challenge"];
                     break;
                 case GameId.TerraRova:
-                    num = _challenges["TerraRova-Challenge"];
+                    numTimes = _challenges["TerraRova-Challenge"];
                     break;
                 case GameId.OuterOrbit:
-                    num = _challenges["OuterOrbit-Challenge"];
+                    numTimes = _challenges["OuterOrbit-Challenge"];
                     break;
                 case GameId.DepthDodge:
-                    num = _challenges["DepthDodge-Challenge"];
+                    numTimes = _challenges["DepthDodge-Challenge"];
                     break;
                 case GameId.TotalRecall:
-                    num = _challenges["TotalRecall-Challenge"];
+                    numTimes = _challenges["TotalRecall-Challenge"];
                     break;
                 case GameId.ThrustVector:
-                    num = _challenges["ThrustVector-Challenge"];
+                    numTimes = _challenges["ThrustVector-Challenge"];
                     break;
             }
 
-            num = Mathf.Min(num, Constants.MAX_CHALLENGE);
+            numTimes = Mathf.Min(numTimes, Constants.MAX_CHALLENGE);
             
-            return num;
+            return numTimes;
         }
         
         public int GetChallengeNum()
         {
-            var validationScorePercentage = 0;
+            var challengeScore = 0;
             if (_challenges == null)
-                return validationScorePercentage;
+                return challengeScore;
             switch (_currentGameInfo.Id)
             {
                 case GameId.RoverRanger:
                     if (_challenges["RoverRanger-Challenge"] >= Constants.MAX_CHALLENGE)
-                        validationScorePercentage = 2147483647;
+                        challengeScore = 2147483647;
                     else
                     {
-                        validationScorePercentage = 25 + _challenges["RoverRanger-Challenge"] * 25;
+                        challengeScore = 25 + _challenges["RoverRanger-Challenge"] * 25;
                     }
                     break;
                 case GameId.GustyGrove:
                     if (_challenges["GustyGrove-Challenge"] >= Constants.MAX_CHALLENGE)
-                        validationScorePercentage = 2147483647;
+                        challengeScore = 2147483647;
                     else
                     {
-                        validationScorePercentage = 25 + _challenges["GustyGrove-Challenge"] * 25;
+                        challengeScore = 25 + _challenges["GustyGrove-Challenge"] * 25;
                     }
                     break;
                 case GameId.GalacticGateways:
                     if (_challenges["GalacticGateways-Challenge"] >= Constants.MAX_CHALLENGE)
-                        validationScorePercentage = 2147483647;
+                        challengeScore = 2147483647;
                     else
                     {
-                        validationScorePercentage = 25 + _challenges["GalacticGateways-Challenge"] * 25;
+                        challengeScore = 25 + _challenges["GalacticGateways-Challenge"] * 25;
                     }
                     break;
                 case GameId.BeamingBoxes:
                     if (_challenges["CrazyCrane-Challenge"] >= Constants.MAX_CHALLENGE)
-                        validationScorePercentage = 2147483647;
+                        challengeScore = 2147483647;
                     else
                     {
-                        validationScorePercentage = 10 + _challenges["CrazyCrane-Challenge"] * 10;
+                        challengeScore = 10 + _challenges["CrazyCrane-Challenge"] * 10;
                     }
                     break;
                 case GameId.KineticConsole:
                     if (_challenges["PipeStripes-Challenge"] >= Constants.MAX_CHALLENGE)
-                        validationScorePercentage = 2147483647;
+                        challengeScore = 2147483647;
                     else
                     {
-                        validationScorePercentage = 10 + _challenges["PipeStripes-Challenge"] * 10;
+                        challengeScore = 10 + _challenges["PipeStripes-Challenge"] * 10;
                     }
                     break;
                 case GameId.SimpleStrider:
                     if (_challenges["SimpleStrider-Challenge"] >= Constants.MAX_CHALLENGE)
-                        validationScorePercentage = 2147483647;
+                        challengeScore = 2147483647;
                     else
                     {
-                        validationScorePercentage = 20 + _challenges["SimpleStrider-Challenge"] * 20;
+                        challengeScore = 20 + _challenges["SimpleStrider-Challenge"] * 20;
                     }
                     break;
                 case GameId.ChronoCombine:
                     if (_challenges["ChronoCombine-Challenge"] >= Constants.MAX_CHALLENGE)
-                        validationScorePercentage = 2147483647;
+                        challengeScore = 2147483647;
                     else
                     {
-                        validationScorePercentage = 10 + _challenges["ChronoCombine-Challenge"] * 10;
+                        challengeScore = 10 + _challenges["ChronoCombine-Challenge"] * 10;
                     }
                     break;
                 case GameId.RalteVel:
                     if (_challenges["RalteVel-Challenge"] >= Constants.MAX_CHALLENGE)
-                        validationScorePercentage = 2147483647;
+                        challengeScore = 2147483647;
                     else
                     {
-                        validationScorePercentage = 20 + _challenges["RalteVel-Challenge"] * 20;
+                        challengeScore = 20 + _challenges["RalteVel-Challenge"] * 20;
                     }
                     break;
                 case GameId.BubblingAbyss:
                     if (_challenges["eid_1969-Challenge"] >= Constants.MAX_CHALLENGE)
-                        validationScorePercentage = 2147483647;
+                        challengeScore = 2147483647;
                     else
                     {
-                        validationScorePercentage = 25 + _challenges["eid_1969-Challenge"] * 25;
+                        challengeScore = 25 + _challenges["eid_1969-Challenge"] * 25;
                     }
                     break;
                 case GameId.CreationStation:
                     if (_challenges["CreationStation-Challenge"] >= Constants.MAX_CHALLENGE)
-                        validationScorePercentage = 2147483647;
+                        challengeScore = 2147483647;
                     else
                     {
-                        validationScorePercentage = 25 + _challenges["CreationStation-Challenge"] * 25;
+                        challengeScore = 25 + _challenges["CreationStation-Challenge"] * 25;
                     }
                     break;
                 case GameId.TerraRova:
                     if (_challenges["TerraRova-Challenge"] >= Constants.MAX_CHALLENGE)
-                        validationScorePercentage = 2147483647;
+                        challengeScore = 2147483647;
                     else
                     {
-                        validationScorePercentage = 20 + _challenges["TerraRova-Challenge"] * 20;
+                        challengeScore = 20 + _challenges["TerraRova-Challenge"] * 20;
                     }
                     break;
                 case GameId.OuterOrbit:
                     if (_challenges["OuterOrbit-Challenge"] >= Constants.MAX_CHALLENGE)
-                        validationScorePercentage = 2147483647;
+                        challengeScore = 2147483647;
                     else
                     {
-                        validationScorePercentage = 20 + _challenges["OuterOrbit-Challenge"] * 20;
+                        challengeScore = 20 + _challenges["OuterOrbit-Challenge"] * 20;
                     }
                     break;
                 case GameId.DepthDodge:
                     if (_challenges["DepthDodge-Challenge"] >= Constants.MAX_CHALLENGE)
-                        validationScorePercentage = 2147483647;
+                        challengeScore = 2147483647;
                     else
                     {
-                        validationScorePercentage = 20 + _challenges["DepthDodge-Challenge"] * 20;
+                        challengeScore = 20 + _challenges["DepthDodge-Challenge"] * 20;
                     }
                     break;
                 case GameId.TotalRecall:
                     if (_challenges["TotalRecall-Challenge"] >= Constants.MAX_CHALLENGE)
-                        validationScorePercentage = 2147483647;
+                        challengeScore = 2147483647;
                     else
                     {
-                        validationScorePercentage = 10 + _challenges["TotalRecall-Challenge"] * 10;
+                        challengeScore = 10 + _challenges["TotalRecall-Challenge"] * 10;
                     }
                     break;
                 case GameId.ThrustVector:
                     if (_challenges["ThrustVector-Challenge"] >= Constants.MAX_CHALLENGE)
-                        validationScorePercentage = 2147483647;
+                        challengeScore = 2147483647;
                     else
                     {
-                        validationScorePercentage = 20 + _challenges["ThrustVector-Challenge"] * 20;
+                        challengeScore = 20 + _challenges["ThrustVector-Challenge"] * 20;
                     }
                     break;
             }
-            return validationScorePercentage;
+            return challengeScore;
         }
 
         public void CompleteChallenge()
