@@ -837,7 +837,7 @@ namespace TALNETRO
             {
                 case GameId.RoverRanger:
                     if (_challenges["RoverRanger-Challenge"] >= Constants.MAX_CHALLENGE)
-                        challengeScore = 2147483647;
+                        challengeScore = int.MaxValue;
                     else
                     {
                         challengeScore = 25 + _challenges["RoverRanger-Challenge"] * 25;
@@ -845,7 +845,7 @@ namespace TALNETRO
                     break;
                 case GameId.GustyGrove:
                     if (_challenges["GustyGrove-Challenge"] >= Constants.MAX_CHALLENGE)
-                        challengeScore = 2147483647;
+                        challengeScore = int.MaxValue;
                     else
                     {
                         challengeScore = 25 + _challenges["GustyGrove-Challenge"] * 25;
@@ -853,7 +853,7 @@ namespace TALNETRO
                     break;
                 case GameId.GalacticGateways:
                     if (_challenges["GalacticGateways-Challenge"] >= Constants.MAX_CHALLENGE)
-                        challengeScore = 2147483647;
+                        challengeScore = int.MaxValue;
                     else
                     {
                         challengeScore = 25 + _challenges["GalacticGateways-Challenge"] * 25;
@@ -861,7 +861,7 @@ namespace TALNETRO
                     break;
                 case GameId.BeamingBoxes:
                     if (_challenges["CrazyCrane-Challenge"] >= Constants.MAX_CHALLENGE)
-                        challengeScore = 2147483647;
+                        challengeScore = int.MaxValue;
                     else
                     {
                         challengeScore = 10 + _challenges["CrazyCrane-Challenge"] * 10;
@@ -869,7 +869,7 @@ namespace TALNETRO
                     break;
                 case GameId.KineticConsole:
                     if (_challenges["PipeStripes-Challenge"] >= Constants.MAX_CHALLENGE)
-                        challengeScore = 2147483647;
+                        challengeScore = int.MaxValue;
                     else
                     {
                         challengeScore = 10 + _challenges["PipeStripes-Challenge"] * 10;
@@ -877,7 +877,7 @@ namespace TALNETRO
                     break;
                 case GameId.SimpleStrider:
                     if (_challenges["SimpleStrider-Challenge"] >= Constants.MAX_CHALLENGE)
-                        challengeScore = 2147483647;
+                        challengeScore = int.MaxValue;
                     else
                     {
                         challengeScore = 20 + _challenges["SimpleStrider-Challenge"] * 20;
@@ -885,7 +885,7 @@ namespace TALNETRO
                     break;
                 case GameId.ChronoCombine:
                     if (_challenges["ChronoCombine-Challenge"] >= Constants.MAX_CHALLENGE)
-                        challengeScore = 2147483647;
+                        challengeScore = int.MaxValue;
                     else
                     {
                         challengeScore = 10 + _challenges["ChronoCombine-Challenge"] * 10;
@@ -893,7 +893,7 @@ namespace TALNETRO
                     break;
                 case GameId.RalteVel:
                     if (_challenges["RalteVel-Challenge"] >= Constants.MAX_CHALLENGE)
-                        challengeScore = 2147483647;
+                        challengeScore = int.MaxValue;
                     else
                     {
                         challengeScore = 20 + _challenges["RalteVel-Challenge"] * 20;
@@ -901,7 +901,7 @@ namespace TALNETRO
                     break;
                 case GameId.BubblingAbyss:
                     if (_challenges["eid_1969-Challenge"] >= Constants.MAX_CHALLENGE)
-                        challengeScore = 2147483647;
+                        challengeScore = int.MaxValue;
                     else
                     {
                         challengeScore = 25 + _challenges["eid_1969-Challenge"] * 25;
@@ -909,7 +909,7 @@ namespace TALNETRO
                     break;
                 case GameId.CreationStation:
                     if (_challenges["CreationStation-Challenge"] >= Constants.MAX_CHALLENGE)
-                        challengeScore = 2147483647;
+                        challengeScore = int.MaxValue;
                     else
                     {
                         challengeScore = 25 + _challenges["CreationStation-Challenge"] * 25;
@@ -917,7 +917,7 @@ namespace TALNETRO
                     break;
                 case GameId.TerraRova:
                     if (_challenges["TerraRova-Challenge"] >= Constants.MAX_CHALLENGE)
-                        challengeScore = 2147483647;
+                        challengeScore = int.MaxValue;
                     else
                     {
                         challengeScore = 20 + _challenges["TerraRova-Challenge"] * 20;
@@ -925,7 +925,7 @@ namespace TALNETRO
                     break;
                 case GameId.OuterOrbit:
                     if (_challenges["OuterOrbit-Challenge"] >= Constants.MAX_CHALLENGE)
-                        challengeScore = 2147483647;
+                        challengeScore = int.MaxValue;
                     else
                     {
                         challengeScore = 20 + _challenges["OuterOrbit-Challenge"] * 20;
@@ -933,7 +933,7 @@ namespace TALNETRO
                     break;
                 case GameId.DepthDodge:
                     if (_challenges["DepthDodge-Challenge"] >= Constants.MAX_CHALLENGE)
-                        challengeScore = 2147483647;
+                        challengeScore = int.MaxValue;
                     else
                     {
                         challengeScore = 20 + _challenges["DepthDodge-Challenge"] * 20;
@@ -941,7 +941,7 @@ namespace TALNETRO
                     break;
                 case GameId.TotalRecall:
                     if (_challenges["TotalRecall-Challenge"] >= Constants.MAX_CHALLENGE)
-                        challengeScore = 2147483647;
+                        challengeScore = int.MaxValue;
                     else
                     {
                         challengeScore = 10 + _challenges["TotalRecall-Challenge"] * 10;
@@ -949,7 +949,7 @@ namespace TALNETRO
                     break;
                 case GameId.ThrustVector:
                     if (_challenges["ThrustVector-Challenge"] >= Constants.MAX_CHALLENGE)
-                        challengeScore = 2147483647;
+                        challengeScore = int.MaxValue;
                     else
                     {
                         challengeScore = 20 + _challenges["ThrustVector-Challenge"] * 20;
