@@ -300,7 +300,7 @@ namespace TALNETRO
                     //Checking Like TALNETRO
                     string like = PlayerPrefs.GetString("BigTimeLikeTALNETRO", string.Empty);
                     if (like != string.Empty)
-                        like = like + "|" + (long)Utilities.GetUTCTimeStampOnlyHour();
+                        like = like + "|" + Utilities.GetUTCTimeStampOnlyHour();
                     PlayerPrefs.SetString("BigTimeLikeTALNETRO", like);
                 }
                
