@@ -1056,9 +1056,7 @@ namespace TALNETRO
             
         void LoadNewLevelFromBundle()
         {
-            var desiredScene = _toScene;
-            
-            switch (desiredScene)
+            switch (_toScene)
             {
                 case SCENE.DAILY:
                     {
