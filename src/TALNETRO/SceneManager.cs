@@ -273,7 +273,7 @@ namespace TALNETRO
 
             PlayerProfile.ResetParams();
 
-            // STEP 1: Always startup at intro scene
+            // Always start at the intro scene
             _currentscene = SCENE.INTRO;
             _scene = gameObject.AddComponent<IntroScene>();
         }
