@@ -220,9 +220,9 @@ public class ScoreManager {
         
 		long boosterInfluence = ((cachedBoosterType != BoosterType.NONE) && BoosterManager.Instance.ActiveBooster != null && BoosterManager.Instance.ActiveBooster.Type != BoosterType.NONE) ? BoosterManager.Instance.ActiveBooster.Influence : 1;
 
-		foreach (KeyValuePair<string, ScoreEvent> eq in _eventOnline) {
-			ScoreEvent ev = eq.Value;
-			string eventID = ExtractEventIDFromEventKey(eq.Key);
+		foreach (KeyValuePair<string, ScoreEvent> entry in _eventOnline) {
+			ScoreEvent ev = entry.Value;
+			string eventID = ExtractEventIDFromEventKey(entry.Key);
 
             long num = (TicketEvent.Events[eventID] * Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, ev.Quantity));
 
@@ -244,7 +244,7 @@ public class ScoreManager {
                 }
             }
             
-            AddOfflineCredit(eq, boosterInfluence);
+            AddOfflineCredit(entry, boosterInfluence);
 
 		}
 
@@ -774,12 +774,12 @@ public class ScoreManager {
 		return false;
 	}
 
-    private void AddOfflineCredit(KeyValuePair<string, ScoreEvent> eq, long influence) {
+    private void AddOfflineCredit(KeyValuePair<string, ScoreEvent> entry, long influence) {
         
-        long num = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, eq.Value.Quantity);
+        long num = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, entry.Value.Quantity);
 
-		if (!_eventOffline.ContainsKey(eq.Key)) {
-            ScoreEvent ev = eq.Value;
+		if (!_eventOffline.ContainsKey(entry.Key)) {
+            ScoreEvent ev = entry.Value;
 
             if (!ev.HasBooster) {
                 num *= influence;
@@ -787,15 +787,15 @@ public class ScoreManager {
 
             ev.Quantity = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, num);
             ev.HasBooster = true;
-            ev.Slots = eq.Value.Slots;
-            ev.GameName = eq.Value.GameName;
-            ev.GameScore = eq.Value.GameScore;
-            ev.GamePlayID = eq.Value.GamePlayID;
-            ev.GamePlayTime = eq.Value.GamePlayTime;
-            ev.CharacterID = eq.Value.CharacterID;
-            ev.TimeStamp = eq.Value.TimeStamp;
+            ev.Slots = entry.Value.Slots;
+            ev.GameName = entry.Value.GameName;
+            ev.GameScore = entry.Value.GameScore;
+            ev.GamePlayID = entry.Value.GamePlayID;
+            ev.GamePlayTime = entry.Value.GamePlayTime;
+            ev.CharacterID = entry.Value.CharacterID;
+            ev.TimeStamp = entry.Value.TimeStamp;
 
-			_eventOffline.Add(eq.Key, ev);
+			_eventOffline.Add(entry.Key, ev);
 		}
 	}
 
@@ -812,8 +812,8 @@ public class ScoreManager {
 	private List<FinalGameResults> SyncFinalGameDataBetweenCreditEvents (Dictionary<string, ScoreEvent> eventQueue) {
         List<FinalGameResults> finalGameResults = new List<FinalGameResults>();
 
-        foreach (KeyValuePair<string, ScoreEvent> eq in eventQueue) {
-            string key = eq.Value.GamePlayID;
+        foreach (KeyValuePair<string, ScoreEvent> entry in eventQueue) {
+            string key = entry.Value.GamePlayID;
             bool foundGamePlayID = true;
             if (finalGameResults.Count > 0) {
 
@@ -827,38 +827,38 @@ public class ScoreManager {
                     if (finalResult.GamePlayID == key) {
                         foundGamePlayID = false;
 
-                        if (finalResult.BoosterID != eq.Value.BoosterID) {
-                            if (!string.IsNullOrEmpty(eq.Value.BoosterID)) {
-                                finalResult.BoosterID = eq.Value.BoosterID;
+                        if (finalResult.BoosterID != entry.Value.BoosterID) {
+                            if (!string.IsNullOrEmpty(entry.Value.BoosterID)) {
+                                finalResult.BoosterID = entry.Value.BoosterID;
                             }
                         }
 
-                        if (finalResult.CharacterID != eq.Value.CharacterID) {
+                        if (finalResult.CharacterID != entry.Value.CharacterID) {
                             int currFinalCharacterId = !string.IsNullOrEmpty(finalResult.CharacterID) ? Encryption.DecryptInt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, finalResult.CharacterID) : 0;
-                            int currEventCharacterId = !string.IsNullOrEmpty(eq.Value.CharacterID) ? Encryption.DecryptInt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, eq.Value.CharacterID) : 0;
+                            int currEventCharacterId = !string.IsNullOrEmpty(entry.Value.CharacterID) ? Encryption.DecryptInt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, entry.Value.CharacterID) : 0;
 
                             if (currEventCharacterId > currFinalCharacterId) {
-                                finalResult.CharacterID = eq.Value.CharacterID;
+                                finalResult.CharacterID = entry.Value.CharacterID;
                             }
                         }
 
-                        if (finalResult.GameScore != eq.Value.GameScore) {
+                        if (finalResult.GameScore != entry.Value.GameScore) {
                             long currScore = !string.IsNullOrEmpty(finalResult.GameScore) ? Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, finalResult.GameScore) : 0;
-                            long updatedScore = !string.IsNullOrEmpty(eq.Value.GameScore) ? Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, eq.Value.GameScore) : 0;
+                            long updatedScore = !string.IsNullOrEmpty(entry.Value.GameScore) ? Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, entry.Value.GameScore) : 0;
 
                             if (updatedScore > currScore) {
-                                finalResult.GameScore = eq.Value.GameScore;
+                                finalResult.GameScore = entry.Value.GameScore;
                                 long decryptedFinalScore = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, finalResult.GameScore);
                                 Debug.Log("score " + decryptedFinalScore);
                             }
                         }
 
-                        if (finalResult.GamePlayTime != eq.Value.GamePlayTime) {
+                        if (finalResult.GamePlayTime != entry.Value.GamePlayTime) {
                             long currTime = !string.IsNullOrEmpty(finalResult.GamePlayTime) ? Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, finalResult.GamePlayTime) : 0;
-                            long timeDelta = !string.IsNullOrEmpty(eq.Value.GamePlayTime) ? Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, eq.Value.GamePlayTime) : 0;
+                            long timeDelta = !string.IsNullOrEmpty(entry.Value.GamePlayTime) ? Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, entry.Value.GamePlayTime) : 0;
 
                             if (timeDelta > currTime) {
-                                finalResult.GamePlayTime = eq.Value.GamePlayTime;
+                                finalResult.GamePlayTime = entry.Value.GamePlayTime;
                             }
                         }
                         finalGameResults[c] = finalResult;
@@ -868,11 +868,11 @@ public class ScoreManager {
 
             if (foundGamePlayID) {
                 FinalGameResults results = new FinalGameResults();
-                results.CharacterID = eq.Value.CharacterID;
-                results.BoosterID = eq.Value.BoosterID;
-                results.GameScore = eq.Value.GameScore;
-                results.GamePlayTime = eq.Value.GamePlayTime;
-                results.GamePlayID = eq.Value.GamePlayID;
+                results.CharacterID = entry.Value.CharacterID;
+                results.BoosterID = entry.Value.BoosterID;
+                results.GameScore = entry.Value.GameScore;
+                results.GamePlayTime = entry.Value.GamePlayTime;
+                results.GamePlayID = entry.Value.GamePlayID;
                 finalGameResults.Add(results);
             }
         }
@@ -891,31 +891,31 @@ public class ScoreManager {
 
         List<FinalGameResults> finalResults = SyncFinalGameDataBetweenCreditEvents(_eventOffline);
 
-        foreach (KeyValuePair<string, ScoreEvent> eq in _eventOffline) {
-			long num = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, eq.Value.Quantity);
-            long numSlot = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, eq.Value.Slots);
+        foreach (KeyValuePair<string, ScoreEvent> entry in _eventOffline) {
+			long num = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, entry.Value.Quantity);
+            long numSlot = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, entry.Value.Slots);
             long latestGameScore = 0;
-            if (!string.IsNullOrEmpty(eq.Value.GameScore)){
-                latestGameScore = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, eq.Value.GameScore);
+            if (!string.IsNullOrEmpty(entry.Value.GameScore)){
+                latestGameScore = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, entry.Value.GameScore);
             }
 
             long timeInGame = 0;
-            if (!string.IsNullOrEmpty(eq.Value.GamePlayTime)){
-                timeInGame = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, eq.Value.GamePlayTime);
+            if (!string.IsNullOrEmpty(entry.Value.GamePlayTime)){
+                timeInGame = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, entry.Value.GamePlayTime);
             }
             int characterId = -1;
 
-            if (!string.IsNullOrEmpty(eq.Value.CharacterID)) {
-                characterId = Encryption.DecryptInt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, eq.Value.CharacterID);
+            if (!string.IsNullOrEmpty(entry.Value.CharacterID)) {
+                characterId = Encryption.DecryptInt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, entry.Value.CharacterID);
             }
 
             string boosterId = string.Empty;
 
-            if (!string.IsNullOrEmpty(eq.Value.BoosterID)) {
-                boosterId = Encryption.Decrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, eq.Value.BoosterID);
+            if (!string.IsNullOrEmpty(entry.Value.BoosterID)) {
+                boosterId = Encryption.Decrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, entry.Value.BoosterID);
             }
 
-            string eventID = ExtractEventIDFromEventKey(eq.Key);
+            string eventID = ExtractEventIDFromEventKey(entry.Key);
 
             // If any final results here were corrupt or non existent (clean install on older OSs) we want to update them using existing data
             if (finalResults.Count > 0) {
@@ -925,7 +925,7 @@ public class ScoreManager {
                         continue;
                     }
 
-                    if (finalResults[c].GamePlayID == eq.Value.GamePlayID) {
+                    if (finalResults[c].GamePlayID == entry.Value.GamePlayID) {
                         if (!string.IsNullOrEmpty(finalResults[c].GameScore)) {
                             latestGameScore = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, finalResults[c].GameScore);
                         }
@@ -951,7 +951,7 @@ public class ScoreManager {
                 }
             }
 
-            result += GetDataFromGameAndEventID(eventID, eq.Value.GameName, num, eq.Value.TimeStamp, eq.Value.GamePlayID, latestGameScore, timeInGame, characterId, boosterId, eq.Value.HasBooster, numSlot) + "&";
+            result += GetDataFromGameAndEventID(eventID, entry.Value.GameName, num, entry.Value.TimeStamp, entry.Value.GamePlayID, latestGameScore, timeInGame, characterId, boosterId, entry.Value.HasBooster, numSlot) + "&";
 
 			if (tracker != null && TicketEvent.Events.ContainsKey(eventID)) {
                 tracker.AddTicketsToTracker(TicketEvent.Events[eventID] * num);
@@ -976,8 +976,8 @@ public class ScoreManager {
 
         long boosterInfluence = ((cachedBoosterType != BoosterType.NONE) && BoosterManager.Instance.ActiveBooster != null && BoosterManager.Instance.ActiveBooster.Type != BoosterType.NONE) ? BoosterManager.Instance.ActiveBooster.Influence : 1;
 
-        foreach (KeyValuePair<string, ScoreEvent> eq in _eventOnline) {
-			AddOfflineCredit(eq, boosterInfluence);
+        foreach (KeyValuePair<string, ScoreEvent> entry in _eventOnline) {
+			AddOfflineCredit(entry, boosterInfluence);
 		}
 
         foreach (KeyValuePair<string, ScoreEvent> entry in _deservedSpecialTickets) {
@@ -985,40 +985,40 @@ public class ScoreManager {
         }
 
         Dictionary<string, ScoreEvent> storeEvents = new Dictionary<string, ScoreEvent> ();
-		foreach (KeyValuePair<string, ScoreEvent> eq in _eventOffline) {
-			storeEvents.Add(eq.Key, eq.Value);
+		foreach (KeyValuePair<string, ScoreEvent> entry in _eventOffline) {
+			storeEvents.Add(entry.Key, entry.Value);
 		}
 
         // sync GameScores if The current Event and historical event
         List<FinalGameResults> finalResults = SyncFinalGameDataBetweenCreditEvents(storeEvents);
 
-        foreach (KeyValuePair<string, ScoreEvent> eq in storeEvents) {
-            long num = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, eq.Value.Quantity);
-            long numSlot = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, eq.Value.Slots);
+        foreach (KeyValuePair<string, ScoreEvent> entry in storeEvents) {
+            long num = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, entry.Value.Quantity);
+            long numSlot = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, entry.Value.Slots);
 
             long latestGameScore = 0;
-            if (!string.IsNullOrEmpty(eq.Value.GameScore)){
-                latestGameScore = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, eq.Value.GameScore);
+            if (!string.IsNullOrEmpty(entry.Value.GameScore)){
+                latestGameScore = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, entry.Value.GameScore);
             }
 
             long timeInGame = 0;
-            if(!string.IsNullOrEmpty(eq.Value.GamePlayTime)) {
-                timeInGame = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, eq.Value.GamePlayTime);
+            if(!string.IsNullOrEmpty(entry.Value.GamePlayTime)) {
+                timeInGame = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, entry.Value.GamePlayTime);
             }
 
             int characterId = -1;
 
-            if(!string.IsNullOrEmpty(eq.Value.CharacterID)) {
-                characterId = Encryption.DecryptInt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, eq.Value.CharacterID);
+            if(!string.IsNullOrEmpty(entry.Value.CharacterID)) {
+                characterId = Encryption.DecryptInt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, entry.Value.CharacterID);
             }
 
             string boosterId = string.Empty;
 
-            if(!string.IsNullOrEmpty(eq.Value.BoosterID)) {
-                boosterId = Encryption.Decrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, eq.Value.BoosterID);
+            if(!string.IsNullOrEmpty(entry.Value.BoosterID)) {
+                boosterId = Encryption.Decrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, entry.Value.BoosterID);
             }
 
-            string eventID = ExtractEventIDFromEventKey(eq.Key);
+            string eventID = ExtractEventIDFromEventKey(entry.Key);
 
             // If any final results here were corrupt or non existent (clean install on older OSs) we want to update them using existing data
             if (finalResults.Count > 0) {
@@ -1028,7 +1028,7 @@ public class ScoreManager {
                         continue;
                     }
 
-                    if (finalResults[c].GamePlayID == eq.Value.GamePlayID) {
+                    if (finalResults[c].GamePlayID == entry.Value.GamePlayID) {
                         if (!string.IsNullOrEmpty(finalResults[c].GameScore)) {
                             latestGameScore = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, finalResults[c].GameScore);
                         }
@@ -1053,7 +1053,7 @@ public class ScoreManager {
                 }
             }
 
-            result += GetDataFromGameAndEventID(eventID, eq.Value.GameName, num, eq.Value.TimeStamp,  eq.Value.GamePlayID, latestGameScore, timeInGame, characterId, boosterId, eq.Value.HasBooster, numSlot) + "&";
+            result += GetDataFromGameAndEventID(eventID, entry.Value.GameName, num, entry.Value.TimeStamp,  entry.Value.GamePlayID, latestGameScore, timeInGame, characterId, boosterId, entry.Value.HasBooster, numSlot) + "&";
 
             if (tracker != null && TicketEvent.Events.ContainsKey(eventID)) {
                 tracker.AddTicketsToTracker(TicketEvent.Events[eventID] * num);
@@ -1170,11 +1170,11 @@ public class ScoreManager {
 	
 	public long GetQueuedScore (string gameId, string eventId = "") {
         long data = 0;
-		foreach (KeyValuePair<string, ScoreEvent> eq in _eventOnline) {
-			string gName = eq.Value.GameName;
+		foreach (KeyValuePair<string, ScoreEvent> entry in _eventOnline) {
+			string gName = entry.Value.GameName;
 			if (gameId == gName) {
-				long num = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, eq.Value.Quantity);
-                string ev = ExtractEventIDFromEventKey(eq.Key);
+				long num = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, entry.Value.Quantity);
+                string ev = ExtractEventIDFromEventKey(entry.Key);
 
 				if (eventId != string.Empty && ev == eventId) {
 					long ticket = TicketEvent.Events[ev];
