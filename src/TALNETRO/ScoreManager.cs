@@ -253,11 +253,11 @@ public class ScoreManager {
             AddOfflineCredit(entry, 1);
         }
 
-		long dp = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.DrawPoints) + drawPoints;
-		long lp = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.LifeTimePoints) + lifeTimePoints;
+		long newDrawPoints = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.DrawPoints) + drawPoints;
+		long newLifeTimePoints = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.LifeTimePoints) + lifeTimePoints;
 
-		PlayerProfile.DrawPoints = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, dp);
-		PlayerProfile.LifeTimePoints = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, lp);
+		PlayerProfile.DrawPoints = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, newDrawPoints);
+		PlayerProfile.LifeTimePoints = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, newLifeTimePoints);
 
 		OfflineCache.Instance.Data.QueueCredits = _eventOffline;
 		OfflineCache.Instance.Save("bigtime-offline");
@@ -331,18 +331,18 @@ public class ScoreManager {
 
         string data = GetDataFromGameAndEventID(_creditData.EventId, _creditData.GameId, _creditData.Number, _creditData.TimeStamp, _creditData.GamePlayID, _creditData.GameScore, _creditData.GamePlayTime, _creditData.CharacterID, _creditData.BoosterID, false, _creditData.Slots);
 
-        long d = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.DrawPoints);
-        long l = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.LifeTimePoints);
-        long d_Off, l_Off;
+        long drawPoints = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.DrawPoints);
+        long lifeTimePoints = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, PlayerProfile.LifeTimePoints);
+        long syncedDrawPoints, syncedLifeTimePoints;
 
-        if (!ForegroundManager.Instance.stripPanel.CheckTicketSync(d, l)) {
+        if (!ForegroundManager.Instance.stripPanel.CheckTicketSync(drawPoints, lifeTimePoints)) {
 
-            d_Off = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, OfflineCache.Instance.Data.DrawPoints);
-            l_Off = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, OfflineCache.Instance.Data.LifeTimePoints);
+            syncedDrawPoints = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, OfflineCache.Instance.Data.DrawPoints);
+            syncedLifeTimePoints = Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, OfflineCache.Instance.Data.LifeTimePoints);
         }
         else {
-            d_Off = d;
-            l_Off = l;
+            syncedDrawPoints = drawPoints;
+            syncedLifeTimePoints = lifeTimePoints;
         }
 
         if (_creditData.GameId == "AdMediation" || _creditData.GameId == "DailyDeal") {
@@ -351,44 +351,44 @@ public class ScoreManager {
                 PlayerProfile.DrawPoints = Encryption.Encrypt(
                     Constants.ENCRYPTION_PASSWORD_KEY,
                     Constants.ENCRYPTION_SALT_VALUE,
-                    d_Off + _creditData.Number * TicketEvent.Events[_creditData.EventId]);
+                    syncedDrawPoints + _creditData.Number * TicketEvent.Events[_creditData.EventId]);
             }
             else if (_creditData.GameId == "DailyDeal") {
                 PlayerProfile.DrawPoints = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY,
                                                Constants.ENCRYPTION_SALT_VALUE,
-                                               d_Off + _creditData.Number * 50);
+                                               syncedDrawPoints + _creditData.Number * 50);
             }
             else {
                 PlayerProfile.DrawPoints = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY,
-                    Constants.ENCRYPTION_SALT_VALUE, d_Off + _creditData.Number);
+                    Constants.ENCRYPTION_SALT_VALUE, syncedDrawPoints + _creditData.Number);
             }
         }
         else if (_creditData.GameId == "Referral") {
             PlayerProfile.DrawPoints = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY,
                                            Constants.ENCRYPTION_SALT_VALUE,
-                                           d_Off + _creditData.Number * Constants.INVITE_TICKET_AMOUNT);
+                                           syncedDrawPoints + _creditData.Number * Constants.INVITE_TICKET_AMOUNT);
         }
 		else if (TicketEvent.Events.ContainsKey(_creditData.EventId)) {
             PlayerProfile.DrawPoints = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY,
                                            Constants.ENCRYPTION_SALT_VALUE,
-                                           d_Off + _creditData.Number * TicketEvent.Events[_creditData.EventId]);
+                                           syncedDrawPoints + _creditData.Number * TicketEvent.Events[_creditData.EventId]);
 
 			if (!IsSpecialEvent(_creditData.EventId)) {
                 PlayerProfile.LifeTimePoints = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY,
                                                                        Constants.ENCRYPTION_SALT_VALUE,
-                                                                       l_Off + _creditData.Number * TicketEvent.Events[_creditData.EventId]);
+                                                                       syncedLifeTimePoints + _creditData.Number * TicketEvent.Events[_creditData.EventId]);
 			}
 		}
 		else {
 
             PlayerProfile.DrawPoints = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY,
                                                                        Constants.ENCRYPTION_SALT_VALUE,
-                                                                       d_Off + _creditData.Number);
+                                                                       syncedDrawPoints + _creditData.Number);
 
 			if (!IsSpecialEvent(_creditData.EventId)) {
                 PlayerProfile.LifeTimePoints = Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY,
                                                                        Constants.ENCRYPTION_SALT_VALUE,
-                                                                       l_Off + _creditData.Number);
+                                                                       syncedLifeTimePoints + _creditData.Number);
 			}
 		}
 
