@@ -751,7 +751,7 @@ public class ScoreManager {
             status = true;
 		} else {
 
-            long ticketVal = (long)Mathf.Abs((float)Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, _countTickets));
+            long ticketVal = (long)Mathf.Abs(Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, _countTickets));
 			long maxTickects = (BoosterManager.Instance.Influence > 1) ? 100 : MAX_CREDIT;
 
 			if (ticketVal >= maxTickects || ticketVal <= -maxTickects) {
@@ -767,7 +767,7 @@ public class ScoreManager {
 
 	public bool AreTicketsInTheQueue() {
 		int timesVal = Encryption.DecryptInt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, _countTimes);
-		long ticketVal = (long)Mathf.Abs((float)Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, _countTickets));
+		long ticketVal = (long)Mathf.Abs(Encryption.DecryptLong(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, _countTickets));
 		if (timesVal >= MAX_TIMES || ticketVal != 0) {
 			return true;
 		}
