@@ -182,24 +182,24 @@ namespace TALNETRO
 				}
 
 				long ticketNeedToSpawn = (long)Mathf.Min(_inGameTotalScores, 3f);
-				Vector3[] tSP = null;
+				Vector3[] ticketScreenPositions = null;
 				if(ticketNeedToSpawn > 1)
 				{
-					tSP = new Vector3[ticketNeedToSpawn];
+					ticketScreenPositions = new Vector3[ticketNeedToSpawn];
 
 					for(int i = 0; i < ticketNeedToSpawn; i++)
 					{
-						tSP[i] = screenPos;
+						ticketScreenPositions[i] = screenPos;
 					}
 				}
 				else
 				{
-					tSP = new Vector3[]{screenPos};
+					ticketScreenPositions = new Vector3[]{screenPos};
 				}
 				
 				if(totalTickets != 0)
 				{
-					ForegroundManager.Instance.PlayFlyTicketToStripBar(tSP, 
+					ForegroundManager.Instance.PlayFlyTicketToStripBar(ticketScreenPositions, 
 						() => 
 						{
 							ForegroundManager.Instance.stripPanel.UpdateOnlineBar();
