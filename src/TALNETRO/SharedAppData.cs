@@ -466,8 +466,8 @@ namespace TALNETRO
         private void UseServerDataAsMaster ()
         {
             PlatformDebugConsole.Print("**** ROBIN last day server ruled data for drawing purpose was at " + LastDayDrawServerRuledForDraw, false);
-            string _currentDate = DateTime.UtcNow.ToString("yyyy-MM-dd");
-            if (LastDayDrawServerRuledForDraw == "null" || _currentDate != LastDayDrawServerRuledForDraw)//USE SERVER DATA
+            string currentDate = DateTime.UtcNow.ToString("yyyy-MM-dd");
+            if (LastDayDrawServerRuledForDraw == "null" || currentDate != LastDayDrawServerRuledForDraw)//USE SERVER DATA
             {
                 userInfoData = _serverUserInfoData;
                 userRefInfoData = _serverUserRefInfoData;
@@ -510,10 +510,10 @@ namespace TALNETRO
 
             if(!FollowedTwitter)
             {
-                string d2 = Encryption.Encrypt(Constants.MASTER_STRING_KEY, "foll1Twit", 0);
-                string v2 = PlayerPrefs.GetString("btfut", d2);
-                int twit = Encryption.DecryptInt(Constants.MASTER_STRING_KEY, "foll1Twit", v2);
-                if(twit == 1)
+                string defaultFlag = Encryption.Encrypt(Constants.MASTER_STRING_KEY, "foll1Twit", 0);
+                string storedFlag = PlayerPrefs.GetString("btfut", defaultFlag);
+                int followedTwitter = Encryption.DecryptInt(Constants.MASTER_STRING_KEY, "foll1Twit", storedFlag);
+                if(followedTwitter == 1)
                 {
                     FollowedTwitter = true;
                     madeNeedToSave = true;
@@ -574,8 +574,8 @@ namespace TALNETRO
                 bool referral = PlayerPrefs.GetInt("urcc", 0) == 1 ?true:false;
                 if(!referral)
                 {
-                    string d2 = PlayerPrefs.GetString("urccstr", Encryption.Encrypt(KEY_1, "<profile-salt>", 0));
-                    referral = Encryption.DecryptInt(KEY_1, "<profile-salt>", d2) == 1;
+                    string storedFlag = PlayerPrefs.GetString("urccstr", Encryption.Encrypt(KEY_1, "<profile-salt>", 0));
+                    referral = Encryption.DecryptInt(KEY_1, "<profile-salt>", storedFlag) == 1;
                 }
 
                 if(UsedReferralCode != referral)
@@ -877,8 +877,8 @@ namespace TALNETRO
         public bool ReceivedDailyToday ()
         {
             PlatformDebugConsole.Print("**** ROBIN last daily received at " + LastDayBoostReceived, false);
-            string _currentDate = DateTime.UtcNow.ToString("yyyy-MM-dd");
-            if(_currentDate != LastDayBoostReceived)
+            string currentDate = DateTime.UtcNow.ToString("yyyy-MM-dd");
+            if(currentDate != LastDayBoostReceived)
             {
                 return false;
             }
@@ -896,8 +896,8 @@ namespace TALNETRO
             if(FollowedTwitter)
             {
                 int value = FollowedTwitter ? 1 : 0;
-                string d2 = Encryption.Encrypt(Constants.MASTER_STRING_KEY, "foll1Twit", value);
-                PlayerPrefs.SetString("btfut", d2);
+                string encryptedFlag = Encryption.Encrypt(Constants.MASTER_STRING_KEY, "foll1Twit", value);
+                PlayerPrefs.SetString("btfut", encryptedFlag);
             }
 
             if(LikedFacebook)
@@ -917,8 +917,8 @@ namespace TALNETRO
             bool referral = PlayerPrefs.GetInt("urcc", 0) == 1 ?true:false;
             if(!referral)
             {
-                string d2 = PlayerPrefs.GetString("urccstr", Encryption.Encrypt(KEY_1, "<profile-salt>", 0));
-                referral = Encryption.DecryptInt(KEY_1, "<profile-salt>", d2) == 1;
+                string storedFlag = PlayerPrefs.GetString("urccstr", Encryption.Encrypt(KEY_1, "<profile-salt>", 0));
+                referral = Encryption.DecryptInt(KEY_1, "<profile-salt>", storedFlag) == 1;
             }
 
             UsedReferralCode = referral;
@@ -1060,12 +1060,12 @@ namespace TALNETRO
                 
                 var serverSplits = serverDate.Split(' ');
                 
-                string serverdate = serverSplits[0];
+                string serverDatePart = serverSplits[0];
                 
-                string servertime = serverSplits[1];
+                string serverTimePart = serverSplits[1];
                 
                 
-                var serverDates = serverdate.Split('-');
+                var serverDates = serverDatePart.Split('-');
                 
                 int serverYear = int.Parse(serverDates[0]);
                 
@@ -1083,7 +1083,7 @@ namespace TALNETRO
                 }else if(serverYear == localYear && serverMonth == localMonth && serverDay > localDay)
                 {
                     return true;
-                }else if(serverdate == localDate)
+                }else if(serverDatePart == localDate)
                 {
                     //if the server date is the same as local date then check for hours minute and seconds
                     var localHours = localTime.Split(':');
@@ -1094,7 +1094,7 @@ namespace TALNETRO
                     
                     int localSeconds = int.Parse(localHours[2]);
                     
-                    var serverHours = servertime.Split(':');
+                    var serverHours = serverTimePart.Split(':');
                     
                     int serverHour = int.Parse(serverHours[0]);
                     
