@@ -311,7 +311,7 @@ namespace TALNETRO
             userInfoData.dailyDealViewed = DailyViewed;
             if (BoosterType != 0)
             {
-                userInfoData.currentBooster = (int)this.BoosterType;
+                userInfoData.currentBooster = this.BoosterType;
             }
             if (BankTickets != -1)
             {
