@@ -308,29 +308,29 @@ namespace TALNETRO
 
 			if (_image != null)
 			{
-				Single ratio = kImageSize / _image.texture.width * _image.texture.height;
+				Single imageHeight = kImageSize / _image.texture.width * _image.texture.height;
 
 				if (_isGameUnlock)
 				{
 					Single width = kImageSizeSm;
-					ratio = kImageSizeSm / _image.texture.width * _image.texture.height;
+					imageHeight = kImageSizeSm / _image.texture.width * _image.texture.height;
 					imageSpecial.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, width);
 				}
 				else
 				{
 					if (_image.texture.width > _image.texture.height)
 					{
-						ratio = kImageSizeLg / _image.texture.width * _image.texture.height;
+						imageHeight = kImageSizeLg / _image.texture.width * _image.texture.height;
 						imageSpecial.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, kImageSizeLg);
 					}
 					else
 					{
-						ratio = kImageSize / _image.texture.width * _image.texture.height;
+						imageHeight = kImageSize / _image.texture.width * _image.texture.height;
 						imageSpecial.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, kImageSize);
 					}
 				}
 
-				imageSpecial.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, ratio);
+				imageSpecial.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, imageHeight);
 				imageSpecial.sprite = _image;
 			}
 
