@@ -312,9 +312,8 @@ namespace TALNETRO
 
 				if (_isGameUnlock)
 				{
-					Single width = kImageSizeSm;
 					imageHeight = kImageSizeSm / _image.texture.width * _image.texture.height;
-					imageSpecial.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, width);
+					imageSpecial.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, kImageSizeSm);
 				}
 				else
 				{
