@@ -347,7 +347,7 @@ namespace TALNETRO
 
 			imageSpecial.gameObject.SetActive(true);
 
-			Single textHeight = 1144f + _info.preferredHeight;
+			Single textHeight = kHeight - kTextPreferHeight + _info.preferredHeight;
 
 			_info.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, _info.preferredHeight);
 
