@@ -46,15 +46,15 @@ public class TextShadowSet : MonoBehaviour {
         string[] split = txt.Split('>');
         for (int i = 0; i < split.Length; ++i) {
             if (split[i].IndexOf("</") > -1) {
-                string[] split2 = split[i].Split(new string[] { "</" }, System.StringSplitOptions.None);
-                if (split2.Length > 1) {
-                    shadowTxt += split2[0];
+                string[] tagParts = split[i].Split(new string[] { "</" }, System.StringSplitOptions.None);
+                if (tagParts.Length > 1) {
+                    shadowTxt += tagParts[0];
                 }
             }
             else if (split[i].IndexOf("<") > -1) {
-                string[] split2 = split[i].Split('<');
-                if (split2.Length > 1) {
-                    shadowTxt += split2[0];
+                string[] tagParts = split[i].Split('<');
+                if (tagParts.Length > 1) {
+                    shadowTxt += tagParts[0];
                 }
             }
             else {
