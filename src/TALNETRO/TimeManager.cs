@@ -166,25 +166,25 @@ namespace TALNETRO
                 url = "https://rest.example/rest/user/echo";
             }
             DateTime timeLimit = DateTime.UtcNow.AddSeconds(timeout);
-            TimeSpan currentTime = TimeSpan.FromSeconds(timeout);
+            TimeSpan timeLeft = TimeSpan.FromSeconds(timeout);
             bool succeed = false;
-            Ping _ping = new Ping(url);
-            while (_ping.isDone == false && currentTime.TotalMilliseconds > 0)
+            Ping ping = new Ping(url);
+            while (ping.isDone == false && timeLeft.TotalMilliseconds > 0)
             {
-                currentTime = timeLimit - DateTime.UtcNow;
+                timeLeft = timeLimit - DateTime.UtcNow;
                 yield return new WaitForEndOfFrame();
             }
 
-            if (currentTime.TotalMilliseconds <= 0)
+            if (timeLeft.TotalMilliseconds <= 0)
             {
                 succeed = false;
             }
             else
             {
-                succeed = _ping.time > 0 ? true : false;
+                succeed = ping.time > 0 ? true : false;
             }
-            yield return _ping;
-            _ping.DestroyPing();
+            yield return ping;
+            ping.DestroyPing();
 
             if (callback != null)
             {
