@@ -143,22 +143,22 @@ namespace TALNETRO
 
         #region Private Methods
         /// <summary>
-        /// Picks hashtags from tags1 after Shuffle. A tweet containing the ticket phrase gets the
+        /// Picks hashtags from hashtags after Shuffle. A tweet containing the ticket phrase gets the
         /// first two tags, and any other tweet gets one tag at a random index in 0..4.
         /// </summary>
         private void StartComposer(string tweet, string imageUri, Action<bool> callback = null)
         {
-            string[] tags1 = { "#BigTime", "#PlayToWin", "#WinMoney", "#Free2Win", "#WinCash" };
-            tags1.Shuffle();
+            string[] hashtags = { "#BigTime", "#PlayToWin", "#WinMoney", "#Free2Win", "#WinCash" };
+            hashtags.Shuffle();
 
             string[] tags;
             if (tweet.Contains("Pick my ticket for the"))
             {
-                tags = new string[] { tags1[0], tags1[1] };
+                tags = new string[] { hashtags[0], hashtags[1] };
             }
             else
             {
-                tags = new string[] { tags1[UnityEngine.Random.Range(0, tags1.Length)] };
+                tags = new string[] { hashtags[UnityEngine.Random.Range(0, hashtags.Length)] };
             }
 
 			if (Application.platform == RuntimePlatform.Android && string.IsNullOrEmpty(imageUri))
