@@ -164,12 +164,12 @@ namespace TALNETRO
 			if (Application.platform == RuntimePlatform.Android && string.IsNullOrEmpty(imageUri))
 			{
 				string outputPath = "";
-                string tempPath = Path.Combine(Application.streamingAssetsPath, ("fb_share.png"));
-				WWW temp = new WWW(tempPath);
-				while (!temp.isDone) {}
+                string shareImageSourcePath = Path.Combine(Application.streamingAssetsPath, ("fb_share.png"));
+				WWW shareImageRequest = new WWW(shareImageSourcePath);
+				while (!shareImageRequest.isDone) {}
                 string cachePath = Application.persistentDataPath + "/" + "fb_share.png";
-				File.WriteAllBytes(cachePath, temp.bytes);
-				temp.Dispose();
+				File.WriteAllBytes(cachePath, shareImageRequest.bytes);
+				shareImageRequest.Dispose();
 				outputPath = cachePath;
 				imageUri = "file://" + outputPath;
 				PlatformDebugConsole.Print("imageUri = " + imageUri);
