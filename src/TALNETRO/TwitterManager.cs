@@ -163,15 +163,13 @@ namespace TALNETRO
 
 			if (Application.platform == RuntimePlatform.Android && string.IsNullOrEmpty(imageUri))
 			{
-				string outputPath = "";
                 string shareImageSourcePath = Path.Combine(Application.streamingAssetsPath, ("fb_share.png"));
 				WWW shareImageRequest = new WWW(shareImageSourcePath);
 				while (!shareImageRequest.isDone) {}
                 string cachePath = Application.persistentDataPath + "/" + "fb_share.png";
 				File.WriteAllBytes(cachePath, shareImageRequest.bytes);
 				shareImageRequest.Dispose();
-				outputPath = cachePath;
-				imageUri = "file://" + outputPath;
+				imageUri = "file://" + cachePath;
 				PlatformDebugConsole.Print("imageUri = " + imageUri);
 			}
 
