@@ -78,17 +78,17 @@ namespace TALNETRO
 				if(this._talnetroDatas.Count >= 1)
 				{
 					// Cal for Total line
-					int tmpLine 						= Mathf.CeilToInt(this._talnetroDatas.Count / (float)WinnersPanel.MAX_LINE) + Mathf.FloorToInt((this._currentPage - 1) * WinnersPanel.MAX_WINNERS / (float)WinnersPanel.MAX_LINE);
+					int totalLines 						= Mathf.CeilToInt(this._talnetroDatas.Count / (float)WinnersPanel.MAX_LINE) + Mathf.FloorToInt((this._currentPage - 1) * WinnersPanel.MAX_WINNERS / (float)WinnersPanel.MAX_LINE);
 
-					if(tmpLine > this._line)
+					if(totalLines > this._line)
 					{
 						this.scorllRect.vertical 		= true;
 						this.scorllRect.verticalScrollbar.gameObject.SetActive(true);
 
-						int different					= tmpLine - this._line;
-						this._line						+= different;
+						int linesToAdd					= totalLines - this._line;
+						this._line						+= linesToAdd;
 
-						for(int j = 0; j < different; j++)
+						for(int j = 0; j < linesToAdd; j++)
 						{
 							GameObject insObj 						= GameObject.Instantiate(this.talnetroPrefab) as GameObject;
 							insObj.transform.SetParent(this.scorllRect.content);
@@ -99,7 +99,7 @@ namespace TALNETRO
 							this._talnetroObjects.AddRange(arrayObject);
 						}
 
-						float contentHeight 				= (tmpLine * WinnersPanel.OBJ_HEIGHT) + (tmpLine - 1) * this.verticalLayout.spacing;
+						float contentHeight 				= (totalLines * WinnersPanel.OBJ_HEIGHT) + (totalLines - 1) * this.verticalLayout.spacing;
 						this.scorllRect.content.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, contentHeight);
 					}
 					else
@@ -109,26 +109,26 @@ namespace TALNETRO
 						this.scorllRect.verticalScrollbar.gameObject.SetActive(false);
 					}
 
-					int startPage						= (this._currentPage - 1) * WinnersPanel.MAX_WINNERS;
+					int startIndex						= (this._currentPage - 1) * WinnersPanel.MAX_WINNERS;
 
 					for(int i = 0; i < this._talnetroObjects.Count; i++)
 					{
-						int num 							= startPage + i;
+						int objectIndex 							= startIndex + i;
 
 						if(this._currentPage > 1)
 						{
-							if(num < this._talnetroObjects.Count )
+							if(objectIndex < this._talnetroObjects.Count )
 							{
-								this._talnetroObjects[num].page 			= this._currentPage;
+								this._talnetroObjects[objectIndex].page 			= this._currentPage;
 							
 								if(i < this._talnetroDatas.Count)
 								{
-									this._talnetroObjects[num].gameObject.SetActive(true);
-									this._talnetroObjects[num].UpdateWinner(this._talnetroDatas[i]);
+									this._talnetroObjects[objectIndex].gameObject.SetActive(true);
+									this._talnetroObjects[objectIndex].UpdateWinner(this._talnetroDatas[i]);
 								}
 								else
 								{
-									this._talnetroObjects[num].gameObject.SetActive(false);
+									this._talnetroObjects[objectIndex].gameObject.SetActive(false);
 								}
 							}
 						}
