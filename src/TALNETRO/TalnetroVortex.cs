@@ -68,7 +68,7 @@ namespace TALNETRO
 
 			PlayerPrefs.SetInt("BigTimeDrawsWitnessed", PlayerPrefs.GetInt("BigTimeDrawsWitnessed", 0) + 1);
 
-			this._bigWinnerObj 							= GameObject.Instantiate(this.bigWinnerPrefab) as GameObject;
+			this._bigWinnerObj 							= GameObject.Instantiate(this.bigWinnerPrefab);
 			this._bigWinnerObj.transform.localScale 	= Vector3.one;
 
 			this._talnetroVortexAnimation 					= this._bigWinnerObj.GetComponent<BigTalnetroVortex>();

@@ -90,7 +90,7 @@ namespace TALNETRO
 
 						for(int j = 0; j < linesToAdd; j++)
 						{
-							GameObject insObj 						= GameObject.Instantiate(this.talnetroPrefab) as GameObject;
+							GameObject insObj 						= GameObject.Instantiate(this.talnetroPrefab);
 							insObj.transform.SetParent(this.scorllRect.content);
 							insObj.transform.localPosition 			= Vector3.zero;
 							insObj.transform.localScale 			= Vector3.one;
