@@ -24,8 +24,8 @@ namespace TALNETRO {
 					_instance = FindObjectOfType(typeof(MiniGameProperties)) as MiniGameProperties;
 					
 					if (_instance == null) {
-						GameObject langObject = new GameObject("MiniGameProperties");
-						_instance = langObject.AddComponent<MiniGameProperties>();
+						GameObject propertiesObject = new GameObject("MiniGameProperties");
+						_instance = propertiesObject.AddComponent<MiniGameProperties>();
 					}
 				}
 				
