@@ -135,8 +135,7 @@ namespace TALNETRO {
 			if(!string.IsNullOrEmpty(_exclusiveMiniGameData.ToString()))
 				return _exclusiveMiniGameData.specialChallengeNums;
 
-			int [] temp = new int[0];
-			return temp;
+			return new int[0];
 		}
 
 		public int MaxLevel() {
