@@ -186,8 +186,8 @@ namespace TALNETRO
 			} 
 			if (!isSlot)
 			{
-				TextAsset _helpFile = Resources.Load<TextAsset>("Help");
-				_helpText = _helpFile.text;
+				TextAsset helpFile = Resources.Load<TextAsset>("Help");
+				_helpText = helpFile.text;
 			}
 		}
 
@@ -195,8 +195,8 @@ namespace TALNETRO
 		{	
             ShowForegroundFade(0f);
 
-			TextAsset _helpFile = Resources.Load<TextAsset>("Help");
-			_helpText = _helpFile.text;
+			TextAsset helpFile = Resources.Load<TextAsset>("Help");
+			_helpText = helpFile.text;
 
 			if (ExclusiveConstants.SINGLE_GAME_PLATFORM && PlatformPanelManager.Instance.CheckTutorial() && _fingerTutorial == null) 
 			{
