@@ -16,9 +16,7 @@ namespace TALNETRO
         {
             get
             {
-                string userIDString = PlayerPrefs.GetString("SelleLinUserID", string.Empty);
-
-                return userIDString;
+                return PlayerPrefs.GetString("SelleLinUserID", string.Empty);
             }
             set
             {
@@ -35,9 +33,7 @@ namespace TALNETRO
         {
             get
             {
-                string userAccessToken = PlayerPrefs.GetString("SelleLinUserAccessToken", string.Empty);
-
-                return userAccessToken;
+                return PlayerPrefs.GetString("SelleLinUserAccessToken", string.Empty);
             }
             set
             {
@@ -57,9 +53,7 @@ namespace TALNETRO
         {
             get
             {
-                string appID = PlayerPrefs.GetString("SelleLinAppID", string.Empty);
-
-                return appID;
+                return PlayerPrefs.GetString("SelleLinAppID", string.Empty);
             }
             set
             {
@@ -78,9 +72,7 @@ namespace TALNETRO
         {
             get
             {
-                string appToken = PlayerPrefs.GetString("SelleLinAppToken", string.Empty);
-
-                return appToken;
+                return PlayerPrefs.GetString("SelleLinAppToken", string.Empty);
             }
             set
             {
