@@ -793,7 +793,7 @@ namespace TALNETRO
             {
                 string name = PlayerProfile.Name;
 
-                if (name.Length > 27)
+                if (name.Length > Constants.MAX_NAME_CHAR)
                 {
                     string[] nameSplit = name.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
@@ -1121,7 +1121,7 @@ namespace TALNETRO
         {
             _tryCount++;
 
-            if (_tryCount > 5)
+            if (_tryCount > Constants.MAX_TRIES)
             {
                 StopCoroutine(TryToGetWinner());
                 SetWinner();
