@@ -111,10 +111,10 @@ namespace TALNETRO
 				if (_allPots != null) {
 					for (int i = 0; i < _allPots.Length; i++) {
 						switch (_allPots [i].Type) {
-						case 0:
+						case (int)POT_TYPE.POT_CURRENT:
 							_currentPot = _allPots [i];
 							break;
-						case 1:
+						case (int)POT_TYPE.POT_CHARITY:
 							_charityPot = _allPots [i];
 							break;
 						default:
