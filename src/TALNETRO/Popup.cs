@@ -109,8 +109,8 @@ namespace TALNETRO
 			{
 				this.button1Obj.gameObject.SetActive(true);
 				this.button2Obj.gameObject.SetActive(true);
-				this.button1Obj.anchoredPosition 		= new Vector2(-250f, 0f);
-				this.button2Obj.anchoredPosition 		= new Vector2(250f, 0f);
+				this.button1Obj.anchoredPosition 		= new Vector2(-k2ButtonPos, 0f);
+				this.button2Obj.anchoredPosition 		= new Vector2(k2ButtonPos, 0f);
 
 				this.button1Text.text 			= btn1;
 				this.button2Text.text 			= btn2;
