@@ -95,7 +95,7 @@ namespace TALNETRO
 			}
 		}
 
-		public void ShowTap(float holdTime = 0f, bool isLoop = false, float speed = 10f)
+		public void ShowTap(float holdTime = 0f, bool isLoop = false, float speed = kSpeed)
 		{
 			_speed = speed;
 			_loop = isLoop;
