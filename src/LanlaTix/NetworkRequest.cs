@@ -411,7 +411,7 @@ namespace LanlaTix
 
                                    NetworkCommunication.Instance.ResetAllData(true);
 
-                                   //have to switch scene to main before loginChoice can popup
+                                   // have to switch scene to main before loginChoice can popup
                                    if ((ExclusiveConstants.SINGLE_GAME_PLATFORM && PlatformPanelManager.Instance.currentScene == SCENE.MAIN) ||
                                    (!ExclusiveConstants.SINGLE_GAME_PLATFORM && SceneManager.Instance.currentScene == SCENE.MAIN) )
                                    {

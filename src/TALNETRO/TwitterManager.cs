@@ -143,7 +143,7 @@ namespace TALNETRO
 
         #region Private Methods
         /// <summary>
-        /// Picks hashtags from hashtags after Shuffle. A tweet containing the ticket phrase gets the
+        /// Picks tags from the shuffled hashtags. A tweet containing the ticket phrase gets the
         /// first two tags, and any other tweet gets one tag at a random index in 0..4.
         /// </summary>
         private void StartComposer(string tweet, string imageUri, Action<bool> callback = null)
