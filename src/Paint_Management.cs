@@ -119,11 +119,7 @@ public class Paint_Management : MonoBehaviour
 
         var charIndex = DDGameManager.Instance.CurrentCharacterIndex;
         var randIndex = Random.Range(0, 3);
-        if (decal.GetComponent<Renderer>().sharedMaterial != DDGameManager.Instance.SplashMaterial)
-        {
-            Destroy(decal.GetComponent<Renderer>().sharedMaterial);
-        }
-        decal.GetComponent<Renderer>().material = DDGameManager.Instance.SplashMaterial;
+        SetSplashMaterial(decal.GetComponent<Renderer>());
         decal.GetComponent<Renderer>().material.mainTexture = Resources.Load<Texture>("splash_" + randIndex + "/" + charIndex);
         decal.GetComponent<Renderer>().material.color = new Color(1, 1, 1, 0.9f);
         decal.GetComponent<Renderer>().sortingOrder = sortingOrder;
@@ -136,6 +132,16 @@ public class Paint_Management : MonoBehaviour
 
         decal.gameObject.SetActive(true);
      
+    }
+
+    // Gives a splat the splash material; the copy that a reused splat made before is destroyed.
+    private void SetSplashMaterial(Renderer renderer)
+    {
+        if (renderer.sharedMaterial != DDGameManager.Instance.SplashMaterial)
+        {
+            Destroy(renderer.sharedMaterial);
+        }
+        renderer.material = DDGameManager.Instance.SplashMaterial;
     }
 
     public void BigExplode()
@@ -203,11 +209,7 @@ public class Paint_Management : MonoBehaviour
 
             var charIndex = DDGameManager.Instance.CurrentCharacterIndex;
             var randIndex = Random.Range(0, 3);
-            if (newSplat.GetComponent<Renderer>().sharedMaterial != DDGameManager.Instance.SplashMaterial)
-            {
-                Destroy(newSplat.GetComponent<Renderer>().sharedMaterial);
-            }
-            newSplat.GetComponent<Renderer>().material = DDGameManager.Instance.SplashMaterial;
+            SetSplashMaterial(newSplat.GetComponent<Renderer>());
             newSplat.GetComponent<Renderer>().material.mainTexture = Resources.Load<Texture>("splash_" + randIndex + "/" + charIndex);
             newSplat.GetComponent<Renderer>().sortingOrder = sortingOrder;
             newSplat.GetComponent<Renderer>().material.color = new Color(1, 1, 1, 0.9f);
@@ -296,11 +298,7 @@ public class Paint_Management : MonoBehaviour
 
             var charIndex = DDGameManager.Instance.CurrentCharacterIndex;
             var randIndex = Random.Range(0, 3);
-            if (newSplat.GetComponent<Renderer>().sharedMaterial != DDGameManager.Instance.SplashMaterial)
-            {
-                Destroy(newSplat.GetComponent<Renderer>().sharedMaterial);
-            }
-            newSplat.GetComponent<Renderer>().material = DDGameManager.Instance.SplashMaterial;
+            SetSplashMaterial(newSplat.GetComponent<Renderer>());
             newSplat.GetComponent<Renderer>().material.mainTexture = Resources.Load<Texture>("splash_" + randIndex + "/" + charIndex);
             newSplat.GetComponent<Renderer>().sortingOrder = sortingOrder;
             newSplat.GetComponent<Renderer>().material.color = new Color(1, 1, 1, 0.9f);
@@ -368,11 +366,7 @@ public class Paint_Management : MonoBehaviour
 
                 var charIndex = DDGameManager.Instance.CurrentCharacterIndex;
                 var randIndex = Random.Range(0, 3);
-                if (newSplat.GetComponent<Renderer>().sharedMaterial != DDGameManager.Instance.SplashMaterial)
-                {
-                    Destroy(newSplat.GetComponent<Renderer>().sharedMaterial);
-                }
-                newSplat.GetComponent<Renderer>().material = DDGameManager.Instance.SplashMaterial;
+                SetSplashMaterial(newSplat.GetComponent<Renderer>());
                 newSplat.GetComponent<Renderer>().material.mainTexture = Resources.Load<Texture>("splash_" + randIndex + "/" + charIndex);
                 newSplat.GetComponent<Renderer>().sortingOrder = sortingOrder;
                 newSplat.GetComponent<Renderer>().material.color = new Color(1, 1, 1, 0.9f);
