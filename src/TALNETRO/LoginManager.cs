@@ -16,6 +16,13 @@ namespace TALNETRO
             lastName = string.Empty;
             email = PlayerPrefs.GetString("BigTimeEmail", string.Empty);
             password = PlayerPrefs.GetString("BigTimePassword", string.Empty);
+            if (password != string.Empty) {
+                try {
+                    password = Encryption.Decrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, password);
+                } catch (System.Exception) {
+                    // kept as typed by an earlier version
+                }
+            }
         }
             
     }

@@ -2323,7 +2323,7 @@ namespace TALNETRO
                         LoginManager.Instance.loginType = LOGIN_TYPE.EMAIL;
                     }
                     PlayerPrefs.SetString("BigTimeEmail", _email);
-                    PlayerPrefs.SetString("BigTimePassword", _password);
+                    PlayerPrefs.SetString("BigTimePassword", Encryption.Encrypt(Constants.ENCRYPTION_PASSWORD_KEY, Constants.ENCRYPTION_SALT_VALUE, _password));
                     PlayerPrefs.SetInt("BigTimeFacebookUser", 0);
                     PlayerPrefs.SetInt("BigTimeGuestUser", 0);
                 }

@@ -114,6 +114,9 @@ namespace Game.Tests
 				Assert.Equal((ann.Id, ann.Token), (NetworkID.UserID, NetworkID.UserAccessToken));
 				Assert.Equal((ann.Name, Mail), (PlayerProfile.Name, PlayerPrefs.GetString("BigTimeEmail")));
 				Assert.Equal("Mary A.", ForegroundManager.Instance.stripPanel.Online.nameText.text);
+				// The password is not kept as typed, and the next launch reads it back.
+				Assert.NotEqual("secret", PlayerPrefs.GetString("BigTimePassword"));
+				Assert.Equal("secret", new EmailInfo().password);
 			}
 		}
 
