@@ -20,26 +20,26 @@ public static class ExtensionMethods
         p_text.color = c;
     }
 
-    public static void ClampX(this Vector3 p_vector3, float p_min, float p_max)
+    public static void ClampX(this ref Vector3 p_vector3, float p_min, float p_max)
     {
         p_vector3.x = Mathf.Clamp(p_vector3.x, p_min, p_max);
     }
 
-    public static void ClampY(this Vector3 p_vector3, float p_min, float p_max)
+    public static void ClampY(this ref Vector3 p_vector3, float p_min, float p_max)
     {
         p_vector3.y = Mathf.Clamp(p_vector3.y, p_min, p_max);
     }
 
-    public static void ClampZ(this Vector3 p_vector3, float p_min, float p_max)
+    public static void ClampZ(this ref Vector3 p_vector3, float p_min, float p_max)
     {
         p_vector3.z = Mathf.Clamp(p_vector3.z, p_min, p_max);
     }
 
-    public static void ClampAll(this Vector3 p_vector3, float p_min, float p_max)
+    public static void ClampAll(this ref Vector3 p_vector3, float p_min, float p_max)
     {
-        ClampX(p_vector3, p_min, p_max);
-        ClampY(p_vector3, p_min, p_max);
-        ClampZ(p_vector3, p_min, p_max);
+        ClampX(ref p_vector3, p_min, p_max);
+        ClampY(ref p_vector3, p_min, p_max);
+        ClampZ(ref p_vector3, p_min, p_max);
     }
 
     public static Vector3 Multiply(this Vector3 vector3, Vector3 other)
