@@ -3,24 +3,24 @@ using UnityEngine;
 
 namespace TALNETRO
 {
-	[RequireComponent(typeof(Texture))]
+	[RequireComponent(typeof(Renderer))]
 	public class LocalizedTexture : LocalizedObject
 	{
-		private Texture _texture;
+		private Renderer _renderer;
 
 		private void Awake ()
 		{
-			_texture = GetComponent<Texture>();
+			_renderer = GetComponent<Renderer>();
 		}
 		
 		public override void OnChangeLanguage(LanguageManager languageManager)
 		{
-			if (_texture == null) {
-				_texture = GetComponent<Texture>();
+			if (_renderer == null) {
+				_renderer = GetComponent<Renderer>();
 			}
 			if (AutoUpdate) {
 				if (!string.IsNullOrEmpty (Key)) {
-					_texture = LanguageManager.Instance.GetTexture (Key);
+					_renderer.material.mainTexture = LanguageManager.Instance.GetTexture (Key);
 				}
 			}
 		}		

@@ -59,6 +59,7 @@ namespace Game.Tests
 		{
 			World.Fresh();
 			WinnerPanel panel = null;
+			MeshRenderer flag = null;
 			try
 			{
 				SceneManager.Register("Winner", () =>
@@ -69,6 +70,9 @@ namespace Game.Tests
 					panel.like = Localized(go.transform, "like", "TALNETRO.Main.WINNER.Likes");
 					panel.ticketEntered = Localized(go.transform, "ticketEntered", "TALNETRO.Main.WINNER.Tickets");
 					panel.time = Localized(go.transform, "time", string.Empty);
+					flag = new GameObject("flag", typeof(MeshRenderer), typeof(LocalizedTexture)).GetComponent<MeshRenderer>();
+					flag.sharedMaterial = Resources.Load<Material>("flag");
+					flag.GetComponent<LocalizedTexture>().Key = "flag";
 				});
 				SceneManager.LoadScene("Winner");
 				Texture2D picture = new Texture2D(400, 600);
@@ -81,11 +85,14 @@ namespace Game.Tests
 				panel.gameObject.SetActive(true);
 				EngineLoop.Step();
 				Assert.Equal(new[] { "1 like", "1,234,567 tickets entered", "2 weeks ago" }, new[] { panel.like.text, panel.ticketEntered.text, panel.time.text });
+				Texture englishFlag = flag.material.mainTexture;
+				Assert.NotNull(englishFlag);
 
 				// LanguagePanel's language button.
 				LocalizationManager.Instance.ChangeLanguage("es");
 				Assert.Equal(new[] { "1 me gusta", "1,234,567 boletos jugados", "Hace 2 semanas" }, new[] { panel.like.text, panel.ticketEntered.text, panel.time.text });
 				Assert.Equal("es", PlayerPrefs.GetString("BigTimeCurrentLanguageCode"));
+				Assert.NotSame(englishFlag, flag.material.mainTexture);
 			}
 			finally
 			{
