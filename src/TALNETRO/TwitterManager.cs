@@ -208,13 +208,12 @@ namespace TALNETRO
 
         #region Twitter callback functions
         /// <summary>
-        /// The composer starts only when a tweet callback is pending. A ComposeTweet call without a
-        /// callback logs in but posts nothing.
+        /// Starts the composer for the tweet that ComposeTweet saved, with or without a callback.
         /// </summary>
         private void LoginComplete(TwitterSession session)
         {
             PlatformDebugConsole.Print("TwitterManager LoginComplete session " + session);
-            if (_tweetCallback != null)
+            if (_currentTweet != null)
             {
                 StartComposer(_currentTweet, _currentTweetImageUri, _tweetCallback);
             }
