@@ -213,10 +213,7 @@ namespace TALNETRO
         private void LoginComplete(TwitterSession session)
         {
             PlatformDebugConsole.Print("TwitterManager LoginComplete session " + session);
-            if (_currentTweet != null)
-            {
-                StartComposer(_currentTweet, _currentTweetImageUri, _tweetCallback);
-            }
+            StartComposer(_currentTweet, _currentTweetImageUri, _tweetCallback);
         }
 
         private void LoginFailure(ApiError error)
